@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class Altar : InteractiveObject
+{
+    public override void Interaction(PlayerController target)
+    {
+    }
+}

@@ -1,0 +1,69 @@
+using System.Collections;
+using System.Collections.Generic;
+using BehaviorDesigner.Runtime.Tasks;
+using UnityEngine;
+using Spine.Unity;
+using Spine;
+using BehaviorDesigner.Runtime;
+
+namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
+{
+    /// <summary>
+    /// Weak phase: poison spurt, a five-second coma loop, wake up, then get the core back. It
+    /// succeeds after the last clip.
+    /// </summary>
+    [TaskCategory("BOSS")]
+    public class SpiderWeak : CreatureAction
+    {
+        private SkeletonAnimation spine;
+        private BossController boss;
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            if (boss == null)
+            {
+                boss = creature as BossController;
+            }
+            if (spine == null)
+            {
+                spine = Owner.GetComponent<SkeletonAnimation>();
+            }
+            // Weak status is entered first. OnEnd leaves it only if the boss is still alive.
+            boss.EnterWeakStatus();
+            // The coroutine runs on the boss, and completion is signalled through isFinished.
+            boss.StartCoroutine(WeakStatus());
+        }
+
+        public override TaskStatus OnUpdate()
+        {
+            if (isFinished) return TaskStatus.Success;
+            else return TaskStatus.Running;
+        }
+        public override void OnEnd()
+        {
+            if (!boss.isDead)
+            {
+                boss.ExitWeakStatus();
+                boss.Idle("idle");
+            }
+        }
+        private IEnumerator WeakStatus()
+        {
+            var track = spine.state.SetAnimation(0, "posion_spurt", false);
+            yield return new WaitForSeconds(track.Animation.Duration);
+
+            spine.state.SetAnimation(0, "coma", true);
+            // This fixed five-second coma is the boss's vulnerable window.
+            yield return new WaitForSeconds(5f);
+
+            var track2 = spine.state.SetAnimation(0, "wake_up", false);
+            yield return new WaitForSeconds(track2.Animation.Duration);
+
+            var track3 = spine.state.SetAnimation(0, "get_core_back", false);
+            yield return new WaitForSeconds(track3.Animation.Duration);
+
+            isFinished = true;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BreakCallback : MonoBehaviour {
+    
+    public virtual void OnBreak() {
+
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using NorbeVex;
+
+/// <summary>
+/// Like GunShop, but items become loot held at a fixed y offset rather than sale items.
+/// </summary>
+public class ProGun : MonoBehaviour {
+    public GameObject[] saleSlot;
+
+    void Start()
+    {
+        for (int i = 0; i < saleSlot.Length; i++)
+        {
+            GameObject newItem = GameController.SharedInstance.GenerateLevelItem(0,true);
+            saleSlot[i].GetComponent<CenterShow>().SetupShow(newItem.transform);
+
+            StaticY s = newItem.AddComponent<StaticY>();
+            s.isBaseParent = true;
+            s.yOffset = 1;
+            LootObject sale = newItem.AddComponent<LootObject>();
+        }
+    }
+}
