@@ -37,7 +37,7 @@ public class DropObject : MonoBehaviour
         speed = Random.Range(speedMin, speedMax);
         verticalSpeedStart = Random.Range(verticalSpeedMin, verticalSpeedMax);
         verticalSpeed = verticalSpeedStart;
-        angle = 0;
+        this.angle = 0;
         angularSpeed = Random.Range(angularSpeedMin, angularSpeedMax);
         // This local angle hides the field; it only spreads the throw direction by -30 to 30
         // degrees.

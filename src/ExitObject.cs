@@ -10,7 +10,7 @@ public class ExitObject : MonoBehaviour
     /// <summary>
     /// Values are single bits, so Random, 15, combines all four sides.
     /// </summary>
-    public enum ExitType { Top=2, Right=4, Bottom=1, Left=8,Random=15}
+    public enum ExitType { None=0, Top=2, Right=4, Bottom=1, Left=8,Random=15}
     [SerializeField]
     public ExitType type;
 

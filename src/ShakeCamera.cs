@@ -20,7 +20,7 @@ public class ShakeCamera
         NotificationCenter.SharedInstance.PostNotification(sender, "OnShakeScreen", info);
     }
 
-    public static void ShakeRandom(Component sender, float time, float strength, int vibrato, float randomness)
+    public static void ShakeRandom(Component sender, float time = 0.5f, float strength = 1f, int vibrato = 10, float randomness = 90)
     {
         Hashtable info = new Hashtable();
         info.Add("SHAKE_TIME", time);

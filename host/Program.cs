@@ -1,0 +1,22 @@
+// The start: boots the first scene as Unity would (a GameObject with SplashScene) and runs the engine loop for some seconds.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        float seconds = 5f;
+        if (args.Length > 0 && !float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+        {
+            Console.Error.WriteLine("usage: host [seconds]");
+            return 2;
+        }
+        new GameObject("SplashScene").AddComponent<SplashScene>();
+        EngineLoop.Run(seconds);
+        PlayerPrefs.Save();
+        if (EngineLoop.Quit) Console.WriteLine("Quit");
+        return 0;
+    }
+}

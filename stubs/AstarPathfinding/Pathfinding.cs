@@ -1,0 +1,80 @@
+// Stand-in for the A* Pathfinding Project (Pathfinding, global AstarPath): paths are the straight line from start to end,
+// delivered on a later frame as the real asynchronous pathfinder does; scanning does nothing.
+using System.Collections.Generic;
+using Pathfinding;
+using UnityEngine;
+
+namespace Pathfinding
+{
+    public delegate void OnPathDelegate(Path p);
+
+    public class Path
+    {
+        public List<Vector3> vectorPath = new List<Vector3>();
+        public bool error;
+        public string errorLog = string.Empty;
+    }
+
+    public class ABPath : Path
+    {
+        public Vector3 startPoint;
+        public Vector3 endPoint;
+    }
+
+    public class StartEndModifier
+    {
+        public enum Exactness { SnapToNode, Original, Interpolate, ClosestOnNode, NodeConnection }
+
+        public Exactness exactStartPoint = Exactness.ClosestOnNode;
+        public Exactness exactEndPoint = Exactness.ClosestOnNode;
+    }
+
+    // A new StartPath replaces a pending one, whose callback is then never called (as in A*).
+    public class Seeker : MonoBehaviour
+    {
+        public StartEndModifier startEndModifier = new StartEndModifier();
+        ABPath pending;
+        OnPathDelegate pendingCallback;
+        int requestFrame;
+
+        public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
+        {
+            var p = new ABPath { startPoint = start, endPoint = end };
+            p.vectorPath.Add(start);
+            p.vectorPath.Add(end);
+            pending = p;
+            pendingCallback = callback;
+            requestFrame = Time.frameCount;
+            return p;
+        }
+
+        void Update()
+        {
+            if (pending == null || Time.frameCount <= requestFrame) return;
+            ABPath p = pending;
+            OnPathDelegate callback = pendingCallback;
+            pending = null;
+            pendingCallback = null;
+            if (callback != null) callback(p);
+        }
+    }
+}
+
+public class AstarPath : MonoBehaviour
+{
+    public static AstarPath active;
+
+    void Awake()
+    {
+        active = this;
+    }
+
+    void OnDestroy()
+    {
+        if (active == this) active = null;
+    }
+
+    public void Scan(object graphsToScan = null)
+    {
+    }
+}

@@ -1,0 +1,118 @@
+// Stand-in for Unity's Application, Screen, Resolution, Cursor, Debug, Input, RuntimePlatform and SystemLanguage (UnityEngine.CoreModule).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, PS4 = 25, XboxOne = 27, Switch = 32
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+    }
+
+    public static class Application
+    {
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = -1;
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string persistentDataPath
+        {
+            get
+            {
+                var env = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                if (!string.IsNullOrEmpty(env)) return env;
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "Game");
+            }
+        }
+        public static void Quit()
+        {
+            Console.WriteLine("Application.Quit");
+            PlayerPrefs.Save();
+            EngineLoop.Quit = true;
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+    }
+
+    public static class Screen
+    {
+        static int w = 1920, h = 1080;
+        public static int width { get { return w; } }
+        public static int height { get { return h; } }
+        public static bool fullScreen { get; set; } = true;
+        public static float dpi { get { return 96f; } }
+        public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
+        public static Resolution[] resolutions
+        {
+            get
+            {
+                return new[]
+                {
+                    new Resolution { width = 1280, height = 720, refreshRate = 60 },
+                    new Resolution { width = 1366, height = 768, refreshRate = 60 },
+                    new Resolution { width = 1600, height = 900, refreshRate = 60 },
+                    new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+                };
+            }
+        }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            if (width > 0) w = width;
+            if (height > 0) h = height;
+            fullScreen = fullscreen;
+        }
+        internal static void Reset() { w = 1920; h = 1080; fullScreen = true; }
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message?.ToString() ?? "Null"); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Log(message); }
+        public static void LogWarning(object message, Object context) { Log(message); }
+        public static void LogError(object message) { Log(message); }
+        public static void LogError(object message, Object context) { Log(message); }
+        public static void LogException(Exception exception)
+        {
+            var lines = new System.Collections.Generic.List<string>();
+            foreach (var line in (exception.StackTrace ?? "").Split('\n'))
+            {
+                if (line.Contains("InvokeStub_") || line.Contains("System.Reflection.")) break;
+                lines.Add(line.TrimEnd());
+            }
+            Console.WriteLine(exception.GetType().Name + ": " + exception.Message + (lines.Count > 0 ? "\n" + string.Join("\n", lines) : ""));
+        }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+    }
+
+    public static class Input
+    {
+        public static Vector3 mousePosition { get; set; }
+        public static bool anyKeyDown { get; set; }
+        public static bool anyKey { get; set; }
+        internal static void Reset() { mousePosition = Vector3.zero; anyKeyDown = anyKey = false; }
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for Unity's 2D contact types (UnityEngine.Physics2DModule): Collision2D, ContactPoint2D, ContactFilter2D, RaycastHit2D.
+namespace UnityEngine
+{
+    public class Collision2D
+    {
+        internal ContactPoint2D[] m_Contacts;
+
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get; internal set; }
+        public Rigidbody2D otherRigidbody { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+        public bool enabled => true;
+        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Transform transform => collider != null ? collider.transform : null;
+        public ContactPoint2D[] contacts => (ContactPoint2D[])m_Contacts.Clone();
+        public int contactCount => m_Contacts.Length;
+        public ContactPoint2D GetContact(int index) => m_Contacts[index];
+        public int GetContacts(ContactPoint2D[] contacts)
+        {
+            int n = System.Math.Min(contacts.Length, m_Contacts.Length);
+            for (int i = 0; i < n; i++) contacts[i] = m_Contacts[i];
+            return n;
+        }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+        public Vector2 normal { get; internal set; }
+        public float separation { get; internal set; }
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get; internal set; }
+        public Rigidbody2D otherRigidbody { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+    }
+
+    public struct ContactFilter2D
+    {
+        public bool useTriggers;
+        public bool useLayerMask;
+        public LayerMask layerMask;
+
+        public bool isFiltering => !useTriggers || useLayerMask;
+        public ContactFilter2D NoFilter() { useTriggers = true; useLayerMask = false; layerMask = Physics2D.AllLayers; return this; }
+        public void SetLayerMask(LayerMask layerMask) { this.layerMask = layerMask; useLayerMask = true; }
+        public void ClearLayerMask() { useLayerMask = false; }
+        public bool IsFilteringTrigger(Collider2D collider) => !useTriggers && collider.isTrigger;
+        public bool IsFilteringLayerMask(GameObject obj) => useLayerMask && (layerMask & (1 << obj.layer)) == 0;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Vector2 centroid { get; internal set; }
+        public Vector2 point { get; internal set; }
+        public Vector2 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public float fraction { get; internal set; }
+        public Collider2D collider { get; internal set; }
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Transform transform => collider != null ? collider.transform : null;
+
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+}
