@@ -14,7 +14,12 @@ static class Program
             return 2;
         }
         new GameObject("SplashScene").AddComponent<SplashScene>();
-        EngineLoop.Run(seconds);
+        int frames = (int)Math.Round(seconds / EngineLoop.FrameTime);
+        for (int i = 0; i < frames && !EngineLoop.Quit; i++)
+        {
+            try { EngineLoop.Frame(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
         PlayerPrefs.Save();
         if (EngineLoop.Quit) Console.WriteLine("Quit");
         return 0;

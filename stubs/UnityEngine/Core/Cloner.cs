@@ -144,7 +144,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(Declared))
                 {
                     if (f.IsLiteral) continue;
-                    if (t.Assembly == stubs ? (f.Attributes & FieldAttributes.NotSerialized) == 0 : Serialized(f)) list.Add(f);
+                    if (t.Assembly == stubs ? !NonSerialized(f) : Serialized(f)) list.Add(f);
                 }
             }
             fieldCache[type] = list;
@@ -153,10 +153,13 @@ namespace UnityEngine
 
         internal static bool Serialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || NonSerialized(f)) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             return SerializableType(f.FieldType);
         }
+
+        static bool NonSerialized(FieldInfo f) { return f.IsDefined(typeof(NonSerializedAttribute), false); }
+        static bool SerializableAttr(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
 
         static bool SerializableType(Type t)
         {
@@ -167,7 +170,7 @@ namespace UnityEngine
             if (t.Assembly == stubs && !t.IsInterface) return true;
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            return (t.Attributes & TypeAttributes.Serializable) != 0;
+            return SerializableAttr(t);
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
@@ -224,9 +227,11 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (stub && t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(Dictionary<,>) || t.GetGenericTypeDefinition() == typeof(HashSet<>)))
-                return Activator.CreateInstance(t, v);
-            if (SerializableType(t) && (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsAbstract)
+            if (stub && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+                return t.GetConstructor(new[] { typeof(IDictionary<,>).MakeGenericType(t.GetGenericArguments()) }).Invoke(new[] { v });
+            if (stub && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(HashSet<>))
+                return t.GetConstructor(new[] { typeof(IEnumerable<>).MakeGenericType(t.GetGenericArguments()) }).Invoke(new[] { v });
+            if (SerializableType(t) && SerializableAttr(t) && !t.IsAbstract)
             {
                 object done;
                 if (map.TryGetValue(v, out done)) return done;
@@ -236,7 +241,7 @@ namespace UnityEngine
                 foreach (var f in AllFields(t))
                 {
                     bool fs = f.DeclaringType.Assembly == stubs;
-                    if (fs ? (f.Attributes & FieldAttributes.NotSerialized) != 0 : !Serialized(f)) continue;
+                    if (fs ? NonSerialized(f) : !Serialized(f)) continue;
                     var e = CopyValue(f.GetValue(v), map, fs, depth + 1);
                     if (e != Skip) f.SetValue(copy, e);
                 }

@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || !activeFlag) return false;
+                if (destroyed || !activeFlag || isAsset) return false;
                 var p = tr.parentTransform;
                 return p == null || p.gameObject.activeInHierarchy;
             }

@@ -341,7 +341,7 @@ namespace UnityEngine
 
         static bool SendOne(GameObject go, string name, object arg, bool hasArg)
         {
-            if (go == null || go.destroyed || (!go.isAsset && !go.activeInHierarchy)) return false;
+            if (go == null || go.destroyed || go.isAsset || !go.activeInHierarchy) return false;
             bool any = false;
             foreach (var c in go.components.ToArray())
             {

@@ -94,7 +94,7 @@ namespace UnityEngine
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            if (owner.gameObject == null || owner.destroyed || !owner.gameObject.activeInHierarchy)
+            if (owner.gameObject == null || owner.destroyed || owner.gameObject.isAsset || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;

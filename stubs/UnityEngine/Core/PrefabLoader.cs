@@ -48,6 +48,19 @@ namespace UnityEngine
             }
         }
 
+        static readonly string[] assetKeys = { "type", "components", "children", "name", "tag", "layer", "active", "position", "rotation", "scale" };
+
+        // Whether a JSON file is a prefab/ScriptableObject (otherwise an untyped Load gives it as a TextAsset).
+        internal static bool IsAsset(string file)
+        {
+            try
+            {
+                using (var doc = JsonDocument.Parse(System.IO.File.ReadAllText(file), new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+                    return doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.EnumerateObject().Any(p => assetKeys.Contains(p.Name));
+            }
+            catch (JsonException) { return false; }
+        }
+
         static GameObject Build(JsonElement e, string defaultName, List<KeyValuePair<Component, JsonElement>> pending)
         {
             var go = new GameObject(Str(e, "name") ?? defaultName);

@@ -26,6 +26,7 @@ namespace UnityEngine
                 if (type == typeof(Object)) { var any = FindFile(path, true); if (any != null) return LoadText(path, any); }
                 return null;
             }
+            if (type == typeof(Object) && !PrefabLoader.IsAsset(json)) return LoadText(path, json);
             var asset = LoadJson(path, json);
             if (asset == null) return null;
             if (type.IsInstanceOfType(asset)) return asset;
@@ -51,8 +52,9 @@ namespace UnityEngine
             {
                 var rel = Path.GetRelativePath(Root, file).Replace('\\', '/');
                 var noExt = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+                bool json = file.EndsWith(".json", StringComparison.OrdinalIgnoreCase);
                 Object o = systemTypeInstance == typeof(TextAsset) ? LoadText(noExt, file)
-                    : file.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? Load(noExt, systemTypeInstance) : null;
+                    : json ? Load(noExt, systemTypeInstance) : systemTypeInstance == typeof(Object) ? LoadText(noExt, file) : null;
                 if (o != null && systemTypeInstance.IsInstanceOfType(o)) result.Add(o);
             }
             return result.ToArray();

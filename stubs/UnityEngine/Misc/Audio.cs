@@ -16,7 +16,6 @@ namespace UnityEngine
         public bool mute;
         public bool loop;
         public bool playOnAwake = true;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
         public List<AudioClip> oneShots = new List<AudioClip>();
         bool m_Playing;
         float m_StartTime;
@@ -49,11 +48,5 @@ namespace UnityEngine.Audio
         public Dictionary<string, float> values = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
-        public bool ClearFloat(string name) { return values.Remove(name); }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer;
     }
 }

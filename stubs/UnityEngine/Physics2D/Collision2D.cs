@@ -11,8 +11,9 @@ namespace UnityEngine
         public Rigidbody2D otherRigidbody { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled => true;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
+        // As in Unity: the other body's object when it has one, else the other collider's object.
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null;
+        public Transform transform => gameObject != null ? gameObject.transform : null;
         public ContactPoint2D[] contacts => (ContactPoint2D[])m_Contacts.Clone();
         public int contactCount => m_Contacts.Length;
         public ContactPoint2D GetContact(int index) => m_Contacts[index];
@@ -59,7 +60,7 @@ namespace UnityEngine
         public float fraction { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => collider != null ? collider.transform : null;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }

@@ -12,7 +12,8 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = -1;
 
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+        // The project's 2D physics settings: a top-down game, so no gravity (DropObject fakes its own fall).
+        public static Vector2 gravity { get; set; } = Vector2.zero;
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
         public static float defaultContactOffset { get; set; } = 0.01f;

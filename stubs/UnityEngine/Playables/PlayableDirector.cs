@@ -89,7 +89,6 @@ namespace UnityEngine.Playables
             m_Graph.Stop();
             paused?.Invoke(this);
         }
-        public void Resume() { Play(); }
 
         public void Stop()
         {

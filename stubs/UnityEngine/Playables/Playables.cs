@@ -60,9 +60,16 @@ namespace UnityEngine.Playables
             {
                 bool valid;
                 var v = resolver.GetReferenceValue(exposedName, out valid);
-                if (valid) return v as T;
+                if (valid) return As(v);
             }
-            return defaultValue as T;
+            return As(defaultValue);
+        }
+        // A GameObject stands for its component of type T.
+        static T As(Object o)
+        {
+            var go = o as GameObject;
+            if (go != null && typeof(Component).IsAssignableFrom(typeof(T))) return go.GetComponent(typeof(T)) as T;
+            return o as T;
         }
     }
 

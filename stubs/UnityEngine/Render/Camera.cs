@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
         float m_Aspect = -1f;
 
         // The first active, enabled camera tagged "MainCamera".
@@ -35,7 +34,6 @@ namespace UnityEngine
             get { return m_Aspect > 0f ? m_Aspect : (Screen.height > 0 ? (float)Screen.width / Screen.height : 1f); }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 

@@ -24,7 +24,6 @@ namespace UnityEngine
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : (name == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f)); }
-        public bool HasProperty(string name) { return floats.ContainsKey(name) || colors.ContainsKey(name); }
     }
 
     public sealed class Shader : Object

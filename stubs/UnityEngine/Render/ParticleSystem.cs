@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool isEmitting { get { return m_Playing && emissionEnabled && Time.time < EmitEnd; } }
         public bool isPlaying { get { return PlayingNow(); } }
         bool PlayingNow() { return m_Playing && Time.time < EmitEnd + (emissionEnabled ? startLifetime : 0f); }
-        public bool isStopped { get { return !isPlaying && !IsAlive(false); } }
 
         public void Play(bool withChildren = true)
         {
@@ -49,7 +48,6 @@ namespace UnityEngine
             m_Playing = false;
             if (withChildren) foreach (var ps in Children()) ps.Stop(false);
         }
-        public void Pause(bool withChildren = true) { Stop(withChildren); }
         public void Clear(bool withChildren = true)
         {
             m_ClearTime = Time.time;
@@ -77,7 +75,6 @@ namespace UnityEngine
             public float startDelayMultiplier { get { return m_System.startDelay; } set { m_System.startDelay = value; } }
             public float startLifetimeMultiplier { get { return m_System.startLifetime; } set { m_System.startLifetime = value; } }
             public MinMaxGradient startColor { get { return new MinMaxGradient(m_System.startColor); } set { m_System.startColor = value.color; } }
-            public bool playOnAwake { get { return m_System.playOnAwake; } set { m_System.playOnAwake = value; } }
         }
 
         public struct EmissionModule

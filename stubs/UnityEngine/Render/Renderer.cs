@@ -1,4 +1,4 @@
-// Stand-in for Unity's Renderer, SpriteRenderer and LineRenderer (UnityEngine.CoreModule): draw nothing, keep what is set; bounds come from the transform and the sprite.
+// Stand-in for Unity's Renderer, SpriteRenderer, MeshRenderer and LineRenderer (UnityEngine.CoreModule): draw nothing, keep what is set; bounds come from the transform and the sprite.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,12 +7,18 @@ namespace UnityEngine
     {
         bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID
         {
-            get { return SortingLayers.IndexOf(sortingLayerName); }
+            get
+            {
+                // Layer ids are handed out by name on first use ("Default" is 0).
+                string n = sortingLayerName ?? "Default";
+                int i = SortingLayers.IndexOf(n);
+                if (i < 0) { SortingLayers.Add(n); i = SortingLayers.Count - 1; }
+                return i;
+            }
             set { sortingLayerName = value >= 0 && value < SortingLayers.Count ? SortingLayers[value] : "Default"; }
         }
         internal static readonly List<string> SortingLayers = new List<string> { "Default" };
@@ -87,13 +93,6 @@ namespace UnityEngine
         public Vector3[] positions = { Vector3.zero, Vector3.zero };
         protected override void Awake() { base.Awake(); positions = (Vector3[])positions.Clone(); }
         public float widthMultiplier { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set { System.Array.Resize(ref positions, value); }
-        }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 }

@@ -151,11 +151,21 @@ namespace UnityEngine.Timeline
                 }
                 graph.Connect(entry.mixer, 0, root, root.GetInputCount());
                 root.SetInputWeight(root.GetInputCount() - 1, 1f);
-                graph.AddOutput(entry.mixer, director == null ? null : director.GetGenericBinding(track));
+                graph.AddOutput(entry.mixer, Binding(director, track));
                 timeline.tracks.Add(entry);
             }
             root.SetDuration(duration);
             return root;
+        }
+
+        // The director's binding for the track; a GameObject stands for its component of the track's binding type.
+        static Object Binding(PlayableDirector director, TrackAsset track)
+        {
+            Object b = director == null ? null : director.GetGenericBinding(track);
+            var go = b as GameObject;
+            var attr = (TrackBindingTypeAttribute)Attribute.GetCustomAttribute(track.GetType(), typeof(TrackBindingTypeAttribute));
+            if (go != null && attr != null && typeof(Component).IsAssignableFrom(attr.type)) return go.GetComponent(attr.type);
+            return b;
         }
     }
 
@@ -242,6 +252,7 @@ namespace UnityEngine.Timeline
 
         static object Convert(ClipField f, Type t)
         {
+            if (f.reference is GameObject go && typeof(Component).IsAssignableFrom(t)) return go.GetComponent(t);
             if (f.reference != null || typeof(Object).IsAssignableFrom(t)) return f.reference;
             string s = f.value ?? "";
             var inv = CultureInfo.InvariantCulture;

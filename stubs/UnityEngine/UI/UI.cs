@@ -1,5 +1,9 @@
 // Stand-in for Unity UI (uGUI: UnityEngine.UI, UnityEngine.EventSystems.UIBehaviour, Canvas): draws nothing; keeps colours, sprites, fill,
-// text, interactable flags, slider values, and raises onClick / onValueChanged when invoked or changed.
+// text, interactable flags, slider values, and raises onClick / onValueChanged (with listeners from prefab data) when invoked or changed.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -25,7 +29,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public bool raycastTarget { get; set; } = true;
     }
 
     public class MaskableGraphic : Graphic
@@ -36,18 +39,43 @@ namespace UnityEngine.UI
     {
         float m_FillAmount = 1f;
         public Sprite sprite { get; set; }
-        public bool preserveAspect { get; set; }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = System.Math.Clamp(value, 0f, 1f); } }
     }
 
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : EventSystems.UIBehaviour
     {
+        // A listener set in prefab data (Unity's persistent call): a public method of `target` by name, given `argument` when set,
+        // otherwise the event's value if it takes one parameter.
+        [Serializable]
+        public class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+            public string argument;
+
+            internal void Call(object eventValue)
+            {
+                if (target == null) return;
+                foreach (var m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (m.Name != methodName) continue;
+                    var ps = m.GetParameters();
+                    if (ps.Length == 0 && argument == null) { m.Invoke(target, null); return; }
+                    if (ps.Length != 1) continue;
+                    object a = argument == null ? eventValue
+                        : ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
+                        : Convert.ChangeType(argument, ps[0].ParameterType, CultureInfo.InvariantCulture);
+                    if (a != null && ps[0].ParameterType.IsInstanceOfType(a)) { m.Invoke(target, new[] { a }); return; }
+                }
+                Debug.LogWarning("UI: no method " + methodName + " on " + target.GetType().Name + " for a persistent call");
+            }
+        }
+
         public bool interactable { get; set; } = true;
         public virtual bool IsInteractable() { return interactable && IsActive(); }
         public virtual void Select()
@@ -60,8 +88,13 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-        // Listeners added at run time are not copied by Instantiate.
-        protected virtual void Awake() { onClick = new ButtonClickedEvent(); }
+        public List<PersistentCall> onClickCalls = new List<PersistentCall>();
+        // Listeners added at run time are not copied by Instantiate; the persistent ones come first.
+        protected virtual void Awake()
+        {
+            onClick = new ButtonClickedEvent();
+            foreach (var c in onClickCalls) if (c != null) onClick.AddListener(() => c.Call(null));
+        }
         // What a click or submit does: invokes onClick when the button is active and interactable.
         public void Press() { if (IsInteractable()) onClick.Invoke(); }
     }
@@ -72,18 +105,17 @@ namespace UnityEngine.UI
         float m_Value, m_MinValue, m_MaxValue = 1f;
         bool m_WholeNumbers;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        protected virtual void Awake() { onValueChanged = new SliderEvent(); }
+        public List<PersistentCall> onValueChangedCalls = new List<PersistentCall>();
+        protected virtual void Awake()
+        {
+            onValueChanged = new SliderEvent();
+            foreach (var c in onValueChangedCalls) if (c != null) onValueChanged.AddListener(v => c.Call(v));
+        }
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
         public float value { get { return m_Value; } set { Set(value, true); } }
-        public float normalizedValue
-        {
-            get { return m_MaxValue == m_MinValue ? 0f : (m_Value - m_MinValue) / (m_MaxValue - m_MinValue); }
-            set { this.value = m_MinValue + (m_MaxValue - m_MinValue) * value; }
-        }
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
 
         void Set(float input, bool sendCallback)
         {
@@ -100,7 +132,12 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
         string m_Text = "";
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        protected virtual void Awake() { onValueChanged = new OnChangeEvent(); }
+        public List<PersistentCall> onValueChangedCalls = new List<PersistentCall>();
+        protected virtual void Awake()
+        {
+            onValueChanged = new OnChangeEvent();
+            foreach (var c in onValueChangedCalls) if (c != null) onValueChanged.AddListener(v => c.Call(v));
+        }
         public string text
         {
             get { return m_Text; }
