@@ -116,6 +116,7 @@ namespace UnityEngine
             Resources.Reset();
             Screen.Reset();
             Input.Reset();
+            Application.platform = RuntimePlatform.LinuxPlayer;
             Cursor.visible = true;
             Quit = false;
             PlayerPrefs.Reload();

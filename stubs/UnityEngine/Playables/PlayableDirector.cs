@@ -26,11 +26,12 @@ namespace UnityEngine.Playables
         public DirectorUpdateMode timeUpdateMode = DirectorUpdateMode.GameTime;
         public double initialTime;
 
-        Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
-        PlayableGraph m_Graph;
-        Playable m_Root;
-        double m_Time;
-        bool m_Playing, m_FirstFrame;
+        // Run-time state: not copied by Instantiate, and kept if Play was called before this director's Awake.
+        [NonSerialized] Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
+        [NonSerialized] PlayableGraph m_Graph;
+        [NonSerialized] Playable m_Root;
+        [NonSerialized] double m_Time;
+        [NonSerialized] bool m_Playing, m_FirstFrame;
 
         public event Action<PlayableDirector> played;
         public event Action<PlayableDirector> paused;
@@ -46,12 +47,8 @@ namespace UnityEngine.Playables
             set { m_Time = value; if (m_Graph.IsValid()) m_Root.SetTime(value); }
         }
 
-        // Awake also runs on an Instantiate copy, which must not share the original's graph.
         void Awake()
         {
-            m_Graph = default(PlayableGraph);
-            m_Playing = false;
-            m_Bindings = new Dictionary<Object, Object>();
             if (playOnAwake) Play();
         }
         void OnDestroy() { Stop(); }

@@ -84,6 +84,9 @@ namespace UnityEngine.Timeline
         }
     }
 
+    // Timeline's generic track of script clips (PlayableAsset clips), bound to nothing.
+    public class PlayableTrack : TrackAsset { }
+
     public class TimelineAsset : PlayableAsset
     {
         [Serializable]
