@@ -247,7 +247,7 @@ public class CreatureController : MonoBehaviour, IDamageable
         
         if(Vector3.Magnitude(velocity) > 0.1f)
         {            
-            creature.transform.Translate(velocity * Time.deltaTime);
+            creature.transform.Translate(velocity * Time.deltaTime, Space.World);
         }
     }
 

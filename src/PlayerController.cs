@@ -160,7 +160,7 @@ public class PlayerController : HostController
         // Below 0.1 units/s the player counts as standing still, which stops idle jitter from
         // stick noise.
         if (velocity.magnitude > 0.1f) {
-            creature.transform.Translate (velocity * Time.deltaTime);
+            creature.transform.Translate (velocity * Time.deltaTime, Space.World);
             creature.Run ("run");
         } else {
             creature.Idle ("idle");
