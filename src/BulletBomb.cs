@@ -16,8 +16,8 @@ public class BulletBomb : Bullet
 
     public override void DamageOver()
     {
-        base.DamageOver();
         Explosion();
+        base.DamageOver();
     }
 
     public override void Penetration()

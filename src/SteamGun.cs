@@ -15,7 +15,7 @@ public class SteamGun : RangedWeapon
 
     public override GameObject GetDamageEntity()
     {
-        if (bullet_remains == 1)
+        if (bullet_remains == 0)
             return PoolManager.SharedInstance.GetEntity(lastBullet);
         else
             return base.GetDamageEntity();
@@ -35,7 +35,7 @@ public class SteamGun : RangedWeapon
         Fire(direction);
 
         // Fire already used the last round, so this only makes the zero explicit.
-        if (bullet_remains == 1)
+        if (bullet_remains == 0)
             bullet_remains = 0;
 
         // Each shot drops one coin with about a 50% chance.
