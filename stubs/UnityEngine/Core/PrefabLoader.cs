@@ -143,7 +143,8 @@ namespace UnityEngine
         static void SetMembers(object target, JsonElement e, Context ctx, string[] skip)
         {
             foreach (var p in e.EnumerateObject())
-                if (!skip.Contains(p.Name)) SetMember(target, p.Name, p.Value, ctx);
+                // "@type" sets a member named like a reserved key (as C#'s @identifier).
+                if (!skip.Contains(p.Name)) SetMember(target, p.Name.TrimStart('@'), p.Value, ctx);
         }
 
         static void SetMember(object target, string name, JsonElement value, Context ctx)
