@@ -1,5 +1,6 @@
 // Stand-in for the A* Pathfinding Project (Pathfinding, global AstarPath): paths are the straight line from start to end,
-// delivered on a later frame as the real asynchronous pathfinder does; scanning does nothing.
+// delivered after the frame's Updates (never inside StartPath), so whatever the script order the caller has it by its next
+// Update, as the real asynchronous pathfinder returns it on its next update; scanning does nothing.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -35,7 +36,6 @@ namespace Pathfinding
         public StartEndModifier startEndModifier = new StartEndModifier();
         ABPath pending;
         OnPathDelegate pendingCallback;
-        int requestFrame;
 
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
@@ -44,13 +44,12 @@ namespace Pathfinding
             p.vectorPath.Add(end);
             pending = p;
             pendingCallback = callback;
-            requestFrame = Time.frameCount;
             return p;
         }
 
-        void Update()
+        void LateUpdate()
         {
-            if (pending == null || Time.frameCount <= requestFrame) return;
+            if (pending == null) return;
             ABPath p = pending;
             OnPathDelegate callback = pendingCallback;
             pending = null;

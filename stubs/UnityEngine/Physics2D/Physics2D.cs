@@ -25,6 +25,10 @@ namespace UnityEngine
         static Dictionary<Pair, PairInfo> s_Triggers = new Dictionary<Pair, PairInfo>();
         static Dictionary<Pair, PairInfo> s_Collisions = new Dictionary<Pair, PairInfo>();
 
+        // The project's collision matrix: the camera's screen-edge fence (layer Camera) does not hold enemies, which chase
+        // in from off screen (the enemy radar points at them there).
+        static Physics2D() { IgnoreLayerCollision(LayerMask.NameToLayer("Camera"), LayerMask.NameToLayer("Enemy")); }
+
         internal static void Register(Collider2D c) { s_Colliders.Add(c); }
         internal static void Register(Rigidbody2D b) { s_Bodies.Add(b); }
 
