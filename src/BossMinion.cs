@@ -19,7 +19,8 @@ public class BossMinion : MonoBehaviour
     private void FollowDead(BossController boss)
     {
         CreatureController creature = GetComponentInChildren<CreatureController>();
-        // Requires a CreatureController on this object or a child.
-        creature.Dead();
+        // Null once the minion has gone off (inactive); it is skipped.
+        if (creature != null)
+            creature.Dead();
     }
 }
