@@ -181,6 +181,7 @@ public class Cakebase : BossController {
         for (int i = 0; i < total; ++i)
         {
             GameObject egg = Instantiate(minion);
+            egg.AddComponent<BossMinion>().SetBoss(this);
             egg.transform.position = creature.center.position;
             DropObject drop = egg.AddComponent<DropObject>();
             Vector3 shootPos = target.position + new Vector3(UnityEngine.Random.Range(-5, 5), UnityEngine.Random.Range(-5, 5));

@@ -26,8 +26,12 @@ namespace UnityEngine
         static Dictionary<Pair, PairInfo> s_Collisions = new Dictionary<Pair, PairInfo>();
 
         // The project's collision matrix: the camera's screen-edge fence (layer Camera) does not hold enemies, which chase
-        // in from off screen (the enemy radar points at them there).
-        static Physics2D() { IgnoreLayerCollision(LayerMask.NameToLayer("Camera"), LayerMask.NameToLayer("Enemy")); }
+        // in from off screen (the enemy radar points at them there); damage passes over floor triggers on Ignore Raycast (webs).
+        static Physics2D()
+        {
+            IgnoreLayerCollision(LayerMask.NameToLayer("Camera"), LayerMask.NameToLayer("Enemy"));
+            IgnoreLayerCollision(LayerMask.NameToLayer("Damage"), LayerMask.NameToLayer("Ignore Raycast"));
+        }
 
         internal static void Register(Collider2D c) { s_Colliders.Add(c); }
         internal static void Register(Rigidbody2D b) { s_Bodies.Add(b); }
@@ -271,8 +275,8 @@ namespace UnityEngine
                         float wa = a.IsDynamic ? 1f / Math.Max(1e-4f, a.body.mass) : 0f;
                         float wb = b.IsDynamic ? 1f / Math.Max(1e-4f, b.body.mass) : 0f;
                         float depth = -sep;
-                        if (wa > 0f) Push(a.body, -n * (depth * wa / (wa + wb)), n, byBody);
-                        if (wb > 0f) Push(b.body, n * (depth * wb / (wa + wb)), -n, byBody);
+                        if (wa > 0f) { Push(a.body, -n * (depth * wa / (wa + wb)), n, byBody); if (wb == 0f) a.body.m_Blocked.Add(n); }
+                        if (wb > 0f) { Push(b.body, n * (depth * wb / (wa + wb)), -n, byBody); if (wa == 0f) b.body.m_Blocked.Add(-n); }
                         moved = true;
                     }
                 if (!moved) break;

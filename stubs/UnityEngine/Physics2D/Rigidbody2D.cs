@@ -15,6 +15,8 @@ namespace UnityEngine
         Vector2 m_MoveTarget;
         bool m_HasRotate;
         float m_RotateTarget;
+        // Normals toward the non-dynamic colliders this body was pushed out of last step: a dynamic MovePosition does not move into them.
+        internal readonly System.Collections.Generic.List<Vector2> m_Blocked = new System.Collections.Generic.List<Vector2>();
 
         public Rigidbody2D() { Physics2D.Register(this); }
 
@@ -84,6 +86,9 @@ namespace UnityEngine
 
             Vector3 p = t.position;
             Vector2 np = m_HasMove ? m_MoveTarget : (Vector2)p + v * h;
+            if (m_HasMove && bodyType == RigidbodyType2D.Dynamic)
+                foreach (var n in m_Blocked) { float dn = Vector2.Dot(np - (Vector2)p, n); if (dn > 0f) np -= n * dn; }
+            m_Blocked.Clear();
             m_HasMove = false;
             if (np.x != p.x || np.y != p.y) t.position = new Vector3(np.x, np.y, p.z);
 
