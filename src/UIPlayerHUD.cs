@@ -2,13 +2,15 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One player's HUD: money, HP, the held weapons and badges. It follows the player's events and
-/// destroys itself when the player is destroyed or the game is over.
+/// One player's HUD: money, HP, energy, the held weapons, the active item and badges. It follows
+/// the player's events and destroys itself when the player is destroyed or the game is over.
 /// </summary>
 public class UIPlayerHUD : MonoBehaviour
 {
     public Text moneyText;
     public Image hpBar;
+    public Image energyBar;
+    public Image itemIcon;
     public Image[] weaponIcons;
     public Image currentWeaponIcon;
     public Image[] badgeIcons;
@@ -90,6 +92,14 @@ public class UIPlayerHUD : MonoBehaviour
         moneyText.text = player.Money.ToString();
         float hpMax = player.PlayerHPMax;
         hpBar.fillAmount = hpMax > 0 ? player.PlayerHP / hpMax : 0f;
+        energyBar.fillAmount = player.EnergyMax > 0 ? player.Energy / player.EnergyMax : 0f;
+
+        ActiveItem item = player.currentActiveItem;
+        itemIcon.gameObject.SetActive(item != null);
+        if (item != null)
+        {
+            itemIcon.sprite = item.GetComponent<SpriteRenderer>().sprite;
+        }
     }
 
     /// <summary>
@@ -137,9 +147,11 @@ public class UIPlayerHUD : MonoBehaviour
         badgeWarningTimer = warningTime;
     }
 
-    void OnAddNewBadge(int count, Sprite sprite)
+    /// <summary>
+    /// index is the number of badges held before this one, which is the new badge's slot.
+    /// </summary>
+    void OnAddNewBadge(int index, Sprite sprite)
     {
-        int index = count - 1;
         if (index < 0 || index >= badgeIcons.Length)
             return;
         badgeIcons[index].gameObject.SetActive(true);
