@@ -29,7 +29,7 @@ public class LastWord : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         PlayerController playerController = collision.GetComponentInChildren<PlayerController>();
-        if (playerController == null)
+        if (playerController == null || collision.isTrigger)
         {
             return;
         }
