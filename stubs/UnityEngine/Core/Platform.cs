@@ -65,10 +65,15 @@ namespace UnityEngine
             {
                 return new[]
                 {
+                    // A monitor's modes as the engine lists them: sorted by size, then refresh rate.
+                    new Resolution { width = 640, height = 480, refreshRate = 60 },
+                    new Resolution { width = 800, height = 600, refreshRate = 60 },
                     new Resolution { width = 1280, height = 720, refreshRate = 60 },
+                    new Resolution { width = 1280, height = 720, refreshRate = 144 },
                     new Resolution { width = 1366, height = 768, refreshRate = 60 },
                     new Resolution { width = 1600, height = 900, refreshRate = 60 },
                     new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+                    new Resolution { width = 1920, height = 1080, refreshRate = 144 },
                 };
             }
         }

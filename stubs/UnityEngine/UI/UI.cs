@@ -104,12 +104,21 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
         float m_Value, m_MinValue, m_MaxValue = 1f;
         bool m_WholeNumbers;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public List<PersistentCall> onValueChangedCalls = new List<PersistentCall>();
-        protected virtual void Awake()
+        // Persistent listeners come with the slider's data, so they already answer a value set before its Awake.
+        [NonSerialized] SliderEvent m_OnValueChanged;
+        public SliderEvent onValueChanged
         {
-            onValueChanged = new SliderEvent();
-            foreach (var c in onValueChangedCalls) if (c != null) onValueChanged.AddListener(v => c.Call(v));
+            get
+            {
+                if (m_OnValueChanged == null)
+                {
+                    m_OnValueChanged = new SliderEvent();
+                    foreach (var c in onValueChangedCalls) if (c != null) m_OnValueChanged.AddListener(v => c.Call(v));
+                }
+                return m_OnValueChanged;
+            }
+            set { m_OnValueChanged = value; }
         }
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
