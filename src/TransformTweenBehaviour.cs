@@ -35,17 +35,19 @@ public class TransformTweenBehaviour : PlayableBehaviour
     }
 
     /// <summary>
-    /// Maps the clip's normalised time (0 to 1) to tween progress.
+    /// Maps the clip's normalised time (0 to 1) to tween progress: the curves from (0,0) to (1,1),
+    /// Deceleration leaving at a right angle's slope (pi/2) and arriving flat, Harmonic flat at both ends.
     /// </summary>
     public float EvaluateCurrentCurve(float time)
     {
         time = Mathf.Clamp01(time);
+        float smooth = time * time * (3f - 2f * time);
         switch (tweenType)
         {
             case TweenType.Deceleration:
-                return 1f - (1f - time) * (1f - time);
+                return smooth + Mathf.PI * 0.5f * time * (1f - time) * (1f - time);
             case TweenType.Harmonic:
-                return 0.5f - 0.5f * Mathf.Cos(time * Mathf.PI);
+                return smooth;
             default:
                 return time;
         }

@@ -33,17 +33,17 @@ public class TransformTweenMixerBehaviour : PlayableBehaviour
             if (input.endLocation == null)
                 continue;
 
-            float inputWeight = playable.GetInputWeight(i);
-            if (inputWeight <= 0f)
-                continue;
-
-            // Without a start location the tween starts where the transform stood on the first
-            // frame.
+            // Without a start location the tween starts where the transform stood on the track's
+            // first frame, also for clips that start later.
             if (!m_FirstFrameHappened && input.startLocation == null)
             {
                 input.startingPosition = defaultPosition;
                 input.startingRotation = defaultRotation;
             }
+
+            float inputWeight = playable.GetInputWeight(i);
+            if (inputWeight <= 0f)
+                continue;
 
             double duration = playableInput.GetDuration();
             float normalisedTime = duration > 0 ? (float)(playableInput.GetTime() / duration) : 1f;

@@ -160,13 +160,15 @@ namespace UnityEngine.Playables
 
         internal static void Register(PlayableDirector director)
         {
-            if (!s_Playing.Contains(director)) s_Playing.Add(director);
             if (s_Instance == null)
             {
+                // A fresh engine (EngineLoop.Reset) has no playing directors: the old ones' graphs are not stopped into it.
+                s_Playing.Clear();
                 var go = new GameObject("[PlayableDirectorUpdater]");
                 DontDestroyOnLoad(go);
                 s_Instance = go.AddComponent<DirectorUpdater>();
             }
+            if (!s_Playing.Contains(director)) s_Playing.Add(director);
         }
 
         void Update()

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Timeline package (UnityEngine.Timeline): a TimelineAsset held as data (tracks of clips by class name with field values),
-// whose playable activates each clip in its time range (weight 1 inside, 0 outside) under the track's mixer.
+// whose playable activates each clip in its time range (weight 1 inside, eased in/out if it blends; 0 outside) under the track's mixer.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -55,6 +55,8 @@ namespace UnityEngine.Timeline
     {
         public double start;
         public double duration = 1.0;
+        // Ease in/out times: a clip that can blend (ClipCaps.Blending) weighs in and out through Timeline's default ease-in-out curve.
+        public double easeInDuration, easeOutDuration;
         public string displayName;
         // The clip asset: either `asset` directly, or built from the class name `type` and `fields`.
         public string type;
@@ -62,6 +64,13 @@ namespace UnityEngine.Timeline
         PlayableAsset m_Asset;
 
         public double end { get { return start + duration; } }
+        internal float Weight(double t)
+        {
+            var caps = asset as ITimelineClipAsset;
+            if (caps == null || (caps.clipCaps & ClipCaps.Blending) == 0) return 1f;
+            return Ease(easeInDuration > 0 ? (t - start) / easeInDuration : 1) * Ease(easeOutDuration > 0 ? (end - t) / easeOutDuration : 1);
+        }
+        static float Ease(double x) { float f = Mathf.Clamp01((float)x); return f * f * (3f - 2f * f); }
         public Object asset
         {
             get { if (m_Asset == null && !string.IsNullOrEmpty(type)) m_Asset = TimelineData.Build<PlayableAsset>(type, fields); return m_Asset; }
@@ -192,7 +201,7 @@ namespace UnityEngine.Timeline
                     var clip = run.clips[i];
                     var p = run.clipPlayables[i];
                     bool inside = t >= clip.start && t < clip.end;
-                    run.mixer.SetInputWeight(i, inside ? 1f : 0f);
+                    run.mixer.SetInputWeight(i, inside ? clip.Weight(t) : 0f);
                     if (inside)
                     {
                         p.SetTime(t - clip.start);
