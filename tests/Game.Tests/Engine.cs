@@ -19,5 +19,7 @@ public abstract class EngineTest
         foreach (var type in typeof(GameController).Assembly.GetTypes())
             type.GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, false);
         Application.systemLanguage = SystemLanguage.English;
+        // Random's start is the same on every run, so a run can be repeated.
+        UnityEngine.Random.InitState(1);
     }
 }
