@@ -170,6 +170,8 @@ public class BuffZoneTests : EngineTest
         Assert.Equal((2.5f, 1), (pc.MoveSpeed, Active("IconQTE").Length));
         Press("Fire");
         Press("Reload");
+        // Drop throws each berry 3 units in a random direction; pinned so neither path crosses (and shoves) the player.
+        UnityEngine.Random.InitState(4);
         Press("UseItem");
         Assert.Equal((5f, 7, 0), (pc.MoveSpeed, gun.bullet_remains, Active("IconQTE").Length));
         Run(0.4f);

@@ -67,6 +67,7 @@ public class CakeBossTests : EngineTest
         // Under 100 HP while weak, the player's next shot breaks it: it drops 2–4 strawberries and rises as a weak UFO.
         Hit(cake, 155); // a volley of hits
         pc.transform.parent.position = cake.transform.position - cake.transform.position.normalized * 4;
+        pc.GetComponentInParent<Rigidbody2D>().velocity = Vector2.zero; // a saw hit just before may still be knocking him back
         EngineLoop.Frame();
         var aim = ((Vector2)(cake.transform.position + new Vector3(0, 1.5f) - pc.Position)).normalized;
         input.SetAxis("Fire Horizontal", aim.x);

@@ -147,6 +147,8 @@ public class EnemyRosterTests : EngineTest
         Assert.True(Vector3.Distance(tomato.transform.position, new Vector3(6, 0)) > 2f && tomato.transform.position.magnitude > 6f);
 
         // Guava: its 7-12 seeds fall out when it dies and blow up within 2 s of landing.
+        // They bounce off in random directions up to ~3 units, so the player stands where it dies (nearest seed lands < 0.8 away, blast 1.5).
+        player.position = guava.transform.position;
         float hp = pc.PlayerHP;
         guava.Damage(new DamageInfo { damage = 100 });
         Assert.True(EngineLoop.RunUntil(() => Active("ThrownBomb(Clone)") > 0, 1f));

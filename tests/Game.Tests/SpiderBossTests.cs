@@ -66,6 +66,8 @@ public class SpiderBossTests : EngineTest
         boss.Damage(new DamageInfo { sourceId = pc.UniqueID, damage = 50 });
         Assert.Equal(300f, boss.BossHP);
         Assert.True(EngineLoop.RunUntil(() => boss.isWeak, 3f));
+        // The rain's 8 drops land at random within ±2 of the player and by bad luck all may miss him: pin the draws (seed 6 did).
+        Random.InitState(3);
         EngineLoop.Frame();
         Assert.Equal(new[] { "drop_the_netegg", "jump", "attack_handcut", "angry", "dash", "attack_bit", "posion_spurt" }, clips);
         var drops = new List<(float t, Vector3 p)>();
