@@ -13,14 +13,7 @@ public class EnemyAITests : EngineTest
     // The room as its scene holds it ("Terrain": LevelRoom, painted tilemap; the pathfinder) and the player.
     static Transform Room(int half = 10)
     {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var level = room.AddComponent<LevelRoom>();
-        level.isSafeRoom = true;
-        level.exitList = new List<RoomExit>();
-        var map = new GameObject("Tilemap").AddComponent<Tilemap>();
-        map.transform.SetParent(room.transform);
-        map.tiles.Add(new Tilemap.CellBlock { x = -half, y = -half, width = 2 * half, height = 2 * half });
+        NewRoom(half);
         var player = GameController.SharedInstance.CreatePlayer(0, 0, ReInput.players.GetPlayer(0)).transform;
         player.position = new Vector3(-9, 9);
         return player;

@@ -17,13 +17,7 @@ public class EnemyRoster2Tests : EngineTest
     // A room as its scene holds it ("Terrain" with LevelRoom, a tilemap and the pathfinder) and the player at the origin.
     public EnemyRoster2Tests()
     {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isSafeRoom, lr.exitList) = (true, new List<RoomExit>());
-        var map = new GameObject("Tilemap").AddComponent<Tilemap>();
-        map.transform.SetParent(room.transform, false);
-        map.tiles.Add(new Tilemap.CellBlock { x = -10, y = -10, width = 20, height = 20 });
+        NewRoom(10);
         pc = GameController.SharedInstance.CreatePlayer(0, 0, ReInput.players.GetPlayer(0)).GetComponentInChildren<PlayerController>();
     }
 

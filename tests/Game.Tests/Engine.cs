@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,5 +23,22 @@ public abstract class EngineTest
         Application.systemLanguage = SystemLanguage.English;
         // Random's start is the same on every run, so a run can be repeated.
         UnityEngine.Random.InitState(1);
+    }
+
+    // A room as its scene holds it: "Terrain" with the pathfinder and LevelRoom, and, for half > 0, a tilemap
+    // painted from -half to half.
+    protected static LevelRoom NewRoom(int half = 0, bool safe = true, bool boss = false)
+    {
+        var room = new GameObject("Room") { tag = "Terrain" };
+        room.AddComponent<AstarPath>();
+        var lr = room.AddComponent<LevelRoom>();
+        (lr.isSafeRoom, lr.isBossRoom, lr.exitList) = (safe, boss, new List<RoomExit>());
+        if (half > 0)
+        {
+            var map = new GameObject("Tilemap").AddComponent<Tilemap>();
+            map.transform.SetParent(room.transform, false);
+            map.tiles.Add(new Tilemap.CellBlock { x = -half, y = -half, width = 2 * half, height = 2 * half });
+        }
+        return lr;
     }
 }

@@ -17,15 +17,6 @@ public class GameClearTests : EngineTest
     static string[] Unlocked => Clears.Where(Steam.IsUnlocked).ToArray();
     static Transform[] Fx => Object.FindObjectsOfType<Transform>().Where(t => t.name == "GameCompleteFX(Clone)").ToArray();
 
-    // The last room as its scene holds it: a safe room.
-    static void Room()
-    {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isSafeRoom, lr.exitList) = (true, new System.Collections.Generic.List<RoomExit>());
-    }
-
     static PlayerController NewPlayer(int character, int slot) =>
         Game.CreatePlayer(character, slot, ReInput.players.GetPlayer(slot)).GetComponentInChildren<PlayerController>();
 
@@ -60,7 +51,7 @@ public class GameClearTests : EngineTest
     public void ALastWordPlaysTheEndingThenTheClearSummaryAwardsTheRunAndSubmitGoesBackToTheBasement()
     {
         LocalizationManager.CurrentLanguage = "English";
-        Room();
+        NewRoom();
         (Game.DifficultyLevel, Game.teamSize) = (1, 2);
         PlayerController p1 = NewPlayer(1, 0), p2 = NewPlayer(2, 1);
         p2.transform.parent.position = new Vector3(-4, 0);
@@ -123,7 +114,7 @@ public class GameClearTests : EngineTest
         var expected = new System.Collections.Generic.List<string> { "clear_normal_mode" };
         foreach (var (character, award) in new[] { (0, "clear_alpha"), (3, "clear_emy"), (2, "clear_tokoroa") })
         {
-            Room();
+            NewRoom();
             NewPlayer(character, 0);
             Game.StartGame();
             ClearUI().gameObject.SetActive(true);
@@ -141,7 +132,7 @@ public class GameClearTests : EngineTest
     [Fact]
     public void AchievementDeadCountsOrGrantsOnItsCreaturesDeathAndResetClearsEverything()
     {
-        Room();
+        NewRoom();
         var p = NewPlayer(0, 0);
         Game.StartGame();
         var enemy = Object.Instantiate(Resources.Load<GameObject>("Prefab/Enemy/Avocado"), new Vector3(5, 0, 0), Quaternion.identity);

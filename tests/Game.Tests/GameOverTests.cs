@@ -15,15 +15,6 @@ public class GameOverTests : EngineTest
         void OnGameOver(NotificationCenter.Notification n) { heard++; }
     }
 
-    // A safe room as its scene holds it: the run goes on in one.
-    static void Room()
-    {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isSafeRoom, lr.exitList) = (true, new System.Collections.Generic.List<RoomExit>());
-    }
-
     static PlayerController NewPlayer(int character, int slot) =>
         GameController.SharedInstance.CreatePlayer(character, slot, ReInput.players.GetPlayer(slot)).GetComponentInChildren<PlayerController>();
 
@@ -34,7 +25,7 @@ public class GameOverTests : EngineTest
     [Fact]
     public void WhenTheLastPlayerDiesTheRunStopsBehindTheGameOverScreenAndRestartsInTheForest()
     {
-        Room();
+        NewRoom();
         var game = GameController.SharedInstance;
         PlayerController p1 = NewPlayer(0, 0), p2 = NewPlayer(3, 1);
         p2.transform.parent.position = new Vector3(4, 0);
@@ -91,7 +82,7 @@ public class GameOverTests : EngineTest
     [Fact]
     public void ASoloDeathPosesAloneTheStickSelectsOnlyAfterStartSelectionAndBasementLeavesNoPlayers()
     {
-        Room();
+        NewRoom();
         var game = GameController.SharedInstance;
         var p = NewPlayer(2, 1);
         game.StartGame();

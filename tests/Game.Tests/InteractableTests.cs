@@ -10,15 +10,6 @@ using Object = UnityEngine.Object;
 
 public class InteractableTests : EngineTest
 {
-    // A safe room: "Terrain" with LevelRoom and the pathfinder.
-    static void Room()
-    {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isSafeRoom, lr.exitList) = (true, new List<RoomExit>());
-    }
-
     static T Obj<T>(float x) where T : Component
     {
         var go = new GameObject(typeof(T).Name);
@@ -53,7 +44,7 @@ public class InteractableTests : EngineTest
     [Fact]
     public void HoldingInteractionFiveSecondsOnAFallenPartnersGhostRevivesThem()
     {
-        Room();
+        NewRoom();
         var game = GameController.SharedInstance;
         NewPlayer(0, 0);
         var fallen = NewPlayer(1, 4);
@@ -91,7 +82,7 @@ public class InteractableTests : EngineTest
     [Fact]
     public void EachPlayerHighlightsTheNearestObjectWithinTwoUnitsWithItsDevicePrompt()
     {
-        Room();
+        NewRoom();
         var altar = Obj<Altar>(1);
         var diary = Obj<Diary>(3);
         var npc = Obj<NPC>(-6);
@@ -125,7 +116,7 @@ public class InteractableTests : EngineTest
     [Fact]
     public void NpcsNotesAndStoriesShowTheirTermsInTheCurrentLanguage()
     {
-        Room();
+        NewRoom();
         var npc = Obj<NPC>(1);
         npc.conversationList = new[] { "NPC/Hello" };
         NewPlayer(0, 0);

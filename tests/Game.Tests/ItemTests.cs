@@ -15,13 +15,7 @@ public class ItemTests : EngineTest
     // The room as its scene holds it: "Terrain" with LevelRoom, a painted tilemap and the pathfinder.
     public ItemTests()
     {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isSafeRoom, lr.exitList) = (true, new List<RoomExit>());
-        var map = new GameObject("Tilemap").AddComponent<Tilemap>();
-        map.transform.SetParent(room.transform, false);
-        map.tiles.Add(new Tilemap.CellBlock { x = -20, y = -20, width = 40, height = 40 });
+        NewRoom(20);
     }
 
     static Player In(int i) => ReInput.players.GetPlayer(i);

@@ -13,17 +13,6 @@ public class LootTests : EngineTest
     static GameController Game => GameController.SharedInstance;
     static PoolManager Pool => PoolManager.SharedInstance;
 
-    // The room: "Terrain" with LevelRoom, pathfinder and a tilemap.
-    static void Room(bool safe = true)
-    {
-        var room = new GameObject("Room", typeof(AstarPath)) { tag = "Terrain" };
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isSafeRoom, lr.isBossRoom, lr.exitList) = (safe, true, new System.Collections.Generic.List<RoomExit>());
-        var map = new GameObject("Tilemap").AddComponent<Tilemap>();
-        map.transform.SetParent(room.transform, false);
-        map.tiles.Add(new Tilemap.CellBlock { x = -20, y = -20, width = 40, height = 40 });
-    }
-
     static PlayerController NewPlayer(int i) => Game.CreatePlayer(i, i, ReInput.players.GetPlayer(i)).GetComponentInChildren<PlayerController>();
 
     static Coin[] Coins() => Object.FindObjectsOfType<Coin>();
@@ -41,7 +30,7 @@ public class LootTests : EngineTest
         var pc = NewPlayer(0);
         Game.StartGame();
         (Game.upgradeLoot, _) = (4, Game.GenerateLevelLoot(0)); // a weapon first, so the chest rolls an item
-        Room(safe: false);
+        NewRoom(20, safe: false, boss: true);
         EngineLoop.Frame();
         EngineLoop.Frame();
         var chest = Assert.Single(Object.FindObjectsOfType<TreasureChest>());
@@ -127,7 +116,7 @@ public class LootTests : EngineTest
     [Fact]
     public void ARandomChestGivesEnemiesLootOrCoinsAndCountsEachOpening()
     {
-        Room();
+        NewRoom(20, boss: true);
         TreasureChestRandom a = RandomChest(1, 0, 0), b = RandomChest(0, 1, 0), c = RandomChest(0, 0, 1);
         EngineLoop.Frame();
         foreach (var chest in new[] { a, b, c }) chest.DropLoot();
@@ -140,7 +129,7 @@ public class LootTests : EngineTest
     [Fact]
     public void ABreakableLetsOutItsEnemyDropsLootAndScattersBombs()
     {
-        Room();
+        NewRoom(20, boss: true);
         var go = new GameObject("Crate");
         go.SetActive(false);
         go.transform.position = new Vector3(2, 0);
@@ -190,7 +179,7 @@ public class LootTests : EngineTest
     [Fact]
     public void TheTestPanelCreatesTypedLootAtThePlayerAndNothingForAnUnknownId()
     {
-        Room();
+        NewRoom(20, boss: true);
         var pc = NewPlayer(0);
         pc.transform.parent.position = new Vector3(3, 1);
         EngineLoop.Frame();

@@ -14,13 +14,7 @@ public class SpiderBossTests : EngineTest
     // The boss room as its scene holds it (terrain with a painted tilemap, the pathfinder) and a player with a pistol at (0, 0).
     public SpiderBossTests()
     {
-        var room = new GameObject("Room") { tag = "Terrain" };
-        room.AddComponent<AstarPath>();
-        var lr = room.AddComponent<LevelRoom>();
-        (lr.isBossRoom, lr.exitList) = (true, new List<RoomExit>());
-        var map = new GameObject("Tilemap").AddComponent<Tilemap>();
-        map.transform.SetParent(room.transform, false);
-        map.tiles.Add(new Tilemap.CellBlock { x = -20, y = -20, width = 40, height = 40 });
+        NewRoom(20, safe: false, boss: true);
         var game = GameController.SharedInstance;
         input.SetLastActiveController(ControllerType.Joystick);
         pc = game.CreatePlayer(0, 0, input).GetComponentInChildren<PlayerController>();
