@@ -146,7 +146,7 @@ public class BossRoomTests : EngineTest
     {
         Room(false);
         var game = GameController.SharedInstance;
-        var p = NewPlayer(0, 0, -30);
+        var p = NewPlayer(1, 0, -30);
         game.StartGame();
         var boss = Boss(out var ui);
         ui.SetBoss(boss);

@@ -195,14 +195,16 @@ public class BuffZoneTests : EngineTest
         Press("Fire");
         var bullet = Active("Bullet").Single().GetComponent<Bullet>();
         Assert.Equal((8, true, 20f), (gun.bullet_remains, bullet.isPenetration, bullet.damage));
-        var dmg = new GameObject().AddComponent<DamageObject>();
-        foreach (var c in new[] { DamageObject.Category.AOE, DamageObject.Category.Melee })
-        {
-            (dmg.category, dmg.damage) = (c, 10);
-            new BuffIncreaseDamageAOE().OnAttack(gun, dmg);
-            new BuffIncreaseDamageMelee().OnAttack(gun, dmg);
-            Assert.Equal(c == DamageObject.Category.AOE ? 12f : 15f, dmg.damage);
-        }
+        // The steam gun's last round is a bomb, AOE damage: 1.2 times its crit 24; the sword's swing is melee: 1.5 times 20.
+        Assert.True(pc.GetLoot(GameController.SharedInstance.GenerateLoot(1004)));
+        ((RangedWeapon)pc.CurrentWeapon).bullet_remains = 1;
+        Press("Fire");
+        Assert.Equal(28.8f, Active("BulletBomb").Single().GetComponent<Bullet>().damage, 3);
+        Assert.True(pc.GetLoot(GameController.SharedInstance.GenerateLoot(2001)));
+        pc.CurrentWeapon.crit_rate = -1;
+        Press("Fire");
+        Run(0.15f);
+        Assert.Equal(30f, Object.FindObjectOfType<MeleeDamage>().damage);
 
         // Boss-weak takes on a boss; enemy-kill kills what is not a player; the suicide buffs leave a bomb each.
         var boss = Enemy<BossController>(-5);
@@ -213,8 +215,7 @@ public class BuffZoneTests : EngineTest
         Run(1.2f);
         Assert.Equal(60, HP(boss));
 
-        // Alpha's glasses take one death: back with 10 HP, the glasses fall off with the skin.
-        pc.AddBuff(new BuffAlphaGlasses());
+        // Alpha's glasses, his spawn buff, take one death: back with 10 HP, the glasses fall off with the skin.
         pc.Damage(new DamageInfo { damage = 500 });
         Assert.Equal((false, 11f), (pc.isDead, pc.PlayerHP));
         Assert.Equal("without_glasses", pc.CreatureObject.GetComponent<SkeletonAnimation>().Skeleton.Skin.Name);

@@ -152,7 +152,7 @@ public class DamageTests : EngineTest
     public void APlayerIsImmuneForASecondAfterAHitPaysCoinsForAnotherPlayersHitAndDiesAtZero()
     {
         var game = GameController.SharedInstance;
-        var p1 = game.CreatePlayer(0, 0, ReInput.players.GetPlayer(0)).GetComponentInChildren<PlayerController>();
+        var p1 = game.CreatePlayer(1, 0, ReInput.players.GetPlayer(0)).GetComponentInChildren<PlayerController>();
         var p2 = game.CreatePlayer(0, 1, ReInput.players.GetPlayer(1)).GetComponentInChildren<PlayerController>();
         p2.transform.parent.position = new Vector3(5, 0);
         game.StartGame();

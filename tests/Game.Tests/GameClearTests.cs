@@ -133,7 +133,7 @@ public class GameClearTests : EngineTest
     public void AchievementDeadCountsOrGrantsOnItsCreaturesDeathAndResetClearsEverything()
     {
         NewRoom();
-        var p = NewPlayer(0, 0);
+        var p = NewPlayer(1, 0);
         Game.StartGame();
         var enemy = Object.Instantiate(Resources.Load<GameObject>("Prefab/Enemy/Avocado"), new Vector3(5, 0, 0), Quaternion.identity);
         var kill = enemy.AddComponent<AchievementDead>();

@@ -27,7 +27,7 @@ public class GameOverTests : EngineTest
     {
         NewRoom();
         var game = GameController.SharedInstance;
-        PlayerController p1 = NewPlayer(0, 0), p2 = NewPlayer(3, 1);
+        PlayerController p1 = NewPlayer(1, 0), p2 = NewPlayer(3, 1);
         p2.transform.parent.position = new Vector3(4, 0);
         game.StartGame();
         var listener = new GameObject("Listener").AddComponent<Listener>();
@@ -48,7 +48,7 @@ public class GameOverTests : EngineTest
         Assert.True(ui != null && !game.IsPlaying && game.IsGameOver && listener.heard == 1);
         Assert.Equal(("01:02<size=-140>:05</size>", "012", "003"), (Text(ui, "Time"), Text(ui, "Coin"), Text(ui, "Kill")));
         Assert.Equal(new[] { "pistol" }, ui.weaponList.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
-        Assert.Equal(("alpha_dead", "emy_dead"), (ui.spotPosition[0].GetComponentInChildren<UIPlayerDeath>().pose.sprite.name,
+        Assert.Equal(("ponpon_dead", "emy_dead"), (ui.spotPosition[0].GetComponentInChildren<UIPlayerDeath>().pose.sprite.name,
             ui.spotPosition[1].GetComponentInChildren<UIPlayerDeath>().pose.sprite.name));
         var mixer = ui.mixer;
         Assert.Equal(-80f, mixer.values["AmbientVolume"]);
@@ -73,7 +73,7 @@ public class GameOverTests : EngineTest
         Assert.Equal((1f, 0f, 0f), (Time.timeScale, game.playedTime, mixer.values["AmbientVolume"]));
         new GameObject("RestartProcess").AddComponent<RestartProcess>().fadeOutTexture = new Texture2D();
         EngineLoop.Frame();
-        Assert.Equal(new[] { (0, 0), (3, 1) }, game.players.Select(p => (p.characterIndex, p.playerIndex)));
+        Assert.Equal(new[] { (1, 0), (3, 1) }, game.players.Select(p => (p.characterIndex, p.playerIndex)));
         Assert.Same(ReInput.players.GetPlayer(1), game.players[1].input);
         Assert.True(game.IsPlaying && !game.IsGameOver && game.currentLevel == LevelType.Forest);
         Assert.StartsWith("Forest_0", SceneManager.GetActiveScene().name);
