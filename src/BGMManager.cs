@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lazily created singleton that loops one background track and survives scene loads. Level music
-/// is loaded from Resources/Sound/ by level, e.g. Sound/BGM_Forest; art is a blank placeholder, so a
-/// level with no asset plays a placeholder clip of that name on the AudioSource.
+/// is loaded from Resources/Sound/ by level, e.g. Sound/BGM_Forest; a level with no asset keeps its
+/// track's name as CurrentBGM with no clip on the AudioSource.
 /// </summary>
 public class BGMManager : MonoBehaviour
 {
@@ -65,7 +65,7 @@ public class BGMManager : MonoBehaviour
         AudioClip clip;
         if (!levelClips.TryGetValue(level, out clip))
         {
-            clip = Resources.Load<AudioClip>("Sound/BGM_" + level.ToString()) ?? new AudioClip { name = "BGM_" + level.ToString() };
+            clip = Resources.Load<AudioClip>("Sound/BGM_" + level.ToString());
             levelClips.Add(level, clip);
         }
         Play("BGM_" + level.ToString(), clip);

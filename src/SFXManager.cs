@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Lazily created singleton that plays sound effects through one AudioSource and survives scene
-/// loads. Named sounds are loaded from Resources/Sound/ once and cached; art is a blank placeholder,
-/// so a name with no asset plays a placeholder clip of that name. Every sound played while not muted
-/// is kept in PlayedSounds, newest last, and its clip is in the AudioSource's one-shots.
+/// loads. Named sounds are loaded from Resources/Sound/ once and cached; a name with no asset plays
+/// no clip. Every sound played while not muted is kept in PlayedSounds, newest last, and its clip,
+/// when there is one, is in the AudioSource's one-shots.
 /// </summary>
 public class SFXManager : MonoBehaviour
 {
@@ -66,7 +66,7 @@ public class SFXManager : MonoBehaviour
         AudioClip clip;
         if (!clipCache.TryGetValue(name, out clip))
         {
-            clip = Resources.Load<AudioClip>("Sound/" + name) ?? new AudioClip { name = name };
+            clip = Resources.Load<AudioClip>("Sound/" + name);
             clipCache.Add(name, clip);
         }
         return clip;

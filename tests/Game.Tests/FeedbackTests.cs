@@ -137,15 +137,19 @@ public class FeedbackTests : EngineTest
         sfx.PlayGlobalSound("Dash");
         Add<SoundMod>(ws.gameObject, m => m.clips = new[] { Clip("pop") }).Play();
         for (int i = 0; i < 3; i++) ws.PlaySound((RangedWeapon.ActionCategory)i);
-        Assert.Equal("Dash pop bang click", string.Join(" ", sfx.GetComponent<AudioSource>().oneShots.Select(c => c.name)));
+        // "Dash" has no asset under Resources/Sound: it is heard of but plays no clip.
+        Assert.Equal("Dash pop bang click", string.Join(" ", sfx.PlayedSounds.Select(s => s.name)));
+        Assert.Equal("pop bang click", string.Join(" ", sfx.GetComponent<AudioSource>().oneShots.Select(c => c.name)));
 
         var bgm = BGMManager.SharedInstance;
         var m = bgm.GetComponent<AudioSource>();
-        bgm.PlayBGM(LevelType.Forest);
+        bgm.PlayBGM(Clip("BGM_Forest"));
         bgm.PauseBGM();
-        bool paused = !m.isPlaying;
+        bool paused = !m.isPlaying && bgm.IsPaused;
         bgm.ResumeBGM();
         Assert.True(paused && m.isPlaying && m.loop && m.clip.name == "BGM_Forest");
+        bgm.PlayBGM(LevelType.Forest);
+        Assert.True(m.isPlaying && bgm.CurrentBGM == "BGM_Forest");
         bgm.StopBGM();
         Assert.True(!m.isPlaying && m.clip == null);
     }
