@@ -26,9 +26,7 @@ public class WeaponSound : MonoBehaviour
                 break;
         }
 
-        if (clip != null)
-        {
-            SFXManager.SharedInstance.PlaySound(clip, volume, 1f, transform.position);
-        }
+        // SFXManager skips a null clip, so an action without one stays silent.
+        SFXManager.SharedInstance.PlaySound(clip, volume, 1f, transform.position);
     }
 }

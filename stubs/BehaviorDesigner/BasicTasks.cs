@@ -1,8 +1,6 @@
-// Stand-in for Behavior Designer's built-in tasks that tree data uses: composites (Sequence, Selector, RandomSelector,
-// Parallel, ParallelSelector), decorators (Inverter, Repeater, UntilSuccess, UntilFailure, ReturnSuccess, ReturnFailure)
-// and basic tasks (Wait, Idle, HasReceivedEvent, SendEvent, CompareSharedBool/Float, SetSharedBool/Float, Log).
+// Stand-in for Behavior Designer's built-in tasks that tree data uses: composites (Sequence, Selector, Parallel),
+// the Inverter decorator and basic tasks (Wait, Idle, HasReceivedEvent, CompareSharedBool, SetSharedBool).
 // Kept in their own namespace so that no project file sees these names; tree data names them by simple name.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime.Tasks.Basic
@@ -31,26 +29,10 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic
         public override void OnEnd() { executionStatus = TaskStatus.Inactive; currentChildIndex = 0; }
     }
 
-    public class RandomSelector : Composite
-    {
-        readonly List<int> order = new List<int>();
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override void OnStart()
-        {
-            order.Clear();
-            for (int i = 0; i < children.Count; i++) order.Insert(UnityEngine.Random.Range(0, order.Count + 1), i);
-        }
-        public override int CurrentChildIndex() { return order.Count == 0 ? 0 : order[0]; }
-        public override bool CanExecute() { return order.Count > 0 && executionStatus != TaskStatus.Success; }
-        public override void OnChildExecuted(TaskStatus childStatus) { if (order.Count > 0) order.RemoveAt(0); executionStatus = childStatus; }
-        public override void OnEnd() { executionStatus = TaskStatus.Inactive; order.Clear(); }
-    }
-
     // Runs every child each tick: fails as soon as one child fails, succeeds when all have succeeded.
     public class Parallel : Composite
     {
-        protected TaskStatus[] executionStatus = new TaskStatus[0];
+        TaskStatus[] executionStatus = new TaskStatus[0];
 
         public override void OnStart() { executionStatus = new TaskStatus[children.Count]; }
         public override bool CanRunParallelChildren() { return true; }
@@ -71,21 +53,6 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic
         public override void OnEnd() { for (int i = 0; i < executionStatus.Length; i++) executionStatus[i] = TaskStatus.Inactive; }
     }
 
-    // Succeeds as soon as one child succeeds, fails when all have failed.
-    public class ParallelSelector : Parallel
-    {
-        public override TaskStatus OverrideStatus(TaskStatus status)
-        {
-            bool childrenComplete = true;
-            foreach (TaskStatus s in executionStatus)
-            {
-                if (s == TaskStatus.Running) childrenComplete = false;
-                else if (s == TaskStatus.Success) return TaskStatus.Success;
-            }
-            return childrenComplete ? TaskStatus.Failure : TaskStatus.Running;
-        }
-    }
-
     public class Inverter : Decorator
     {
         TaskStatus executionStatus = TaskStatus.Inactive;
@@ -98,62 +65,6 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic
             if (status == TaskStatus.Failure) return TaskStatus.Success;
             return status;
         }
-        public override void OnEnd() { executionStatus = TaskStatus.Inactive; }
-    }
-
-    public class ReturnSuccess : Decorator
-    {
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override bool CanExecute() { return executionStatus == TaskStatus.Inactive || executionStatus == TaskStatus.Running; }
-        public override void OnChildExecuted(TaskStatus childStatus) { executionStatus = childStatus; }
-        public override TaskStatus Decorate(TaskStatus status) { return status == TaskStatus.Failure ? TaskStatus.Success : status; }
-        public override void OnEnd() { executionStatus = TaskStatus.Inactive; }
-    }
-
-    public class ReturnFailure : Decorator
-    {
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override bool CanExecute() { return executionStatus == TaskStatus.Inactive || executionStatus == TaskStatus.Running; }
-        public override void OnChildExecuted(TaskStatus childStatus) { executionStatus = childStatus; }
-        public override TaskStatus Decorate(TaskStatus status) { return status == TaskStatus.Success ? TaskStatus.Failure : status; }
-        public override void OnEnd() { executionStatus = TaskStatus.Inactive; }
-    }
-
-    // Runs the child count times (or forever), optionally stopping at the first failure; a child that finishes
-    // restarts on the next tick.
-    public class Repeater : Decorator
-    {
-        public SharedInt count = 1;
-        public SharedBool repeatForever = false;
-        public SharedBool endOnFailure = false;
-        int executionCount;
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override bool CanExecute()
-        {
-            return (repeatForever.Value || executionCount < count.Value) && (!endOnFailure.Value || executionStatus != TaskStatus.Failure);
-        }
-        public override void OnChildExecuted(TaskStatus childStatus) { executionCount++; executionStatus = childStatus; }
-        public override void OnEnd() { executionCount = 0; executionStatus = TaskStatus.Inactive; }
-    }
-
-    public class UntilSuccess : Decorator
-    {
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override bool CanExecute() { return executionStatus == TaskStatus.Failure || executionStatus == TaskStatus.Inactive; }
-        public override void OnChildExecuted(TaskStatus childStatus) { executionStatus = childStatus; }
-        public override void OnEnd() { executionStatus = TaskStatus.Inactive; }
-    }
-
-    public class UntilFailure : Decorator
-    {
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override bool CanExecute() { return executionStatus == TaskStatus.Success || executionStatus == TaskStatus.Inactive; }
-        public override void OnChildExecuted(TaskStatus childStatus) { executionStatus = childStatus; }
         public override void OnEnd() { executionStatus = TaskStatus.Inactive; }
     }
 
@@ -219,29 +130,10 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic
         void ReceivedEvent() { eventReceived = true; }
     }
 
-    public class SendEvent : Action
-    {
-        public SharedString eventName = "";
-
-        public override TaskStatus OnUpdate()
-        {
-            Owner.SendEvent(eventName.Value);
-            return TaskStatus.Success;
-        }
-    }
-
     public class CompareSharedBool : Conditional
     {
         public SharedBool variable;
         public SharedBool compareTo;
-
-        public override TaskStatus OnUpdate() { return variable.Value == compareTo.Value ? TaskStatus.Success : TaskStatus.Failure; }
-    }
-
-    public class CompareSharedFloat : Conditional
-    {
-        public SharedFloat variable;
-        public SharedFloat compareTo;
 
         public override TaskStatus OnUpdate() { return variable.Value == compareTo.Value ? TaskStatus.Success : TaskStatus.Failure; }
     }
@@ -252,20 +144,5 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic
         public SharedBool targetVariable;
 
         public override TaskStatus OnUpdate() { targetVariable.Value = targetValue.Value; return TaskStatus.Success; }
-    }
-
-    public class SetSharedFloat : Action
-    {
-        public SharedFloat targetValue;
-        public SharedFloat targetVariable;
-
-        public override TaskStatus OnUpdate() { targetVariable.Value = targetValue.Value; return TaskStatus.Success; }
-    }
-
-    public class Log : Action
-    {
-        public SharedString text = "";
-
-        public override TaskStatus OnUpdate() { Debug.Log(text.Value); return TaskStatus.Success; }
     }
 }
