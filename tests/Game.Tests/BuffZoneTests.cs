@@ -80,13 +80,7 @@ public class BuffZoneTests : EngineTest
     static float HP(CreatureController c) => c.CreatureObject.GetComponent<CreatureObject>().HP;
     static GameObject[] Active(string name) => Object.FindObjectsOfType<Transform>().Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToArray();
 
-    void Press(string button)
-    {
-        input.SetButton(button, true);
-        EngineLoop.Frame();
-        input.SetButton(button, false);
-        EngineLoop.Frame();
-    }
+    void Press(string button) => Press(input, button);
 
     void Shoot(CreatureController enemy)
     {

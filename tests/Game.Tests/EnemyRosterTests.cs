@@ -162,12 +162,7 @@ public class EnemyRosterTests : EngineTest
         EngineLoop.Run(0.5f);
         Assert.Equal(0f, (berry.transform.position - player.position - offset).magnitude, 3);
         foreach (var b in new[] { "Fire", "Dodge", "Reload" })
-        {
-            ReInput.players.GetPlayer(0).SetButton(b, true);
-            EngineLoop.Frame();
-            ReInput.players.GetPlayer(0).SetButton(b, false);
-            EngineLoop.Frame();
-        }
+            Press(ReInput.players.GetPlayer(0), b);
         Assert.Equal(("spin", 5f), (Anim(berry), pc.MoveSpeed));
         Assert.True(EngineLoop.RunUntil(() => !Var(berry, "isSnapping"), 0.5f));
         Assert.InRange(Vector3.Distance(berry.transform.position, player.position + offset), 2.6f, 3.4f);

@@ -25,6 +25,15 @@ public abstract class EngineTest
         UnityEngine.Random.InitState(1);
     }
 
+    // One press of a button: down for a frame, then up for a frame.
+    protected static void Press(Rewired.Player input, string button)
+    {
+        input.SetButton(button, true);
+        EngineLoop.Frame();
+        input.SetButton(button, false);
+        EngineLoop.Frame();
+    }
+
     // A room as its scene holds it: "Terrain" with the pathfinder and LevelRoom, and, for half > 0, a tilemap
     // painted from -half to half.
     protected static LevelRoom NewRoom(int half = 0, bool safe = true, bool boss = false)

@@ -26,13 +26,7 @@ public class InteractableTests : EngineTest
         return body.GetComponentInChildren<PlayerController>();
     }
 
-    static void Press(string button = "Interaction")
-    {
-        ReInput.players.GetPlayer(0).SetButton(button, true);
-        EngineLoop.Frame();
-        ReInput.players.GetPlayer(0).SetButton(button, false);
-        EngineLoop.Frame();
-    }
+    static void Press(string button = "Interaction") => Press(ReInput.players.GetPlayer(0), button);
 
     // The clones PanelUIManager made of a prompt template, in order (per-player ones: player 0's first).
     static T Panel<T>(string name, int n = 0) where T : Component =>

@@ -38,13 +38,7 @@ public class ItemTests : EngineTest
         return go;
     }
 
-    static void Press(string button, int player = 0)
-    {
-        In(player).SetButton(button, true);
-        EngineLoop.Frame();
-        In(player).SetButton(button, false);
-        EngineLoop.Frame();
-    }
+    static void Press(string button, int player = 0) => Press(In(player), button);
 
     static UIPlayerHUD Hud(PlayerController pc) => Object.FindObjectsOfType<UIPlayerHUD>().First(h => h.Player == pc);
     static string Slot(PlayerController pc, string s) => pc.GetComponentInParent<HostObject>().spine.Skeleton.FindSlot(s).Attachment?.Name;

@@ -51,13 +51,7 @@ public class MeleeTests : EngineTest
         return co;
     }
 
-    void Press()
-    {
-        input.SetButton("Fire", true);
-        EngineLoop.Frame();
-        input.SetButton("Fire", false);
-        EngineLoop.Frame();
-    }
+    void Press() => Press(input, "Fire");
 
     static string Track1(PlayerController pc) => pc.CreatureObject.GetComponent<PlayerObject>().spine.state.GetCurrent(1).Animation.Name;
     static MeleeDamage[] LiveHits() => Object.FindObjectsOfType<MeleeDamage>();

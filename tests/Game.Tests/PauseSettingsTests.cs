@@ -18,11 +18,7 @@ public class PauseSettingsTests : EngineTest
 
     static UIPauseMenu PressMenu()
     {
-        var p0 = ReInput.players.GetPlayer(0);
-        p0.SetButton("Menu", true);
-        EngineLoop.Frame();
-        p0.SetButton("Menu", false);
-        EngineLoop.Frame();
+        Press(ReInput.players.GetPlayer(0), "Menu");
         return Object.FindObjectOfType<UIPauseMenu>();
     }
 

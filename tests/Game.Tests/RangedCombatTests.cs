@@ -35,13 +35,7 @@ public class RangedCombatTests : EngineTest
         EngineLoop.Frame();
     }
 
-    void Press(string button)
-    {
-        input.SetButton(button, true);
-        EngineLoop.Frame();
-        input.SetButton(button, false);
-        EngineLoop.Frame();
-    }
+    void Press(string button) => Press(input, button);
 
     static T[] Live<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Where(b => b.name == name).ToArray();
     static int Fragments => GameObject.Find("QueuePool").transform.childCount;

@@ -23,7 +23,7 @@ public class ShopTests : EngineTest
         return pc;
     }
     static void At(PlayerController pc, float x) { pc.transform.parent.position = new Vector3(x, -1); EngineLoop.Frame(); }
-    static void Press() { In.SetButton("Interaction", true); EngineLoop.Frame(); In.SetButton("Interaction", false); EngineLoop.Frame(); }
+    static void Press() => Press(In, "Interaction");
     static void Pay(PlayerController pc, int money) { pc.Money = money; Press(); }
     static string[] Sounds => SFXManager.SharedInstance.PlayedSounds.Select(s => s.name).ToArray();
     static GameObject Obj(float x, float y = 0, GameObject parent = null)
