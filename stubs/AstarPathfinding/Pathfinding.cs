@@ -12,19 +12,15 @@ namespace Pathfinding
     public class Path
     {
         public List<Vector3> vectorPath = new List<Vector3>();
-        public bool error;
-        public string errorLog = string.Empty;
     }
 
     public class ABPath : Path
     {
-        public Vector3 startPoint;
-        public Vector3 endPoint;
     }
 
     public class StartEndModifier
     {
-        public enum Exactness { SnapToNode, Original, Interpolate, ClosestOnNode, NodeConnection }
+        public enum Exactness { Interpolate, ClosestOnNode }
 
         public Exactness exactStartPoint = Exactness.ClosestOnNode;
         public Exactness exactEndPoint = Exactness.ClosestOnNode;
@@ -39,7 +35,7 @@ namespace Pathfinding
 
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
-            var p = new ABPath { startPoint = start, endPoint = end };
+            var p = new ABPath();
             p.vectorPath.Add(start);
             p.vectorPath.Add(end);
             pending = p;

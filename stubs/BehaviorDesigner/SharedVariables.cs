@@ -9,9 +9,6 @@ namespace BehaviorDesigner.Runtime
         public string name;
         public bool isShared;
 
-        public string Name { get { return name; } set { name = value; } }
-        public bool IsShared { get { return isShared; } set { isShared = value; } }
-
         public abstract object GetValue();
         public abstract void SetValue(object value);
         public abstract Type ValueType { get; }

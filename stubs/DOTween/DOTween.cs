@@ -14,7 +14,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InQuad, OutQuad, OutCubic, OutQuart, InQuint, OutElastic, OutBounce }
+    public enum Ease { Linear, InSine, OutSine, InQuad, OutQuad, OutCubic, OutQuart, InQuint, OutElastic, OutBounce }
 
     public static class DOTween
     {

@@ -179,11 +179,8 @@ namespace I2.Loc
     [AttributeUsage(AttributeTargets.Field)]
     public class TermsPopup : PropertyAttribute
     {
-        public string Filter;
-
         public TermsPopup(string filter = "")
         {
-            Filter = filter;
         }
     }
 }

@@ -10,19 +10,13 @@ namespace Rewired
     public abstract class Controller
     {
         readonly ControllerType controllerType;
-        readonly int controllerId;
-        readonly string controllerName;
 
         protected Controller(ControllerType type, int id, string name)
         {
             controllerType = type;
-            controllerId = id;
-            controllerName = name;
         }
 
         public ControllerType type { get { return controllerType; } }
-        public int id { get { return controllerId; } }
-        public string name { get { return controllerName; } }
     }
 
     internal sealed class Keyboard : Controller
@@ -77,7 +71,6 @@ namespace Rewired
             }
 
             public IList<Player> Players { get { return list.AsReadOnly(); } }
-            public int playerCount { get { return list.Count; } }
 
             public Player GetPlayer(int playerId)
             {
@@ -122,7 +115,6 @@ namespace Rewired
         }
 
         readonly int playerId;
-        readonly string playerName;
         readonly ControllerHelper controllerHelper;
         readonly Dictionary<string, List<Change>> actions = new Dictionary<string, List<Change>>();
         ControllerType inputDevice;
@@ -131,12 +123,9 @@ namespace Rewired
         internal Player(int id, string name)
         {
             playerId = id;
-            playerName = name;
             controllerHelper = new ControllerHelper();
         }
 
-        public int id { get { return playerId; } }
-        public string name { get { return playerName; } }
         public ControllerHelper controllers { get { ReInput.Sync(); return controllerHelper; } }
 
         // ---- stand-in input API (what a device would do) ----

@@ -31,7 +31,6 @@ namespace Spine
         }
 
         public AnimationStateData Data { get { return data; } }
-        public List<TrackEntry> Tracks { get { return tracks; } }
         public float TimeScale { get { return timeScale; } set { timeScale = value; } }
 
         public void Update(float delta)
@@ -301,16 +300,6 @@ namespace Spine
             return entry;
         }
 
-        public void SetEmptyAnimations(float mixDuration)
-        {
-            bool oldDrainDisabled = drainDisabled;
-            drainDisabled = true;
-            for (int i = 0, n = tracks.Count; i < n; i++)
-                if (tracks[i] != null) SetEmptyAnimation(i, mixDuration);
-            drainDisabled = oldDrainDisabled;
-            Drain();
-        }
-
         public TrackEntry GetCurrent(int trackIndex)
         {
             return trackIndex < 0 || trackIndex >= tracks.Count ? null : tracks[trackIndex];
@@ -406,10 +395,10 @@ namespace Spine
         public TrackEntry next, mixingFrom;
         public int trackIndex;
         public bool loop;
-        public float eventThreshold, attachmentThreshold, drawOrderThreshold;
+        public float eventThreshold;
         public float animationStart, animationEnd, animationLast = -1, nextAnimationLast = -1;
         public float delay, trackTime, trackLast = -1, nextTrackLast = -1, trackEnd = float.MaxValue, timeScale = 1;
-        public float alpha = 1, mixTime, mixDuration;
+        public float mixTime, mixDuration;
 
         public event AnimationState.TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
         public event AnimationState.TrackEntryEventDelegate Event;
@@ -424,20 +413,7 @@ namespace Spine
         public int TrackIndex { get { return trackIndex; } }
         public Animation Animation { get { return animation; } }
         public bool Loop { get { return loop; } set { loop = value; } }
-        public float Delay { get { return delay; } set { delay = value; } }
         public float TrackTime { get { return trackTime; } set { trackTime = value; } }
-        public float TrackEnd { get { return trackEnd; } set { trackEnd = value; } }
-        public float AnimationStart { get { return animationStart; } set { animationStart = value; } }
-        public float AnimationEnd { get { return animationEnd; } set { animationEnd = value; } }
-        public float AnimationLast { get { return animationLast; } set { animationLast = value; nextAnimationLast = value; } }
-        public float TimeScale { get { return timeScale; } set { timeScale = value; } }
-        public float Alpha { get { return alpha; } set { alpha = value; } }
-        public float EventThreshold { get { return eventThreshold; } set { eventThreshold = value; } }
-        public float MixTime { get { return mixTime; } set { mixTime = value; } }
-        public float MixDuration { get { return mixDuration; } set { mixDuration = value; } }
-        public TrackEntry Next { get { return next; } }
-        public TrackEntry MixingFrom { get { return mixingFrom; } }
-        public bool IsComplete { get { return trackTime >= animationEnd - animationStart; } }
 
         public float AnimationTime
         {

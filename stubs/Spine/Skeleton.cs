@@ -73,7 +73,6 @@ namespace Spine
         }
 
         public EventData Data { get { return data; } }
-        public float Time { get { return time; } }
         public override string ToString() { return data.name; }
     }
 
@@ -103,8 +102,6 @@ namespace Spine
             this.name = name;
             this.parent = parent;
         }
-
-        public string Name { get { return name; } }
     }
 
     public class SlotData
@@ -120,8 +117,6 @@ namespace Spine
             this.name = name;
             this.boneData = boneData;
         }
-
-        public string Name { get { return name; } }
     }
 
     public class Skin
@@ -141,14 +136,6 @@ namespace Spine
         public List<Animation> animations = new List<Animation>();
         public Skin defaultSkin;
 
-        public string Name { get { return name; } set { name = value; } }
-        public List<BoneData> Bones { get { return bones; } }
-        public List<SlotData> Slots { get { return slots; } }
-        public List<Skin> Skins { get { return skins; } }
-        public List<EventData> Events { get { return events; } }
-        public List<Animation> Animations { get { return animations; } }
-        public Skin DefaultSkin { get { return defaultSkin; } set { defaultSkin = value; } }
-
         public Animation FindAnimation(string animationName)
         {
             if (animationName == null) throw new ArgumentNullException("animationName", "animationName cannot be null.");
@@ -160,13 +147,6 @@ namespace Spine
         {
             if (boneName == null) throw new ArgumentNullException("boneName", "boneName cannot be null.");
             foreach (BoneData b in bones) if (b.name == boneName) return b;
-            return null;
-        }
-
-        public SlotData FindSlot(string slotName)
-        {
-            if (slotName == null) throw new ArgumentNullException("slotName", "slotName cannot be null.");
-            foreach (SlotData s in slots) if (s.name == slotName) return s;
             return null;
         }
 
@@ -201,12 +181,6 @@ namespace Spine
             this.parent = parent;
             SetToSetupPose();
         }
-
-        public BoneData Data { get { return data; } }
-        public Skeleton Skeleton { get { return skeleton; } }
-        public Bone Parent { get { return parent; } }
-        public float X { get { return x; } set { x = value; } }
-        public float Y { get { return y; } set { y = value; } }
 
         // World position relative to the skeleton's GameObject: local offsets summed up the chain
         // (bones carry no rotation here), mirrored by the skeleton's flips, plus the skeleton offset.
@@ -252,9 +226,6 @@ namespace Spine
             SetToSetupPose();
         }
 
-        public SlotData Data { get { return data; } }
-        public Bone Bone { get { return bone; } }
-        public Skeleton Skeleton { get { return bone == null ? null : bone.skeleton; } }
         public Attachment Attachment { get { return attachment; } set { attachment = value; } }
 
         public void SetToSetupPose()
@@ -285,16 +256,8 @@ namespace Spine
                 slots.Add(new Slot(sd, sd.boneData == null ? null : bones[sd.boneData.index]));
         }
 
-        public SkeletonData Data { get { return data; } }
-        public List<Bone> Bones { get { return bones; } }
-        public List<Slot> Slots { get { return slots; } }
-        public Bone RootBone { get { return bones.Count == 0 ? null : bones[0]; } }
         public Skin Skin { get { return skin; } set { skin = value; } }
-        public float X { get { return x; } set { x = value; } }
-        public float Y { get { return y; } set { y = value; } }
-        public float Time { get { return time; } set { time = value; } }
         public bool FlipX { get { return flipX; } set { flipX = value; } }
-        public bool FlipY { get { return flipY; } set { flipY = value; } }
 
         public void Update(float delta) { time += delta; }
 
@@ -351,7 +314,6 @@ namespace Spine
         }
 
         public SkeletonData SkeletonData { get { return skeletonData; } }
-        public float DefaultMix { get { return defaultMix; } set { defaultMix = value; } }
 
         public void SetMix(string fromName, string toName, float duration)
         {

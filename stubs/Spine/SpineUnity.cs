@@ -62,12 +62,6 @@ namespace Spine.Unity
         [NonSerialized] SkeletonData skeletonData;
         [NonSerialized] AnimationStateData stateData;
 
-        public void Clear()
-        {
-            skeletonData = null;
-            stateData = null;
-        }
-
         public SkeletonData GetSkeletonData(bool quiet)
         {
             if (skeletonData != null) return skeletonData;
@@ -135,7 +129,6 @@ namespace Spine.Unity
 
         public Skeleton skeleton { get { Initialize(false); return skeletonInstance; } }
         public Skeleton Skeleton { get { return skeleton; } }
-        public SkeletonDataAsset SkeletonDataAsset { get { return skeletonDataAsset; } }
 
         public virtual void Awake()
         {

@@ -45,7 +45,6 @@ namespace UnityEngine
             Tick("Update");
             Coroutines.Resume(Coroutines.Wait.Frame);
             Coroutines.Resume(Coroutines.Wait.Seconds);
-            Coroutines.RunInvokes();
             Tick("LateUpdate");
             Tick("OnGUI");
             Coroutines.Resume(Coroutines.Wait.EndOfFrame);

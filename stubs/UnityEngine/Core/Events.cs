@@ -23,8 +23,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (var c in calls.ToArray()) Run(() => c()); }
     }
 
@@ -33,18 +31,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) Run(() => c(arg0)); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var c in calls.ToArray()) Run(() => c(arg0, arg1)); }
     }
 }

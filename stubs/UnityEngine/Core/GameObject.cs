@@ -40,7 +40,6 @@ namespace UnityEngine
             }
         }
         public void SetActive(bool value) { Lifecycle.SetActive(this, value); }
-        public Scene scene { get { return SceneManager.SceneFor(sceneHandle); } }
 
         public T AddComponent<T>() where T : Component { return (T)Lifecycle.AddComponent(this, typeof(T)); }
         public Component AddComponent(Type componentType) { return Lifecycle.AddComponent(this, componentType); }
@@ -85,7 +84,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -119,17 +117,9 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, false, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, true, options); }
         public void SendMessageUpwards(string methodName) { Messages.Upwards(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { Messages.Upwards(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { Messages.Upwards(this, methodName, null, false, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Messages.Upwards(this, methodName, value, true, options); }
-        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, null, false, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, true, options); }
 
         public static GameObject Find(string name)
         {
@@ -152,13 +142,6 @@ namespace UnityEngine
         {
             foreach (var go in Lifecycle.LiveObjects()) if (go.tagValue == tag && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (var go in Lifecycle.LiveObjects()) if (go.tagValue == tag && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
         }
     }
 

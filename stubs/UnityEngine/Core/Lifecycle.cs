@@ -211,7 +211,7 @@ namespace UnityEngine
             {
                 c.destroyed = true;
                 c.live = false;
-                if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Coroutines.CancelInvoke(mb, null); }
+                if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
             }
             foreach (var child in go.tr.children) MarkDestroyed(child.gameObject);
         }
@@ -227,7 +227,7 @@ namespace UnityEngine
             c.destroyed = true;
             c.live = false;
             if (c.owner != null) RemoveRef(c.owner.components, c);
-            if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Coroutines.CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
         }
 
         internal static GameObject[] LiveObjects()
@@ -369,18 +369,6 @@ namespace UnityEngine
             bool any = false;
             for (var t = go.tr; t != null; t = t.parentTransform) any |= SendOne(t.gameObject, name, arg, hasArg);
             Require(any, name, options);
-        }
-
-        internal static void Broadcast(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
-        {
-            Require(BroadcastAll(go, name, arg, hasArg), name, options);
-        }
-
-        static bool BroadcastAll(GameObject go, string name, object arg, bool hasArg)
-        {
-            bool any = SendOne(go, name, arg, hasArg);
-            foreach (var child in go.tr.children.ToArray()) any |= BroadcastAll(child.gameObject, name, arg, hasArg);
-            return any;
         }
     }
 }

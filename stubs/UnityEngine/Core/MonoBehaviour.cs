@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour, Coroutine and the yield instructions (UnityEngine.CoreModule): coroutines and Invoke driven by EngineLoop.
+// Stand-in for Unity's MonoBehaviour, Coroutine and the yield instructions (UnityEngine.CoreModule): coroutines driven by EngineLoop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,16 +8,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
-        public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Coroutines.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return Coroutines.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -69,27 +61,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     internal static class Coroutines
     {
         internal enum Wait { None, Frame, Seconds, EndOfFrame, Fixed, Coroutine }
         static List<Coroutine> running = new List<Coroutine>();
 
-        class Invocation { public MonoBehaviour target; public string method; public double at; public float repeat; }
-        static List<Invocation> invokes = new List<Invocation>();
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
@@ -156,11 +132,6 @@ namespace UnityEngine
             if (c != null) c.done = true;
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in running) if (!c.done && c.owner == (object)owner && c.routine == routine) c.done = true;
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var c in running) if (c.owner == (object)owner) c.done = true;
@@ -185,40 +156,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-        {
-            invokes.Add(new Invocation { target = target, method = method, at = Time.timeNow + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Exists(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static void RunInvokes()
-        {
-            foreach (var i in invokes.ToArray())
-            {
-                if (!invokes.Contains(i)) continue;
-                if (i.target.destroyed) { invokes.Remove(i); continue; }
-                if (Time.timeNow + 1e-6 < i.at) continue;
-                if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
-                var mi = Messages.Find(i.target.GetType(), i.method);
-                if (mi != null) Messages.Invoke(mi, i.target, null);
-                else Debug.LogError("Trying to Invoke method: " + i.target.GetType().Name + "." + i.method + " couldn't be called.");
-            }
-        }
-
         internal static void Reset()
         {
             foreach (var c in running) c.done = true;
             running.Clear();
-            invokes.Clear();
         }
     }
 }

@@ -6,8 +6,8 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, PS4 = 25, XboxOne = 27, Switch = 32
+        IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, PS4 = 25, Switch = 32
     }
 
     public enum SystemLanguage
@@ -21,11 +21,9 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string persistentDataPath
         {
             get
@@ -57,7 +55,6 @@ namespace UnityEngine
         public static int width { get { return w; } }
         public static int height { get { return h; } }
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 96f; } }
         public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
         public static Resolution[] resolutions
         {
@@ -94,12 +91,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message?.ToString() ?? "Null"); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Log(message); }
-        public static void LogWarning(object message, Object context) { Log(message); }
         public static void LogError(object message) { Log(message); }
-        public static void LogError(object message, Object context) { Log(message); }
         public static void LogException(Exception exception)
         {
             var lines = new System.Collections.Generic.List<string>();
@@ -110,7 +103,6 @@ namespace UnityEngine
             }
             Console.WriteLine(exception.GetType().Name + ": " + exception.Message + (lines.Count > 0 ? "\n" + string.Join("\n", lines) : ""));
         }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 
     public static class Input

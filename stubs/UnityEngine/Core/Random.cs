@@ -18,13 +18,5 @@ namespace UnityEngine
             if (maxExclusive < minInclusive) return maxExclusive + 1 + rng.Next(minInclusive - maxExclusive);
             return rng.Next(minInclusive, maxExclusive);
         }
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double a = rng.NextDouble() * 2 * System.Math.PI, r = System.Math.Sqrt(rng.NextDouble());
-                return new Vector2((float)(r * System.Math.Cos(a)), (float)(r * System.Math.Sin(a)));
-            }
-        }
     }
 }

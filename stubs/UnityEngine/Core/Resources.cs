@@ -60,8 +60,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
-
         static Object LoadText(string path, string file)
         {
             if (file == null) return null;

@@ -4,21 +4,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         internal int handle;
         public string name { get { return SceneManager.NameOf(handle); } }
-        public int buildIndex { get { return SceneManager.IndexOf(handle); } }
-        public bool isLoaded { get { return handle == SceneManager.activeHandle || handle == Lifecycle.DontDestroyScene; } }
-        public bool IsValid() { return handle != 0; }
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            foreach (var go in Lifecycle.LiveObjects()) if (go.sceneHandle == handle && go.tr.parentTransform == null) list.Add(go);
-            return list.ToArray();
-        }
         public override string ToString() { return name; }
     }
 
@@ -34,18 +25,10 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
 
-        public static int sceneCount { get { return 1; } }
         public static Scene GetActiveScene() { return new Scene { handle = activeHandle }; }
         public static void LoadScene(string sceneName) { pendingLoad = sceneName; }
 
-        internal static Scene SceneFor(int handle) { return new Scene { handle = handle }; }
         internal static string NameOf(int handle) { string n; return names.TryGetValue(handle, out n) ? n : null; }
-        internal static int IndexOf(int handle)
-        {
-            int i;
-            var n = NameOf(handle);
-            return n != null && buildIndexes.TryGetValue(n, out i) ? i : -1;
-        }
 
         // Ends the current scene and makes the pending one active (called by EngineLoop at the end of the frame).
         internal static void CompletePendingLoad()

@@ -11,20 +11,16 @@ namespace UnityEngine
 
         public static float deltaTime { get { return inFixedStep ? fixedStep : frameDelta; } }
         public static float unscaledDeltaTime { get { return inFixedStep ? fixedStep : frameUnscaledDelta; } }
-        public static float smoothDeltaTime { get { return frameDelta; } }
         public static float time { get { return (float)(inFixedStep ? fixedNow : timeNow); } }
         public static float unscaledTime { get { return (float)unscaledNow; } }
         public static float realtimeSinceStartup { get { return (float)realtimeNow; } }
-        public static float fixedTime { get { return (float)fixedNow; } }
         public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value > 0.0001f ? value : 0.0001f; } }
-        public static float fixedUnscaledDeltaTime { get { return fixedStep; } }
         public static int frameCount { get; internal set; }
         public static float timeScale
         {
             get { return scale; }
             set { scale = value < 0f ? 0f : value; }
         }
-        public static float timeSinceLevelLoad { get { return (float)(timeNow - levelLoadTime); } }
         internal static double levelLoadTime;
 
         internal static void Reset()

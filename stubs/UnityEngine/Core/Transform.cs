@@ -29,7 +29,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -47,33 +46,23 @@ namespace UnityEngine
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 position)
         {
             var p = localPos + localRot * Vector3.Scale(localScl, position);
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             var p = parentTransform == null ? position : parentTransform.InverseTransformPoint(position);
             return Unscale(Quaternion.Inverse(localRot) * (p - localPos));
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformVector(Vector3 vector)
         {
             var v = localRot * Vector3.Scale(localScl, vector);
             return parentTransform == null ? v : parentTransform.TransformVector(v);
         }
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            var v = parentTransform == null ? vector : parentTransform.InverseTransformVector(vector);
-            return Unscale(Quaternion.Inverse(localRot) * v);
-        }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         Vector3 Unscale(Vector3 v)
         {
@@ -85,7 +74,6 @@ namespace UnityEngine
         {
             position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
         }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -93,7 +81,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRot = localRot * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
 
         public Transform parent
         {
@@ -125,7 +112,6 @@ namespace UnityEngine
             }
             Lifecycle.HierarchyChanged(go, wasActive);
         }
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         public Transform root
         {
@@ -157,21 +143,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.FindIndex(x => ReferenceEquals(x, this)); }
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            var list = parentTransform.children;
-            Lifecycle.RemoveRef(list, this);
-            list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
@@ -188,10 +159,5 @@ namespace UnityEngine
             set { localPos = new Vector3(value.x, value.y, localPos.z); }
         }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }

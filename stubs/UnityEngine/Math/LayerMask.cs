@@ -27,14 +27,6 @@ namespace UnityEngine
             for (int i = 0; i < 32; i++) if (s_Names[i] == layerName) return i;
             return -1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l != -1) mask |= 1 << l; }
-            return mask;
-        }
         public override string ToString() => m_Mask.ToString();
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
         public void Play() { m_Playing = clip != null; m_StartTime = Time.time; }
         public void Stop() { m_Playing = false; }
         public void Pause() { m_Playing = false; }
-        public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { oneShots.Add(clip); }
     }
 }

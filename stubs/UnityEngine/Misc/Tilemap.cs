@@ -16,11 +16,6 @@ namespace UnityEngine
             int y = (int)Math.Floor((position.y - o.y) / (cellSize.y == 0f ? 1f : cellSize.y));
             return new Vector3Int(x, y, 0);
         }
-        public Vector3 CellToWorld(Vector3Int cell)
-        {
-            Vector3 o = transform.position;
-            return new Vector3(o.x + cell.x * cellSize.x, o.y + cell.y * cellSize.y, o.z);
-        }
     }
 }
 

@@ -10,13 +10,8 @@ namespace UnityEngine
         public Rigidbody2D rigidbody { get; internal set; }
         public Rigidbody2D otherRigidbody { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
-        public bool enabled => true;
         // As in Unity: the other body's object when it has one, else the other collider's object.
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null;
-        public Transform transform => gameObject != null ? gameObject.transform : null;
-        public ContactPoint2D[] contacts => (ContactPoint2D[])m_Contacts.Clone();
-        public int contactCount => m_Contacts.Length;
-        public ContactPoint2D GetContact(int index) => m_Contacts[index];
         public int GetContacts(ContactPoint2D[] contacts)
         {
             int n = System.Math.Min(contacts.Length, m_Contacts.Length);
@@ -43,10 +38,7 @@ namespace UnityEngine
         public bool useLayerMask;
         public LayerMask layerMask;
 
-        public bool isFiltering => !useTriggers || useLayerMask;
-        public ContactFilter2D NoFilter() { useTriggers = true; useLayerMask = false; layerMask = Physics2D.AllLayers; return this; }
         public void SetLayerMask(LayerMask layerMask) { this.layerMask = layerMask; useLayerMask = true; }
-        public void ClearLayerMask() { useLayerMask = false; }
         public bool IsFilteringTrigger(Collider2D collider) => !useTriggers && collider.isTrigger;
         public bool IsFilteringLayerMask(GameObject obj) => useLayerMask && (layerMask & (1 << obj.layer)) == 0;
     }
@@ -59,8 +51,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }

@@ -10,14 +10,12 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         // The project's 2D physics settings: a top-down game, so no gravity (DropObject fakes its own fall).
         public static Vector2 gravity { get; set; } = Vector2.zero;
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
         public static float defaultContactOffset { get; set; } = 0.01f;
-        public static int velocityIterations { get; set; } = 8;
 
         static readonly int[] s_Matrix = Enumerable.Repeat(-1, 32).ToArray();
         static readonly List<Collider2D> s_Colliders = new List<Collider2D>();
@@ -44,17 +42,7 @@ namespace UnityEngine
             if (ignore) { s_Matrix[layer1] &= ~(1 << layer2); s_Matrix[layer2] &= ~(1 << layer1); }
             else { s_Matrix[layer1] |= 1 << layer2; s_Matrix[layer2] |= 1 << layer1; }
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            CheckLayer(layer1); CheckLayer(layer2);
-            return (s_Matrix[layer1] & (1 << layer2)) == 0;
-        }
         public static int GetLayerCollisionMask(int layer) { CheckLayer(layer); return s_Matrix[layer]; }
-        public static void SetLayerCollisionMask(int layer, int layerMask)
-        {
-            CheckLayer(layer);
-            for (int other = 0; other < 32; other++) IgnoreLayerCollision(layer, other, (layerMask & (1 << other)) == 0);
-        }
         static void CheckLayer(int layer) { if (layer < 0 || layer > 31) throw new ArgumentOutOfRangeException(nameof(layer), "Layer numbers must be in the range 0 to 31."); }
         static bool LayersCollide(int a, int b) => (s_Matrix[a] & (1 << b)) != 0;
 
@@ -116,18 +104,10 @@ namespace UnityEngine
             return any;
         }
 
-        static bool ShapeHits(Entry e, Shape2D query)
-        {
-            foreach (var s in e.shapes) if (Shape2D.Collide(s, query, 0f, out _, out _, out _)) return true;
-            return false;
-        }
-
         static bool Accept(Entry e, int layerMask) => (layerMask & (1 << e.layer)) != 0 && (queriesHitTriggers || !e.col.isTrigger);
 
         // ---- queries ----
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, DefaultRaycastLayers);
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) { var all = OverlapPointAll(point, layerMask); return all.Length > 0 ? all[0] : null; }
-        public static Collider2D[] OverlapPointAll(Vector2 point) => OverlapPointAll(point, DefaultRaycastLayers);
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask)
         {
             var result = new List<Collider2D>();
@@ -136,7 +116,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius) => OverlapCircle(point, radius, DefaultRaycastLayers);
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) { var all = OverlapCircleAll(point, radius, layerMask); return all.Length > 0 ? all[0] : null; }
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => OverlapCircleAll(point, radius, DefaultRaycastLayers);
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
@@ -169,31 +148,11 @@ namespace UnityEngine
             return count;
         }
 
-        internal static bool IsTouching(Collider2D a, Collider2D b)
-        {
-            var ea = EntryFor(a); var eb = b != null ? EntryFor(b) : null;
-            if (ea == null || eb == null || ReferenceEquals(a, b)) return false;
-            return Contact(ea, eb, defaultContactOffset, out _, out _, out _);
-        }
-        internal static bool IsTouchingLayers(Collider2D a, int layerMask)
-        {
-            var ea = EntryFor(a);
-            if (ea == null) return false;
-            foreach (var e in Snapshot())
-                if (!ReferenceEquals(e.col, a) && (layerMask & (1 << e.layer)) != 0 && (ea.body == null || !ReferenceEquals(e.body, ea.body))
-                    && Contact(ea, e, defaultContactOffset, out _, out _, out _)) return true;
-            return false;
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var all = RaycastAll(origin, direction, distance, layerMask);
             return all.Length > 0 ? all[0] : new RaycastHit2D();
         }
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => RaycastAll(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             Vector2 d = direction.normalized;
@@ -221,7 +180,6 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end) => Linecast(start, end, DefaultRaycastLayers);
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
             Vector2 d = end - start;

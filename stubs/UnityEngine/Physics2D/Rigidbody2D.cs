@@ -3,18 +3,16 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
+    public enum ForceMode2D { Impulse = 1 }
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     [Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 
     public sealed class Rigidbody2D : Component
     {
         Vector2 m_Force;
         bool m_HasMove;
         Vector2 m_MoveTarget;
-        bool m_HasRotate;
-        float m_RotateTarget;
         // Normals toward the non-dynamic colliders this body was pushed out of last step: a dynamic MovePosition does not move into them.
         internal readonly System.Collections.Generic.List<Vector2> m_Blocked = new System.Collections.Generic.List<Vector2>();
 
@@ -30,11 +28,6 @@ namespace UnityEngine
         public bool simulated { get; set; } = true;
         public RigidbodyConstraints2D constraints { get; set; }
 
-        public bool isKinematic
-        {
-            get => bodyType == RigidbodyType2D.Kinematic;
-            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
         public bool freezeRotation
         {
             get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0;
@@ -46,16 +39,9 @@ namespace UnityEngine
             get => transform.position;
             set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); m_HasMove = false; }
         }
-        public float rotation
-        {
-            get => transform.eulerAngles.z;
-            set { Vector3 e = transform.eulerAngles; transform.rotation = Quaternion.Euler(e.x, e.y, value); m_HasRotate = false; }
-        }
 
         public void MovePosition(Vector2 position) { m_HasMove = true; m_MoveTarget = position; }
-        public void MoveRotation(float angle) { m_HasRotate = true; m_RotateTarget = angle; }
 
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (bodyType != RigidbodyType2D.Dynamic) return;
@@ -70,7 +56,7 @@ namespace UnityEngine
         internal void Integrate(float h, Vector2 gravity)
         {
             Transform t = transform;
-            if (bodyType == RigidbodyType2D.Static) { m_Force = Vector2.zero; m_HasMove = m_HasRotate = false; return; }
+            if (bodyType == RigidbodyType2D.Static) { m_Force = Vector2.zero; m_HasMove = false; return; }
             Vector2 v = velocity;
             if (bodyType == RigidbodyType2D.Dynamic)
             {
@@ -92,13 +78,7 @@ namespace UnityEngine
             m_HasMove = false;
             if (np.x != p.x || np.y != p.y) t.position = new Vector3(np.x, np.y, p.z);
 
-            if (m_HasRotate)
-            {
-                Vector3 e = t.eulerAngles;
-                t.rotation = Quaternion.Euler(e.x, e.y, m_RotateTarget);
-                m_HasRotate = false;
-            }
-            else if (angularVelocity != 0f)
+            if (angularVelocity != 0f)
             {
                 t.rotation = Quaternion.AngleAxis(angularVelocity * h, Vector3.forward) * t.rotation;
             }

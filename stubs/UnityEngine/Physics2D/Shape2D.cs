@@ -213,49 +213,5 @@ namespace UnityEngine
             t = Math.Max(0f, -b - (float)Math.Sqrt(disc));
             return t <= maxDistance;
         }
-
-        // Ear clipping of a simple polygon into triangles (convex pieces); a convex path stays whole.
-        public static List<Vector2[]> Decompose(Vector2[] path)
-        {
-            var result = new List<Vector2[]>();
-            var poly = new List<Vector2>();
-            foreach (var p in path) if (poly.Count == 0 || (poly[poly.Count - 1] - p).sqrMagnitude > 1e-12f) poly.Add(p);
-            if (poly.Count > 1 && (poly[0] - poly[poly.Count - 1]).sqrMagnitude <= 1e-12f) poly.RemoveAt(poly.Count - 1);
-            if (poly.Count < 3) { if (poly.Count > 0) result.Add(poly.ToArray()); return result; }
-            if (SignedArea(poly) < 0f) poly.Reverse();
-            if (IsConvex(poly)) { result.Add(poly.ToArray()); return result; }
-            int guard = poly.Count * poly.Count;
-            while (poly.Count > 3 && guard-- > 0)
-            {
-                bool clipped = false;
-                for (int i = 0; i < poly.Count; i++)
-                {
-                    Vector2 a = poly[(i + poly.Count - 1) % poly.Count], b = poly[i], c = poly[(i + 1) % poly.Count];
-                    if (Cross(b - a, c - b) <= 0f) continue;
-                    bool inside = false;
-                    foreach (var p in poly)
-                    {
-                        if (p == a || p == b || p == c) continue;
-                        if (Cross(b - a, p - a) >= 0f && Cross(c - b, p - b) >= 0f && Cross(a - c, p - c) >= 0f) { inside = true; break; }
-                    }
-                    if (inside) continue;
-                    result.Add(new[] { a, b, c });
-                    poly.RemoveAt(i);
-                    clipped = true;
-                    break;
-                }
-                if (!clipped) break;
-            }
-            result.Add(poly.ToArray());
-            return result;
-        }
-
-        static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;
-        static bool IsConvex(List<Vector2> p)
-        {
-            for (int i = 0; i < p.Count; i++)
-                if (Cross(p[(i + 1) % p.Count] - p[i], p[(i + 2) % p.Count] - p[(i + 1) % p.Count]) < 0f) return false;
-            return true;
-        }
     }
 }

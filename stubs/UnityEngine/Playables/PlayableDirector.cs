@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Playables
 {
     public enum DirectorWrapMode { Hold, Loop, None }
-    public enum DirectorUpdateMode { DSPClock, GameTime, UnscaledGameTime, Manual }
+    public enum DirectorUpdateMode { GameTime, UnscaledGameTime, Manual }
 
     public class PlayableDirector : Behaviour, IExposedPropertyTable
     {
@@ -27,18 +27,15 @@ namespace UnityEngine.Playables
         public double initialTime;
 
         // Run-time state: not copied by Instantiate, and kept if Play was called before this director's Awake.
-        [NonSerialized] Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
         [NonSerialized] PlayableGraph m_Graph;
         [NonSerialized] Playable m_Root;
         [NonSerialized] double m_Time;
         [NonSerialized] bool m_Playing, m_FirstFrame;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
 
         public PlayableAsset playableAsset { get { return m_PlayableAsset; } set { m_PlayableAsset = value; } }
-        public PlayableGraph playableGraph { get { return m_Graph; } }
         public PlayState state { get { return m_Playing ? PlayState.Playing : PlayState.Paused; } }
         public double duration { get { return m_PlayableAsset == null ? 0.0 : m_PlayableAsset.duration; } }
         public double time
@@ -53,7 +50,6 @@ namespace UnityEngine.Playables
         }
         void OnDestroy() { Stop(); }
 
-        public void Play(PlayableAsset asset) { Stop(); m_PlayableAsset = asset; Play(); }
         public void Play()
         {
             if (m_PlayableAsset == null) return;
@@ -79,14 +75,6 @@ namespace UnityEngine.Playables
             if (m_Root.IsValid()) m_Root.SetTime(m_Time);
         }
 
-        public void Pause()
-        {
-            if (!m_Playing) return;
-            m_Playing = false;
-            m_Graph.Stop();
-            paused?.Invoke(this);
-        }
-
         public void Stop()
         {
             if (!m_Graph.IsValid()) return;
@@ -95,14 +83,6 @@ namespace UnityEngine.Playables
             m_Graph = default(PlayableGraph);
             m_Time = initialTime;
             stopped?.Invoke(this);
-        }
-
-        // Evaluates the graph at the current time without advancing it.
-        public void Evaluate()
-        {
-            if (!m_Graph.IsValid()) RebuildGraph();
-            m_Root.SetTime(m_Time);
-            m_Graph.Evaluate(0f);
         }
 
         internal void Tick()
@@ -126,11 +106,8 @@ namespace UnityEngine.Playables
             m_Graph.Evaluate(dt);
         }
 
-        public void SetGenericBinding(Object key, Object value) { m_Bindings[key] = value; }
         public Object GetGenericBinding(Object key)
         {
-            Object v;
-            if (key != null && m_Bindings.TryGetValue(key, out v)) return v;
             var timeline = m_PlayableAsset as Timeline.TimelineAsset;
             int index = timeline == null ? -1 : timeline.IndexOfTrack(key as Timeline.TrackAsset);
             return index >= 0 && index < trackBindings.Count ? trackBindings[index] : null;
@@ -149,7 +126,6 @@ namespace UnityEngine.Playables
                 if (e != null && e.name == id) { e.value = value; return; }
             exposedReferences.Add(new ExposedEntry { name = id, value = value });
         }
-        public void ClearReferenceValue(string id) { exposedReferences.RemoveAll(e => e != null && e.name == id); }
     }
 
     // The hidden object that advances playing directors once per frame (in Update).

@@ -11,10 +11,6 @@ namespace UnityEngine.Playables
     {
         internal float m_DeltaTime, m_Weight;
         internal PlayState m_State;
-        public float deltaTime { get { return m_DeltaTime; } }
-        public float weight { get { return m_Weight; } }
-        public float effectiveWeight { get { return m_Weight; } }
-        public PlayState effectivePlayState { get { return m_State; } }
     }
 
     public interface IPlayableBehaviour
@@ -46,7 +42,6 @@ namespace UnityEngine.Playables
     {
         Object GetReferenceValue(string id, out bool idValid);
         void SetReferenceValue(string id, Object value);
-        void ClearReferenceValue(string id);
     }
 
     [Serializable]
@@ -121,7 +116,6 @@ namespace UnityEngine.Playables
 
         public static PlayableGraph Create(string name = null) { return new PlayableGraph { m_Data = new GraphData() }; }
         public bool IsValid() { return m_Data != null && !m_Data.destroyed; }
-        public bool IsPlaying() { return IsValid() && m_Data.playing; }
         public IExposedPropertyTable GetResolver() { return m_Data == null ? null : m_Data.resolver; }
         public void SetResolver(IExposedPropertyTable resolver) { m_Data.resolver = resolver; }
         public int GetOutputCount() { return m_Data.outputs.Count; }
@@ -218,7 +212,6 @@ namespace UnityEngine.Playables
         public static Playable Null { get { return new Playable(); } }
         public static Playable Create(PlayableGraph graph, int inputCount = 0) { return new Playable(graph.NewNode(null, inputCount)); }
         public PlayableHandle GetHandle() { return new PlayableHandle { m_Node = m_Node }; }
-        public Type GetPlayableType() { return m_Node == null || m_Node.behaviour == null ? null : m_Node.behaviour.GetType(); }
         public bool Equals(Playable other) { return m_Node == other.m_Node; }
     }
 
@@ -256,7 +249,6 @@ namespace UnityEngine.Playables
             return n;
         }
         public static bool IsValid<U>(this U playable) where U : struct, IPlayable { var n = playable.GetHandle().m_Node; return n != null && !n.destroyed; }
-        public static PlayableGraph GetGraph<U>(this U playable) where U : struct, IPlayable { return new PlayableGraph { m_Data = Node(playable).graph }; }
         public static int GetInputCount<U>(this U playable) where U : struct, IPlayable { return Node(playable).inputs.Count; }
         public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable
         {
@@ -271,7 +263,6 @@ namespace UnityEngine.Playables
         public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable { Node(playable).time = value; }
         public static double GetDuration<U>(this U playable) where U : struct, IPlayable { return Node(playable).duration; }
         public static void SetDuration<U>(this U playable, double value) where U : struct, IPlayable { Node(playable).duration = value; }
-        public static PlayState GetPlayState<U>(this U playable) where U : struct, IPlayable { return Node(playable).state; }
         public static void Play<U>(this U playable) where U : struct, IPlayable { SetState(Node(playable), PlayState.Playing); }
         public static void Pause<U>(this U playable) where U : struct, IPlayable { SetState(Node(playable), PlayState.Paused); }
 

@@ -18,8 +18,6 @@ namespace UnityEngine
         {
             public readonly List<string> triggerHistory = new List<string>();
             public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-            public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-            public readonly Dictionary<string, int> ints = new Dictionary<string, int>();
             public string name;
             public float enterTime;
         }
@@ -66,11 +64,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { runtime.triggerHistory.Add(name); EnterState(name); }
         public void SetBool(string name, bool value) { runtime.bools[name] = value; }
         public bool GetBool(string name) { bool v; return runtime.bools.TryGetValue(name, out v) && v; }
-        public void SetFloat(string name, float value) { runtime.floats[name] = value; }
-        public float GetFloat(string name) { float v; return runtime.floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { runtime.ints[name] = value; }
-        public int GetInteger(string name) { int v; return runtime.ints.TryGetValue(name, out v) ? v : 0; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { EnterState(stateName); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -94,7 +87,6 @@ namespace UnityEngine
         {
             this.shortNameHash = shortNameHash; this.length = length; this.normalizedTime = normalizedTime;
         }
-        public bool IsName(string name) { return Animator.StringToHash(name) == shortNameHash; }
     }
 
     public struct AnimatorClipInfo

@@ -43,20 +43,9 @@ namespace UnityEngine
             return new Vector3(c.x + (position.x - 0.5f) * 2f * orthographicSize * aspect,
                                c.y + (position.y - 0.5f) * 2f * orthographicSize, c.z + position.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((position.x - c.x) / (2f * orthographicSize * aspect) + 0.5f,
-                               (position.y - c.y) / (2f * orthographicSize) + 0.5f, position.z - c.z);
-        }
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-        }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
     }
 

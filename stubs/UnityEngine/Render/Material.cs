@@ -19,7 +19,6 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetColor(string name, Color value) { colors[name] = value; }

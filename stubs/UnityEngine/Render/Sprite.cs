@@ -19,11 +19,5 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            // Unity takes the pivot normalised to the rect and reports it in pixels.
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
-        }
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine.Playables;
 namespace UnityEngine.Timeline
 {
     [Flags]
-    public enum ClipCaps { None = 0, Looping = 1, Extrapolation = 2, ClipIn = 4, SpeedMultiplier = 8, Blending = 16, All = ~0 }
+    public enum ClipCaps { None = 0, Extrapolation = 2, Blending = 16 }
 
     public interface ITimelineClipAsset
     {
@@ -57,7 +57,6 @@ namespace UnityEngine.Timeline
         public double duration = 1.0;
         // Ease in/out times: a clip that can blend (ClipCaps.Blending) weighs in and out through Timeline's default ease-in-out curve.
         public double easeInDuration, easeOutDuration;
-        public string displayName;
         // The clip asset: either `asset` directly, or built from the class name `type` and `fields`.
         public string type;
         public List<ClipField> fields = new List<ClipField>();
@@ -83,7 +82,6 @@ namespace UnityEngine.Timeline
         public bool muted;
         internal List<TimelineClip> m_Clips = new List<TimelineClip>();
 
-        public IEnumerable<TimelineClip> GetClips() { return m_Clips; }
         public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount) { return Playable.Create(graph, inputCount); }
         public virtual void GatherProperties(PlayableDirector director, IPropertyCollector driver) { }
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner) { return Playable.Null; }
@@ -111,9 +109,6 @@ namespace UnityEngine.Timeline
         public List<Track> tracks = new List<Track>();
         List<TrackAsset> m_Built;
 
-        public IEnumerable<TrackAsset> GetOutputTracks() { return Built(); }
-        public int outputTrackCount { get { return Built().Count; } }
-        public TrackAsset GetOutputTrack(int index) { return Built()[index]; }
         internal int IndexOfTrack(TrackAsset track) { return track == null ? -1 : Built().IndexOf(track); }
 
         List<TrackAsset> Built()

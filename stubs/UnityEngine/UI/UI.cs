@@ -78,10 +78,6 @@ namespace UnityEngine.UI
 
         public bool interactable { get; set; } = true;
         public virtual bool IsInteractable() { return interactable && IsActive(); }
-        public virtual void Select()
-        {
-            if (EventSystems.EventSystem.current != null) EventSystems.EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 
     public class Button : Selectable
@@ -103,7 +99,6 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
         float m_Value, m_MinValue, m_MaxValue = 1f;
-        bool m_WholeNumbers;
         public List<PersistentCall> onValueChangedCalls = new List<PersistentCall>();
         // Persistent listeners come with the slider's data, so they already answer a value set before its Awake.
         [NonSerialized] SliderEvent m_OnValueChanged;
@@ -123,13 +118,11 @@ namespace UnityEngine.UI
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
         public float value { get { return m_Value; } set { Set(value, true); } }
 
         void Set(float input, bool sendCallback)
         {
             float v = System.Math.Clamp(input, System.Math.Min(m_MinValue, m_MaxValue), System.Math.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) v = (float)System.Math.Round(v);
             if (v == m_Value) return;
             m_Value = v;
             if (sendCallback) onValueChanged.Invoke(v);
