@@ -19,7 +19,7 @@ public class BuffZoneTests : EngineTest
 
     readonly Player input = ReInput.players.GetPlayer(0);
 
-    PlayerController NewPlayer(float x, int weapon = 0)
+    PlayerController NewPlayer(float x)
     {
         input.SetLastActiveController(ControllerType.Joystick);
         var body = GameController.SharedInstance.CreatePlayer(0, 0, input);
@@ -27,7 +27,6 @@ public class BuffZoneTests : EngineTest
         EngineLoop.Frame();
         var pc = body.GetComponentInChildren<PlayerController>();
         PoolManager.SharedInstance.CreateQueuePool();
-        if (weapon > 0) pc.GetLoot(GameController.SharedInstance.GenerateLoot(weapon));
         return pc;
     }
 
@@ -92,7 +91,7 @@ public class BuffZoneTests : EngineTest
     [Fact]
     public void ABurningShotSetsTheEnemyOnFireAndASecondShotOnlyRenewsIt()
     {
-        var pc = NewPlayer(0, 1001);
+        var pc = NewPlayer(0);
         var gun = (RangedWeapon)pc.CurrentWeapon;
         (gun.crit_rate, gun.buff) = (-1, "BuffDOTBurn(3,1,2.5)");
         var enemy = Enemy<Dummy>(3);
@@ -146,7 +145,7 @@ public class BuffZoneTests : EngineTest
     [Fact]
     public void QteAndBerrySnapTakeTheControlsUntilTheButtonsAreUsedUp()
     {
-        var pc = NewPlayer(0, 1001);
+        var pc = NewPlayer(0);
         var gun = (RangedWeapon)pc.CurrentWeapon;
         pc.AddBuff(BuffCreater.GetBuff("BuffQTE(2)"));
         Press("Fire");
@@ -179,7 +178,7 @@ public class BuffZoneTests : EngineTest
     [Fact]
     public void HitAndDeathBuffsChangeWhatAHitOrADeathDoes()
     {
-        var pc = NewPlayer(0, 1001);
+        var pc = NewPlayer(0);
         GameController.SharedInstance.CreatePlayer(0, 1, ReInput.players.GetPlayer(1));
         var gun = (RangedWeapon)pc.CurrentWeapon;
         foreach (var b in new[] { "BuffCritPenetration", "BuffCritSaveBullet", "BuffIncreaseDamageAOE", "BuffIncreaseDamageMelee", "BuffEnemyKill" })

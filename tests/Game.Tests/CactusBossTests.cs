@@ -32,7 +32,6 @@ public class CactusBossTests : EngineTest
         minions = new[] { -6f, 6f }.Select(x => Spawn("Prefab/Boss/LittleCactus", x, 2).GetComponent<LittleCactus>()).ToArray();
         boss.cactusMinion = minions;
         EngineLoop.Frame();
-        Assert.True(pc.GetLoot(game.GenerateLoot(1001)));
     }
 
     static GameObject Spawn(string path, float x, float y)

@@ -30,7 +30,6 @@ public class CakeBossTests : EngineTest
         game.StartGame();
         pc.transform.parent.position = new Vector3(0, -2);
         EngineLoop.Frame();
-        Assert.True(pc.GetLoot(game.GenerateLoot(1001)));
         cake = Object.Instantiate(Resources.Load<GameObject>("Prefab/Boss/Cake")).GetComponent<Cakebase>();
         cake.transform.position = new Vector3(0, 1);
         EngineLoop.Frame();

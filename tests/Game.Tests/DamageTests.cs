@@ -77,7 +77,6 @@ public class DamageTests : EngineTest
         var pc = game.CreatePlayer(0, 0, input).GetComponentInChildren<PlayerController>();
         PoolManager.SharedInstance.CreateQueuePool(); // as a room starts
         EngineLoop.Frame();
-        Assert.True(pc.GetLoot(game.GenerateLoot(1001)));
         var enemy = Enemy(3);
         var co = enemy.GetComponentInParent<HostObject>();
         var tree = enemy.GetComponent<BehaviorTree>();

@@ -57,7 +57,7 @@ public class GameClearTests : EngineTest
         p2.transform.parent.position = new Vector3(-4, 0);
         Game.StartGame();
         EngineLoop.Frame();
-        Assert.True(p1.GetLoot(Game.GenerateLoot(1001)));
+        Assert.True(p1.GetLoot(Game.GenerateLoot(1002)));
         (p1.Money, p2.Money, Game.enemyKillCount) = (5, 7, 3);
 
         var end = new GameObject("LastWord");
@@ -92,7 +92,7 @@ public class GameClearTests : EngineTest
         EngineLoop.Frame();
         var ui = word.UI.GetComponent<UIGameClear>();
         Assert.Equal(("01:02<size=-140>:05</size>", "012", "003"), (ui.timeText.text, ui.coinText.text, ui.enemyKillText.text));
-        Assert.Equal(new[] { "pistol" }, ui.weaponList.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+        Assert.Equal(new[] { "pistol", "machine_gun", "pistol" }, ui.weaponList.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
         Assert.Equal(new[] { "clear_hard_mode", "clear_ponpon", "clear_duo" }, Unlocked);
         Assert.True(Object.FindObjectOfType<UIPlayerHUD>() == null && Cursor.visible);
 

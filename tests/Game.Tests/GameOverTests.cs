@@ -33,7 +33,7 @@ public class GameOverTests : EngineTest
         var listener = new GameObject("Listener").AddComponent<Listener>();
         NotificationCenter.SharedInstance.AddObserver(listener, NotificationConstant.EVENT_GAMEOVER);
         EngineLoop.Frame();
-        Assert.True(p1.GetLoot(game.GenerateLoot(1001)));
+        Assert.True(p1.GetLoot(game.GenerateLoot(1002)));
         (p1.Money, p2.Money, game.enemyKillCount) = (5, 7, 3);
 
         // One dead player leaves a ghost; the other plays on.
@@ -47,7 +47,7 @@ public class GameOverTests : EngineTest
         var ui = Object.FindObjectOfType<UIGameOver>();
         Assert.True(ui != null && !game.IsPlaying && game.IsGameOver && listener.heard == 1);
         Assert.Equal(("01:02<size=-140>:05</size>", "012", "003"), (Text(ui, "Time"), Text(ui, "Coin"), Text(ui, "Kill")));
-        Assert.Equal(new[] { "pistol" }, ui.weaponList.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+        Assert.Equal(new[] { "pistol", "machine_gun", "pistol" }, ui.weaponList.GetComponentsInChildren<Image>().Select(i => i.sprite.name));
         Assert.Equal(("ponpon_dead", "emy_dead"), (ui.spotPosition[0].GetComponentInChildren<UIPlayerDeath>().pose.sprite.name,
             ui.spotPosition[1].GetComponentInChildren<UIPlayerDeath>().pose.sprite.name));
         var mixer = ui.mixer;
@@ -87,7 +87,6 @@ public class GameOverTests : EngineTest
         var p = NewPlayer(2, 1);
         game.StartGame();
         EngineLoop.Frame();
-        p.GetLoot(game.GenerateLoot(1001));
         p.CurrentWeapon.GetComponent<SpriteRenderer>().sprite.rect = new Rect(0, 0, 200, 300);
         Kill(p);
         var ui = Object.FindObjectOfType<UIGameOver>();

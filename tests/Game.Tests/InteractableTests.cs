@@ -44,7 +44,6 @@ public class InteractableTests : EngineTest
         var fallen = NewPlayer(1, 4);
         game.StartGame();
         EngineLoop.Frame();
-        Assert.True(fallen.GetLoot(game.GenerateLoot(1001)));
         fallen.Damage(new DamageInfo { sourceId = -1, damage = 999 });
         Assert.True(fallen.isDead && !game.IsGameOver);
         PlayerGhost ghost = null;

@@ -51,12 +51,11 @@ public class ItemTests : EngineTest
     {
         var pc = NewPlayer(0);
         var hud = Hud(pc);
-        var pistol = Loot(1001);
-        Press("Interaction");
+        var pistol = pc.CurrentWeapon.gameObject;
         Assert.Equal(("pistol", null, 1), (Slot(pc, "one_hand"), Slot(pc, "two_hands"), SCSaveData.SharedInstance.GetInt("manual_pistol")));
-        Assert.Null(pistol.GetComponent<LootObject>());
-        Loot(1002);
+        var gun = Loot(1002);
         Press("Interaction");
+        Assert.Null(gun.GetComponent<LootObject>());
         Assert.Equal((null, "machine_gun"), (Slot(pc, "one_hand"), Slot(pc, "two_hands")));
         Assert.Equal(new[] { "pistol", "machine_gun" }, Shown(hud.weaponIcons));
         Press("SwitchWeapon");
@@ -173,7 +172,6 @@ public class ItemTests : EngineTest
         Assert.InRange(hud.energyBar.fillAmount, 0.66f, 0.68f);
 
         // A full pistol refuses it, and so does a sword, with the melee tip.
-        Assert.True(pc.GetLoot(Game.GenerateLoot(1001)));
         var ammo = Loot(3002);
         Press("Interaction");
         Assert.Contains("Ammo is full", Messages());

@@ -7,11 +7,11 @@ public class MeleeTests : EngineTest
 {
     readonly Player input = ReInput.players.GetPlayer(0);
 
-    PlayerController NewPlayer(int weaponId, float aimX, float aimY)
+    PlayerController NewPlayer(int weaponId, float aimX, float aimY, int character = 0)
     {
         var game = GameController.SharedInstance;
         input.SetLastActiveController(ControllerType.Joystick);
-        var pc = game.CreatePlayer(0, 0, input).GetComponentInChildren<PlayerController>();
+        var pc = game.CreatePlayer(character, 0, input).GetComponentInChildren<PlayerController>();
         PoolManager.SharedInstance.CreateQueuePool();
         EngineLoop.Frame();
         if (weaponId != 0) Assert.True(pc.GetLoot(game.GenerateLoot(weaponId)));
@@ -127,13 +127,19 @@ public class MeleeTests : EngineTest
         Assert.True(spec.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void WithTheGunEmptyAndHiddenHoldingFirePlaysTheLastAttackWhoseEventHits()
+    // Each character starts with the pistol and hits with its own last weapon.
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void WithTheGunEmptyAndHiddenHoldingFirePlaysTheLastAttackWhoseEventHits(int character)
     {
-        var pc = NewPlayer(1001, 1, 0);
+        var pc = NewPlayer(0, 1, 0, character);
         var host = pc.CreatureObject.GetComponent<PlayerObject>();
         host.baseCrit = 0;
         var gun = (RangedWeapon)pc.CurrentWeapon;
+        Assert.Equal("pistol", gun.keyName);
         var enemy = Creature(new Vector3(0.6f, 0.6f), true);
         gun.bullet_remains = gun.ammo_remains = 0;
         input.SetButton("Fire", true);

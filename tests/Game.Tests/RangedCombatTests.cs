@@ -43,7 +43,7 @@ public class RangedCombatTests : EngineTest
     [Fact]
     public void APlayerPicksUpTwoGunsShootsReloadsAndSwitchesWithTheController()
     {
-        var pc = NewPlayer(1001, 1003);
+        var pc = NewPlayer(1003);
         var probe = new GameObject("Probe").AddComponent<ShakeProbe>();
         NotificationCenter.SharedInstance.AddObserver(probe, "OnShakeScreen");
         var shotgun = (RangedWeapon)pc.CurrentWeapon;
@@ -83,7 +83,7 @@ public class RangedCombatTests : EngineTest
     public void TheAutomaticGunBurstsWhileFireIsHeldAndTheSteamGunsLastRoundCritsWithItsBomb()
     {
         Random.InitState(3);
-        var pc = NewPlayer(1004, 1002);
+        var pc = NewPlayer(1002);
         var gun = (AutomaticRangedWeapon)pc.CurrentWeapon;
         Aim(1, 0);
         input.SetButton("Fire", true);
@@ -98,7 +98,7 @@ public class RangedCombatTests : EngineTest
         EngineLoop.Frame();
         Assert.Equal(8f, gun.accuracy);
 
-        Press("SwitchWeapon");
+        Assert.True(pc.GetLoot(GameController.SharedInstance.GenerateLoot(1004)));
         var steam = (SteamGun)pc.CurrentWeapon;
         input.SetButton("Fire", true);
         Assert.True(EngineLoop.RunUntil(() => steam.bullet_remains == 1, 3f));
@@ -160,7 +160,7 @@ public class RangedCombatTests : EngineTest
     [Fact]
     public void ReloadTakesWhatTheReserveHoldsAndAnEmptyGunIsHiddenForTheLastAttack()
     {
-        var pc = NewPlayer(1001);
+        var pc = NewPlayer();
         var pistol = (RangedWeapon)pc.CurrentWeapon;
         var host = pc.GetComponentInParent<HostObject>();
         pistol.bullet_remains = 2;

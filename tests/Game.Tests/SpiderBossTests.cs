@@ -21,7 +21,6 @@ public class SpiderBossTests : EngineTest
         game.StartGame();
         PoolManager.SharedInstance.CreateQueuePool();
         EngineLoop.Frame();
-        Assert.True(pc.GetLoot(game.GenerateLoot(1001)));
     }
 
     static void Near(Vector3 expected, Vector3 actual, float d = 0.05f) => Assert.True((expected - actual).magnitude < d, $"{actual} is not {expected}");

@@ -30,7 +30,6 @@ public class TowserBossTests : EngineTest
         game.StartGame();
         PoolManager.SharedInstance.CreateQueuePool();
         EngineLoop.Frame();
-        Assert.True(pc.GetLoot(game.GenerateLoot(1001)));
         boss = Object.Instantiate(Resources.Load<GameObject>("Prefab/Boss/Towser"), new Vector3(0, 3), Quaternion.identity).GetComponent<Towser>();
         sk = boss.GetComponent<SkeletonAnimation>();
         boss.GetComponent<BehaviorTree>().root.children[2].children[1].children.RemoveRange(0, skip);
