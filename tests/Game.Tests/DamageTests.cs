@@ -188,8 +188,7 @@ public class DamageTests : EngineTest
         br.lowHPParticle.SetActive(false);
         crate.AddComponent<SpriteRenderer>();
         var frag = crate.AddComponent<FragmentGenerator>();
-        (frag.piecesObject, frag.pieces) = (new GameObject("Piece"), new[] { new Sprite(), new Sprite() });
-        frag.piecesObject.AddComponent<SpriteRenderer>().gameObject.AddComponent<DropObject>();
+        (frag.pieces, frag.basePiece) = (new[] { new Sprite(), new Sprite() }, new Sprite());
         crate.AddComponent<ResidueGenerator>().residue = new GameObject("Stain");
         foreach (var n in new[] { "Boom", "Boom2" }) Obj(n, 0, crate).AddComponent<CircleCollider2D>().gameObject.AddComponent<ExplosionCreater>();
         Obj("Lid", 0, crate).AddComponent<DamageToTarget>().target = crate;
@@ -202,7 +201,10 @@ public class DamageTests : EngineTest
         Assert.True(br.lowHPParticle.activeSelf);
         br.Damage(Info(4));
         br.Damage(Info(4));
-        Assert.Equal((2, 1, 1), (Shown("Piece(Clone)"), Shown("Stain(Clone)"), Shown("Dust", new Vector3(3, 0))));
+        // With no prefab set, the pieces come from the shared fragment prefabs and go to the fragment queue.
+        Assert.Equal((2, 1, 1, 1), (Shown("frag_pieces(Clone)"), Shown("frag_base_piece(Clone)"), Shown("Stain(Clone)"), Shown("Dust", new Vector3(3, 0))));
+        Assert.Equal(new[] { "frag_pieces(Clone)", "frag_pieces(Clone)", "frag_base_piece(Clone)", "Stain(Clone)" },
+            GameObject.Find("QueuePool").transform.Cast<Transform>().Select(t => t.name));
         Assert.Single(Object.FindObjectsOfType<AOEExplosion>());
         EngineLoop.Frame();
         Assert.True(crate == null);
@@ -232,6 +234,18 @@ public class DamageTests : EngineTest
         touch.OnTriggerEnter2D(solid);
         EngineLoop.Frame();
         Assert.True(egg == null);
+    }
+
+    [Fact]
+    public void PooledEffectsHideAfterTheirShortLifeAndTheNextOneReusesThem()
+    {
+        foreach (var name in new[] { "CritFontFX", "EnemyGhost", "AREACLEAR" })
+        {
+            var first = PoolManager.SharedInstance.GetEntity(name);
+            EngineLoop.Run(3f);
+            Assert.False(first.activeSelf);
+            Assert.Same(first, PoolManager.SharedInstance.GetEntity(name));
+        }
     }
 
     [Fact]

@@ -45,6 +45,7 @@ public class ItemTests : EngineTest
     static string[] Shown(IEnumerable<Image> icons) => icons.Where(i => i.gameObject.activeSelf).Select(i => i.sprite.name).ToArray();
     static string[] Messages() => Object.FindObjectsOfType<PanelMessage>().Select(p => p.msg.text).ToArray();
     static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
+    static string WeaponName() => Object.FindObjectsOfType<PanelWeaponInfo>().Single().weaponName.GetComponent<Text>().text;
 
     [Fact]
     public void InteractionFillsTwoWeaponSlotsAndTheItemSlotAndUseItemThrowsTheBomb()
@@ -62,11 +63,17 @@ public class ItemTests : EngineTest
         Assert.Equal(("pistol", "pistol"), (pc.CurrentWeapon.keyName, hud.currentWeaponIcon.sprite.name));
 
         // A third weapon drops the one in hand back into the room at the player's feet.
+        // Standing at a weapon on the floor shows its name in the current language.
         Loot(2001);
+        EngineLoop.Frame();
+        Assert.Equal("劍", WeaponName());
         Press("Interaction");
         Assert.Equal(new[] { "machine_gun", "sword" }, Shown(hud.weaponIcons));
         Assert.Equal(("sword", "sword"), (Slot(pc, "one_hand"), hud.currentWeaponIcon.sprite.name));
         Assert.True(pistol.GetComponent<LootObject>() && pistol.GetComponent<Renderer>().enabled && pistol.transform.position == pc.transform.position);
+        LocalizationManager.CurrentLanguage = "English";
+        EngineLoop.Frame();
+        Assert.Equal("Pistol", WeaponName());
 
         // The bomb is held hidden and thrown along the facing direction (right) with a "knock".
         pc.transform.parent.position = new Vector3(5, 0);
