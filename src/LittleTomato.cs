@@ -44,9 +44,12 @@ public class LittleTomato : CreatureController
 
             isRunaway = true;
 
+            // The behaviour tree is stopped so the hat drop can play without being overridden.
+            this.behavior.enabled = false;
             Spine.TrackEntry entry = creature.spine.state.SetAnimation(0, "drop_hat", false);
             entry.Complete += delegate (Spine.TrackEntry trackEntry) 
             {
+                this.behavior.enabled = true;
                 // The behaviour tree switches to fleeing only after the hat drop animation
                 // completes.
                 behavior.SetVariableValue("isRunaway", isRunaway);

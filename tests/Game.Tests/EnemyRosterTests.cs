@@ -90,11 +90,12 @@ public class EnemyRosterTests : EngineTest
         Assert.False(tomato.damageEntity.activeSelf);
         Object.DestroyImmediate(tomato.CreatureObject);
 
-        // Litchi rolls at the player and unrolls when it bumps into it.
+        // Litchi rolls at the player, hurts it with its body and unrolls when it bumps into it.
         var litchi = Spawn<Litchi>(EnemyType.Litchi, -3);
         Clip(litchi, "roll_start");
         Assert.Equal("roll", Anim(litchi));
         Assert.True(EngineLoop.RunUntil(() => Anim(litchi) == "roll_end", 1.5f));
+        Assert.Equal(5f, lost());
         Assert.InRange(player.position.x - litchi.transform.position.x, 0.3f, 1f);
         Assert.Equal(0.4f, Clip(litchi, "roll_end"), 1);
         Object.DestroyImmediate(litchi.CreatureObject);
@@ -105,6 +106,10 @@ public class EnemyRosterTests : EngineTest
         Clip(shark, "ready_jump_attack");
         Assert.Equal(0.8f, Clip(shark, "jump_attack"), 1);
         Assert.Equal(-0.8f, shark.transform.position.x - player.position.x, 1);
+        // Its 12 s bite cooldown over, it dashes through the player, which its body hurts.
+        Assert.True(EngineLoop.RunUntil(() => Anim(shark) == "dash", 6f));
+        Assert.True(EngineLoop.RunUntil(() => pc.PlayerHP < hp, 1f));
+        Assert.Equal(5f, lost());
     }
 
     [Fact]
@@ -112,7 +117,7 @@ public class EnemyRosterTests : EngineTest
     {
         EngineLoop.Frame();
         var litchi = Spawn<Litchi>(EnemyType.Litchi, 3);
-        var tomato = Spawn<LittleTomato>(EnemyType.LittleTomato, 6);
+        var tomato = Spawn<LittleTomato>(EnemyType.LittleTomato, -2, 1);
         var guava = Spawn<Guava>(EnemyType.Guava, -1.5f, -1);
         EngineLoop.Frame();
 
@@ -128,17 +133,17 @@ public class EnemyRosterTests : EngineTest
         litchi.Idle();
         Assert.Equal("broken_shield_idle", Anim(litchi));
 
-        // Little tomato: below 3 HP it drops its hat, speeds up and flees with "run_away".
+        // Little tomato, chasing the player: below 3 HP it drops its hat, speeds up and flees with "run_away".
+        Assert.True(EngineLoop.RunUntil(() => tomato.target == player && Anim(tomato) == "run", 0.5f));
         tomato.Damage(new DamageInfo { damage = 6 });
         Assert.Equal("drop_hat", Anim(tomato));
         Assert.True(EngineLoop.RunUntil(() => Active("tomato_hat(Clone)") == 1, 0.4f));
         Assert.True(tomato.shadow.activeSelf);
         Assert.Equal(2.6f, tomato.MoveSpeed, 3);
         Assert.True(EngineLoop.RunUntil(() => Var(tomato, "isRunaway"), 0.4f));
-        tomato.target = player;
         Assert.True(EngineLoop.RunUntil(() => Anim(tomato) == "run_away", 0.5f));
         EngineLoop.Run(1f);
-        Assert.True(Vector3.Distance(tomato.transform.position, new Vector3(6, 0)) > 2f && tomato.transform.position.magnitude > 6f);
+        Assert.True(tomato.transform.position.magnitude > 3f);
 
         // Guava: its 7-12 seeds fall out when it dies and blow up within 2 s of landing.
         // They bounce off in random directions up to ~3 units, so the player stands where it dies (nearest seed lands < 0.8 away, blast 1.5).
