@@ -277,10 +277,13 @@ public class PlayerController : HostController
 
     public override bool GetLoot(GameObject obj)
     {
+        Badge gold_badge = obj.GetComponent<Badge>();
+        if (gold_badge != null && CheckBadgeFull())
+            return false;
+
         if (!base.GetLoot(obj)) 
             return false;
 
-        Badge gold_badge = obj.GetComponent<Badge>();
         if (gold_badge != null)
         {
             AddBadge(gold_badge);

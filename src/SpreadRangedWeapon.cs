@@ -29,7 +29,7 @@ public class SpreadRangedWeapon : RangedWeapon
     {
         float angle = Random.Range(-accuracy, accuracy) + Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
         Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-        Vector3 offset = rotation * (Vector3)direction;
+        Vector3 offset = rotation * Vector3.right;
         // Each projectile starts a random distance from the muzzle, from 0.1 up to positionOffset
         // along its own angle.
         Vector3 position = FirePosition() + offset * Random.Range(0.1f,positionOffset);

@@ -227,5 +227,12 @@ public class ItemTests : EngineTest
         stand.transform.position = new Vector3(10.5f, 0);
         Press("Interaction", 1);
         Assert.Equal((80, 5.5f, 3), (p2.Money, p2.MoveSpeed, Shown(Hud(p2).badgeIcons).Length));
+
+        // A fourth on the floor stays there: "no_money", the warning, and no haste.
+        EngineLoop.Run(1.1f);
+        var floor = Loot(3014);
+        Press("Interaction");
+        Assert.True(floor.GetComponent<LootObject>() && Hud(p1).badgeWarning.activeSelf);
+        Assert.Equal(("no_money", 6f, 3), (SFXManager.SharedInstance.PlayedSounds.Last().name, p1.MoveSpeed, Shown(Hud(p1).badgeIcons).Length));
     }
 }

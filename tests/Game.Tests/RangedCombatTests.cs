@@ -57,6 +57,7 @@ public class RangedCombatTests : EngineTest
         foreach (var b in pellets)
         {
             Assert.InRange(Mathf.DeltaAngle(53.13f, b.transform.eulerAngles.z), -15f, 15f);
+            Assert.InRange(Vector3.Angle(b.transform.position - shotgun.FirePosition(), b.transform.right), 0f, 0.1f);
             Assert.Equal((pc.UniqueID, 4f, b.isCrit ? 10f : 5f), (b.ownerID, b.force, b.damage));
         }
         Assert.True(Vector2.Dot(pc.body2D.velocity, new Vector2(0.6f, 0.8f)) < 0);
