@@ -18,8 +18,7 @@ public class PanelStory : MonoBehaviour
 
     void Update()
     {
-        // Any key, any controller button or a stick tilt above 0.3 closes the story panel. Because
-        // of this, the same press that opened it can close it in that frame.
+        // Any key, any controller button or a stick tilt above 0.3 closes the story panel.
         if(Input.anyKeyDown || ReInput.controllers.GetAnyButtonDown())
         {
             gameObject.SetActive(false);

@@ -25,6 +25,41 @@ public class EngineTests : EngineTest
         public IEnumerator Wait() { yield return new WaitForSeconds(0.5f); done = true; }
     }
 
+    public class Enabler : MonoBehaviour
+    {
+        public Behaviour other;
+        void Update() { if (other) other.enabled = true; }
+        public void Throw() { throw new System.InvalidOperationException("from the game"); }
+    }
+
+    [Fact]
+    public void ABehaviourEnabledDuringAPassIsFirstUpdatedInTheNextFrame()
+    {
+        var enabler = new GameObject("e").AddComponent<Enabler>();
+        var probe = new GameObject("p").AddComponent<Probe>();
+        EngineLoop.Frame();
+        probe.enabled = false;
+        probe.log.Clear();
+        enabler.other = probe;
+        EngineLoop.Frame();
+        Assert.Equal(new[] { "OnEnable" }, probe.log);
+        EngineLoop.Frame();
+        Assert.Equal(new[] { "OnEnable", "Update" }, probe.log);
+    }
+
+    [Fact]
+    public void AButtonListenersExceptionIsLoggedAsItself()
+    {
+        var button = new GameObject("b").AddComponent<UnityEngine.UI.Button>();
+        button.onClickCalls.Add(new UnityEngine.UI.Selectable.PersistentCall { target = button.gameObject.AddComponent<Enabler>(), methodName = "Throw" });
+        var stdout = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try { Object.Instantiate(button.gameObject).GetComponent<UnityEngine.UI.Button>().Press(); }
+        finally { System.Console.SetOut(stdout); }
+        Assert.StartsWith("InvalidOperationException: from the game", log.ToString());
+    }
+
     [Fact]
     public void InstantiateRunsTheLifeCycleInOrderAndDestroyEndsTheFrameAsNull()
     {

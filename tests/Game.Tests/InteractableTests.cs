@@ -149,7 +149,8 @@ public class InteractableTests : EngineTest
 
         // A story opens the story panel, translated again when the language changes, until any button.
         adventure.gameObject.SetActive(false);
-        Obj<AdventureStory>(1).story = "Story/Forest";
+        var story = Obj<AdventureStory>(1);
+        story.story = "Story/Forest";
         var panel = Panel<PanelStory>("Story");
         Press();
         var text = panel.localizeText.GetComponent<Text>();
@@ -159,6 +160,14 @@ public class InteractableTests : EngineTest
         EngineLoop.Run(1f);
         Assert.True(panel.gameObject.activeSelf);
         Press("Fire");
+        Assert.False(panel.gameObject.activeSelf);
+
+        // Another story read next stays open until the press after it.
+        story.gameObject.SetActive(false);
+        Obj<AdventureStory>(1).story = "Note/Diary";
+        Press();
+        Assert.Equal(("今天地下室又漏水了。", true), (text.text, panel.gameObject.activeSelf));
+        Press();
         Assert.False(panel.gameObject.activeSelf);
     }
 

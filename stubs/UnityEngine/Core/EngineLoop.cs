@@ -71,8 +71,9 @@ namespace UnityEngine
         {
             var list = Lifecycle.ticking;
             list.RemoveAll(c => c.destroyed);
-            foreach (var c in list.ToArray())
-                if (c.live && c.started && !c.destroyed) Messages.Call(c, message);
+            // As in Unity, a behaviour enabled while a pass runs joins that pass from its next run.
+            foreach (var c in list.FindAll(c => c.live && c.started))
+                if (c.live && !c.destroyed) Messages.Call(c, message);
         }
 
         static void RunDestroys()

@@ -65,12 +65,12 @@ namespace UnityEngine.UI
                 {
                     if (m.Name != methodName) continue;
                     var ps = m.GetParameters();
-                    if (ps.Length == 0 && argument == null) { m.Invoke(target, null); return; }
+                    if (ps.Length == 0 && argument == null) { Messages.Invoke(m, target, null); return; }
                     if (ps.Length != 1) continue;
                     object a = argument == null ? eventValue
                         : ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
                         : Convert.ChangeType(argument, ps[0].ParameterType, CultureInfo.InvariantCulture);
-                    if (a != null && ps[0].ParameterType.IsInstanceOfType(a)) { m.Invoke(target, new[] { a }); return; }
+                    if (a != null && ps[0].ParameterType.IsInstanceOfType(a)) { Messages.Invoke(m, target, new[] { a }); return; }
                 }
                 Debug.LogWarning("UI: no method " + methodName + " on " + target.GetType().Name + " for a persistent call");
             }
