@@ -18,6 +18,6 @@ public class BuffBossWeak : Buff
         boss = target as BossController;
         boss.isWeak = true;
 
-        return false;
+        return true;
     }
 }

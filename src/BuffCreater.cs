@@ -36,8 +36,8 @@ public class BuffCreater
             for (int i = 0; i < strParams.Length; i++)
             {
                 // Every argument is parsed as a float, so the chosen constructor must take only
-                // floats. float.Parse follows the current culture.
-                pListTemp.Add(float.Parse(strParams[i]));
+                // floats, written with a decimal point whatever the culture.
+                pListTemp.Add(float.Parse(strParams[i], System.Globalization.CultureInfo.InvariantCulture));
             }
             createBuff = System.Activator.CreateInstance(classType, pListTemp.ToArray()) as Buff;
         }

@@ -18,8 +18,8 @@ public class BulletRefraction : Bullet
 
     public override void DamageOver()
     {
-        // Both DetectDamage and this method decrement, so each hit can use up two counts.
-        if (remainTimes-- == 0)
+        // DetectDamage counts the hits; the bullet is spent on the hit after divideTimes.
+        if (remainTimes == 0)
         {
             base.DamageOver();
         }

@@ -63,7 +63,7 @@ public class ChangeCreatureSpeed : MonoBehaviour
             return;
         }
         CreatureController creature = collision.GetComponentInChildren<CreatureController>();
-        if (creature == null)
+        if (creature == null || !slowList.Contains(creature))
         {
             return;
         }

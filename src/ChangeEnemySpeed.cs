@@ -30,7 +30,7 @@ public class ChangeEnemySpeed : ChangeCreatureSpeed {
 
         // Players are skipped on exit too, matching enter, so a player's speed is never touched
         // here.
-        if (creature == null || creature.IsPlayer) {
+        if (creature == null || creature.IsPlayer || !slowList.Contains(creature)) {
             return;
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class CreatureContinuesDamage : DamageObject
 {
-    private float timer;
+    private Dictionary<Collider2D, float> timers = new Dictionary<Collider2D, float>();
     private float interval = .5f;
 
     public override void Start()
@@ -21,19 +22,21 @@ public class CreatureContinuesDamage : DamageObject
 
     private void OnEnable()
     {
-        timer = 0;
+        timers.Clear();
     }
 
     private void OnTriggerStay2D(Collider2D collision)
     {
-        // One timer is shared by all touching colliders, so with several inside each tick hits
-        // only the one that crosses the interval.
+        // Each touching collider has its own timer, so each is hit every interval.
+        float timer;
+        timers.TryGetValue(collision, out timer);
         timer += Time.deltaTime;
         if (timer > interval)
         {
             DetectDamage(collision);
             timer = 0;
         }
+        timers[collision] = timer;
     }
 
 }

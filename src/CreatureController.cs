@@ -187,6 +187,8 @@ public class CreatureController : MonoBehaviour, IDamageable
         {
             Buff buff = buffList[i];
             buff.Update(Time.deltaTime);
+            // A buff that removed itself leaves its slot to the next one, which is updated next.
+            if (i < buffList.Count && buffList[i] != buff) i--;
         }
 
         // The animation on track 0 plays at the same percentage as movement, e.g. 50 percent speed

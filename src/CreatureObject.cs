@@ -208,7 +208,7 @@ public class CreatureObject : MonoBehaviour
                 go.transform.position = particlePos + new Vector3(direction.x, direction.y) * 0.5f;
             }
             
-            go.GetComponent<Renderer>().sortingOrder = GetComponent<Renderer>().sortingOrder + 1;
+            go.GetComponent<Renderer>().sortingOrder = bodyRenderer.sortingOrder + 1;
         }
         
         Spine.Animation animation = spine.state.Data.SkeletonData.FindAnimation("hited");
@@ -244,15 +244,14 @@ public class CreatureObject : MonoBehaviour
             sound.PlayDeadSound();
 
         Spine.Animation animation = spine.state.Data.SkeletonData.FindAnimation("dead");
-        // With no "dead" clip, the death callback, effects and deactivation never happen.
-        if (animation == null)
+        // With no "dead" clip, the clip playing on track 0 times the death instead.
+        if (animation != null)
         {
-            return;
+            spine.state.ClearTracks();
+            spine.skeleton.SetToSetupPose();// Reset position
+            spine.state.SetAnimation(0, animation, false);
+            spine.state.SetEmptyAnimation(1, 0);
         }
-        spine.state.ClearTracks();
-        spine.skeleton.SetToSetupPose();// Reset position
-        spine.state.SetAnimation(0, animation, false);
-        spine.state.SetEmptyAnimation(1, 0);
 
         StopAllCoroutines();
         StartCoroutine(ShowDeadFX(isPlayer, callback));

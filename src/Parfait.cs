@@ -29,7 +29,7 @@ public class Parfait : CreatureController {
     {
         base.Attack(targetPos);
         // clear the animation
-        creature.spine.state.SetAnimation(0, string.Empty, false);
+        creature.spine.state.SetEmptyAnimation(0, 0);
     }
 
     public Transform spawnTransform;

@@ -20,6 +20,7 @@ public class SuicideCreature : CreatureController
         {
             return false;
         }
+        DOTween.Kill(transform);
         DestroySelf();
         return true;
     }

@@ -202,11 +202,13 @@ public class BuffZoneTests : EngineTest
         // Boss-weak takes on a boss; enemy-kill kills what is not a player; the suicide buffs leave a bomb each.
         var boss = Enemy<BossController>(-5);
         var bombers = new[] { Enemy<Dummy>(-4, "BuffSuicideBomber"), Enemy<Dummy>(-6, "BuffSuicideGuava") };
+        var ghost = Enemy<Dummy>(-8, "", "GhostPlayer"); // a skeleton with no "dead" clip
+        Assert.True(BuffCreater.GetBuff("BuffBossWeak").OnCast(boss));
         boss.AddBuff(BuffCreater.GetBuff("BuffBossWeak"));
-        foreach (var b in bombers) b.AddBuff(BuffCreater.GetBuff("BuffEnemyKill"));
+        foreach (var b in bombers.Append(ghost)) b.AddBuff(BuffCreater.GetBuff("BuffEnemyKill"));
         Assert.True(boss.isWeak && bombers.All(b => b.isDead) && !pc.isDead);
         Run(1.2f);
-        Assert.Equal(60, HP(boss));
+        Assert.Equal((60, false), (HP(boss), ghost.CreatureObject.activeSelf));
 
         // Alpha's glasses, his spawn buff, take one death: back with 10 HP, the glasses fall off with the skin.
         pc.Damage(new DamageInfo { damage = 500 });
@@ -224,6 +226,7 @@ public class BuffZoneTests : EngineTest
         var pc = NewPlayer(-10);
         var enemy = Enemy<Dummy>(-20);
         var aloof = Enemy<Dummy>(-30);
+        enemy.CreatureObject.AddComponent<CircleCollider2D>().radius = 0.2f; // a second solid collider
         aloof.CreatureObject.AddComponent<IgnoreSlowDown>();
         Zone<ChangeCreatureSpeed>(10, z => z.changePercent = -50);
         var wind = Zone<ChangeEnemySpeed>(20, z => z.changePercent = 50);

@@ -77,6 +77,15 @@ public class EnemyRoster2Tests : EngineTest
         var from = star.transform.position;
         Assert.True(Hold(() => Live<TinyStarFruit>().Any(), 3f));
         Assert.Equal(("roll_end", 8f), (Anim(star), MathF.Round(Vector3.Distance(from, star.transform.position), 1)));
+        Clear();
+
+        // A tiny star killed while it dashes at the player explodes once, as it dies.
+        var tiny = Spawn<TinyStarFruit>(EnemyType.TinyStarFruit, -1.2f);
+        Assert.True(Hold(() => Anim(tiny) == "attack", 3f));
+        tiny.Damage(new DamageInfo { damage = 50 });
+        var blasts = new HashSet<AOEExplosion>();
+        Hold(() => { blasts.UnionWith(Live<AOEExplosion>()); return false; }, 2f);
+        Assert.Single(blasts);
     }
 
     [Fact]
@@ -94,6 +103,8 @@ public class EnemyRoster2Tests : EngineTest
         var parfait = Spawn<Parfait>(EnemyType.Parfait, -3, 2);
         Assert.True(Hold(() => Shots(parfait).Any(), 4f));
         Assert.Equal(new[] { 0, 45, 90, 135, 180, 225, 270, 315 }, Angles(Shots(parfait)));
+        parfait.Attack(player.position); // as the tree's Attack task calls it: the clip is cleared
+        Assert.Equal("<empty>", Anim(parfait));
         parfait.Damage(new DamageInfo { damage = 100 });
         Assert.True(Hold(() => Live<MelonMinion>().Any(), 1f));
         Assert.InRange(Vector3.Distance(Live<MelonMinion>()[0].transform.position, parfait.transform.position), 0, 0.71f);

@@ -21,6 +21,8 @@ public class MeleeTests : EngineTest
         return pc;
     }
 
+    class Struck : MonoBehaviour, IDamageable { public int hits; public void Damage(DamageInfo d) => hits++; }
+
     // A creature as a level would hold it: the body (with its controller when it can be hit) and an optional touch hit.
     static CreatureObject Creature(Vector3 pos, bool hittable, System.Type touch = null)
     {
@@ -172,5 +174,19 @@ public class MeleeTests : EngineTest
             Object.Destroy(enemy.gameObject);
             EngineLoop.Run(1.1f);
         }
+
+        // Two things standing in a lasting touch are each hit on touching, then every half second.
+        Creature(new Vector3(5, 0), false, typeof(CreatureContinuesDamage));
+        var struck = new Struck[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var go = new GameObject("Struck", typeof(Rigidbody2D));
+            (go.transform.position, go.AddComponent<BoxCollider2D>().isTrigger) = (new Vector3(5, 0), true);
+            struck[i] = go.AddComponent<Struck>();
+        }
+        EngineLoop.Run(0.3f);
+        Assert.All(struck, s => Assert.Equal(1, s.hits));
+        EngineLoop.Run(0.3f);
+        Assert.All(struck, s => Assert.Equal(2, s.hits));
     }
 }

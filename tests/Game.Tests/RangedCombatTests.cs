@@ -144,6 +144,9 @@ public class RangedCombatTests : EngineTest
         var boom = Object.FindObjectOfType<AOEExplosion>();
         Assert.Equal((20f, 3.1f), (boom.damage, Mathf.Round(boom.transform.position.x * 10) / 10));
         Assert.Equal((0f, true), (Mathf.Round(Mathf.DeltaAngle(-heading, shots[3].transform.eulerAngles.z)), shots[3].gameObject.activeSelf));
+        // Its second hit turns it again and its third, past its 2 extra hits, spends it.
+        var wall = new GameObject("Wall").AddComponent<BoxCollider2D>();
+        Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(_ => shots[3].DetectDamage(wall) && shots[3].gameObject.activeSelf));
         var residue = Live<PeriodDamage>("SteamResidue").Single();
         Assert.Equal((5f, 3.1f), (residue.damage, Mathf.Round(residue.transform.position.x * 10) / 10));
 
