@@ -54,8 +54,9 @@ public class AutoParticle : MonoBehaviour
 		 		// the first frame.
 		 		if(element.main.loop)	return -1.0f;
 
-				// Example: start delay 0.5 and duration 2 give 0.5 + 2 = 2.5 s.
-				var length = element.main.startDelayMultiplier + Mathf.Max(element.main.duration, element.main.startDelayMultiplier);
+				// The last particle is emitted at the end of the duration and lives its lifetime, e.g.
+				// start delay 0.5, duration 2 and lifetime 1 give 0.5 + 2 + 1 = 3.5 s.
+				var length = element.main.startDelayMultiplier + element.main.duration + element.main.startLifetimeMultiplier;
 				leight = Mathf.Max(length, leight);
 			}
 		}

@@ -36,6 +36,7 @@ public class BasementShop : MonoBehaviour {
         }
         else
         {
+            npc.SetActive(true);
             npc.transform.position = npcPosition[lv].position;
         }
     }

@@ -32,8 +32,7 @@ public class BossTrigger : MonoBehaviour
 
 	IEnumerator SetupPlayer(PlayerController toucher)
 	{
-		// Waits a fixed 2 s; delaySetupPlayer is not used here.
-		yield return new WaitForSeconds(2f);
+		yield return new WaitForSeconds(delaySetupPlayer);
 
 		var players		=	GameController.SharedInstance.GetLivePlayer();
 		foreach(var controller in players)

@@ -17,6 +17,7 @@ public class CSVReader : MonoBehaviour
     {
         System.IO.StreamReader reader = new System.IO.StreamReader(filePath);
         string content = reader.ReadToEnd();
+        reader.Close();
 
         string[][] grid = SplitCsvGrid(content);
         // Every file load logs the whole grid, which builds one string per cell.
@@ -42,9 +43,8 @@ public class CSVReader : MonoBehaviour
 
     public static string[][] SplitCsvGrid(string csvText)
     {
-        // Only CRLF separates rows; a file with bare LF endings comes back as one row. Blank lines
-        // are dropped.
-        string[] lines = csvText.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+        // CRLF or a bare LF separates rows. Blank lines are dropped.
+        string[] lines = csvText.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
 
         string[][] grid = new string[lines.Length][];
 
@@ -59,9 +59,9 @@ public class CSVReader : MonoBehaviour
             string[] values = new string[matches.Count];
             for (int j = 0; j < matches.Count; j++)
             {
-                // Quoted cells keep their surrounding quotes and doubled quotes are not collapsed;
-                // only the trailing comma is stripped.
-                values[j] = matches[j].Groups[1].Value.TrimEnd(',');
+                // The cell is the named group x: a quoted cell without its surrounding quotes, its
+                // doubled quotes collapsed to one.
+                values[j] = matches[j].Groups["x"].Value.Replace("\"\"", "\"");
             }
             grid[i] = values;
         }

@@ -116,6 +116,8 @@ public class CharacterSelector : MonoBehaviour
             {
                 int playerIndex = allInputList.IndexOf(remainInputList[i]);
                 PickCharacter(playerIndex);
+                // The pick removed this player, so the next one now sits at i.
+                i--;
             }
         }
 

@@ -11,6 +11,7 @@ public class DeadCamera : MonoBehaviour {
     GameObject menu;
     public float menuPopupTime = 3;
     private float timeScale;
+    private Tween timeTween;
     
     /// <summary>
     /// Drops time to a tenth, then eases back to full speed over 3 real seconds; one real second
@@ -29,7 +30,7 @@ public class DeadCamera : MonoBehaviour {
         postFX.enabled = false;
         SFXManager.SharedInstance.MuteSoundFX(true);
 
-        DOTween.To(()=>Time.timeScale, 
+        timeTween = DOTween.To(()=>Time.timeScale, 
                     x=> Time.timeScale=x,
                     1.0f,3).SetEase(Ease.OutElastic).SetUpdate(true).OnComplete(()=>{
             StartCoroutine(ShowMenu());
@@ -50,6 +51,14 @@ public class DeadCamera : MonoBehaviour {
     {
         gameObject.SetActive(false);
         Destroy(menu);
+        // Closed before ShowMenu has run, the time tween stops and the sound and post effects it
+        // would bring back come back here.
+        timeTween.Kill();
+        postFX.enabled = true;
+        if (SFXManager.SharedInstance != null)
+        {
+            SFXManager.SharedInstance.MuteSoundFX(false);
+        }
         // Restores normal speed, since ShowMenu left the game frozen at timeScale 0.
         Time.timeScale = 1.0f;
     }

@@ -106,9 +106,8 @@ public class DropObject : MonoBehaviour
             // The draw order is updated only on bounces and collisions, not every step.
             ChangeSortingOrder();
         }
-        // Rotate adds to the current rotation, and `angle` keeps growing, so the spin speeds up
-        // over time.
-        transform.Rotate(new Vector3(0f, 0f, angle));
+        // Rotate adds one step's angular speed, so the object has turned by `angle` since the throw.
+        transform.Rotate(new Vector3(0f, 0f, angularSpeed));
         shadowPosition += direction * speed;
         Vector3 position = shadowPosition;
         position.y += casingHeight;

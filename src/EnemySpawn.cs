@@ -29,7 +29,9 @@ public class EnemySpawn : MonoBehaviour
         if (IsOutMap(position))
             return null;
 
-        return CreateEnemy(enemyType);
+        GameObject go = CreateEnemy(enemyType);
+        go.transform.position = position;
+        return go;
     }
 
     public void Spawn()

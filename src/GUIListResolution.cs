@@ -40,8 +40,8 @@ public class GUIListResolution : GUIList
         int w = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_WIDTH);
         int h = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_HEIGHT);
 
-        // If no entry matches the saved width and height, index stays 0. The label then shows the
-        // current screen resolution instead of entry 0.
+        // If no entry matches the saved width and height, index becomes -1. The label then shows,
+        // and Save keeps, the current screen resolution.
         index = 0;
         bool foundTargetRes = false;
         for(int i = 0; i < resolutions.Count; i++)
@@ -61,19 +61,20 @@ public class GUIListResolution : GUIList
         }
         else
         {
+            index = -1;
             SetListText(Screen.currentResolution);
         }
 
     }
 
     /// <summary>
-    /// This saves the list entry at index, which may not be the resolution shown when the saved one
-    /// was not in the list.
+    /// This saves the resolution shown: the list entry at index, or the current one while index is -1.
     /// </summary>
     public override void Save()
     {
-        SCSaveData.SharedInstance.SetInt(SCSaveData.SCREEN_WIDTH, resolutions[index].width);
-        SCSaveData.SharedInstance.SetInt(SCSaveData.SCREEN_HEIGHT, resolutions[index].height);
+        Resolution r = index < 0 ? Screen.currentResolution : resolutions[index];
+        SCSaveData.SharedInstance.SetInt(SCSaveData.SCREEN_WIDTH, r.width);
+        SCSaveData.SharedInstance.SetInt(SCSaveData.SCREEN_HEIGHT, r.height);
     }
 
     public override void PreviousItem()

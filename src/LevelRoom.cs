@@ -195,12 +195,15 @@ public class LevelRoom : MonoBehaviour
 		if(exitList.Count == 0)	return;
 
 		var fromExit		=	GameController.SharedInstance.fromExit;
+		// Players enter on the side facing the exit they left by (Bottom 1 and Top 2, Right 4 and
+		// Left 8 swap bits); after a start (None, Random) or without that side, by the first exit.
+		var entrySide		=	(ExitObject.ExitType)((((int)fromExit & 5) << 1) | (((int)fromExit & 10) >> 1));
 
 		var targetExit		=	exitList[0];
 
 		for(int i=0; i<exitList.Count; i++)
 		{
-			if(exitList[i].type != fromExit)
+			if(exitList[i].type == entrySide)
 			{
 				targetExit	=	exitList[i];
 				break;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the isFirstLoot flag, reached through SharedInstance.
+/// Holds the isFirstLoot flag, reached through SharedInstance, which creates its own GameObject that
+/// lives across scene loads.
 /// </summary>
 public class LootController : MonoBehaviour
 {
@@ -13,7 +14,9 @@ public class LootController : MonoBehaviour
         {
             if (instance == null)
             {
-                instance = new LootController();
+                var newObj = new GameObject("LootController");
+                DontDestroyOnLoad(newObj);
+                instance = newObj.AddComponent<LootController>();
             }
             return instance;
         }

@@ -45,6 +45,9 @@ public class Mushroom : MonoBehaviour {
         if (other.isTrigger)
             return;
         
+        // A body stepping on cancels a pending reset.
+        startReset = false;
+        timer = 0;
         ani.SetBool ("isPressed", true);
     }
 

@@ -18,7 +18,8 @@ public class PanelStory : MonoBehaviour
 
     void Update()
     {
-        // Any key, any controller button or a stick tilt above 0.3 closes the story panel.
+        // Any key, any controller button or a stick newly tilted above 0.3 closes the story panel,
+        // so a stick already held when it opens does not.
         if(Input.anyKeyDown || ReInput.controllers.GetAnyButtonDown())
         {
             gameObject.SetActive(false);
@@ -28,7 +29,7 @@ public class PanelStory : MonoBehaviour
         for (int i = 0; i < players.Count; i++)
         {
             Player player = ReInput.players.GetPlayer(i);
-            if(player.GetAxis2D("UIVertical", "UIHorizontal").magnitude > 0.3f)
+            if(player.GetAxis2D("UIVertical", "UIHorizontal").magnitude > 0.3f && player.GetAxis2DPrev("UIVertical", "UIHorizontal").magnitude <= 0.3f)
             {
                 gameObject.SetActive(false);
             }

@@ -69,7 +69,7 @@ public class PoolManager: MonoBehaviour
                 {
                     listItem.SetActive(false);
                 }
-                catch (System.NullReferenceException e)
+                catch (MissingReferenceException e)
                 {
                     Debug.Log(e + item.Key);
                 }

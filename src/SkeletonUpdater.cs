@@ -18,11 +18,11 @@ public class SkeletonUpdater : MonoBehaviour
         //if Time has not stop
         if(Time.timeScale > 0)
         {
+            lastInterval = 0;
             return;
         }
-        // A value of 0 means the animation has not run while paused yet, so the first paused frame
-        // gets a delta of 0. lastInterval is never reset when time resumes, so the first frame of
-        // a later pause gets a delta covering the whole time since the last paused frame.
+        // A value of 0 means the animation has not run in this pause yet, so the first paused frame
+        // gets a delta of 0; lastInterval is reset whenever time runs.
         if(lastInterval == 0)
         {
             lastInterval = Time.realtimeSinceStartup;

@@ -26,6 +26,11 @@ public class UIEnemyRadar : MonoBehaviour
 
         SceneManager.sceneLoaded += OnSceneLoaded;
 	}
+
+	void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
 	
 	// Update is called once per frame
 	void Update ()
@@ -38,11 +43,12 @@ public class UIEnemyRadar : MonoBehaviour
 		bool isEnemyInCamera = GameController.SharedInstance.IsEnemyInCamera();
         if (isEnemyInCamera)
         {
+            radarTimer = 0;
             HideIndicators();
             return;
         }
 
-        // The timer only builds while no enemy is on camera; hiding the pointer resets it.
+        // The timer only builds while no enemy is on camera; an enemy on camera resets it.
         radarTimer += Time.deltaTime;
         if (radarTimer < popupTime)
         {

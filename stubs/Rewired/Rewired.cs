@@ -216,6 +216,11 @@ namespace Rewired
             return new Vector2(GetAxis(xAxisActionName), GetAxis(yAxisActionName));
         }
 
+        public Vector2 GetAxis2DPrev(string xAxisActionName, string yAxisActionName)
+        {
+            return new Vector2(GetAxisPrev(xAxisActionName), GetAxisPrev(yAxisActionName));
+        }
+
         public bool GetAnyButtonDown()
         {
             foreach (string action in actions.Keys)

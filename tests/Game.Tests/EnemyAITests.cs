@@ -219,5 +219,6 @@ public class EnemyAITests : EngineTest
         crate.GetComponent<EnemyDropGenerator>().Generate(Vector2.down * 5);
         Assert.True(hidden.transform.parent == null && !GameController.SharedInstance.IsEnemyClear());
         Assert.True(EngineLoop.RunUntil(() => hidden.transform.position == new Vector3(-4, 1), 0.6f));
+        Assert.Equal(new Vector3(2, 1), EnemySpawn.CreateEnemy(EnemyType.MangoShark, new Vector3(2, 1)).transform.position);
     }
 }

@@ -60,7 +60,7 @@ public class FeedbackTests : EngineTest
     public void OneShotEffectsPlayOutThenHideOrGo()
     {
         var ps = Add<ParticleSystem>(Go(), p => (p.loop, p.duration, p.startLifetime) = (false, 0.5f, 0.5f)).gameObject;
-        var wait = Add<ParticleSystem>(Go(), p => (p.loop, p.duration) = (false, 0.5f)).gameObject;
+        var wait = Add<ParticleSystem>(Go(), p => (p.loop, p.duration, p.startLifetime) = (false, 0.5f, 1f)).gameObject;
         ps.AddComponent<AutoHideParticle>();
         wait.AddComponent<AutoHideParticle>().IsWaitingAllFinish = true;
         var pop = Spine(Go(), "pop").gameObject;
@@ -85,11 +85,11 @@ public class FeedbackTests : EngineTest
         var body = flash.GetComponent<SpriteRenderer>();
         bool hidden = false;
         for (int i = 0; i < 30; i++) { EngineLoop.Frame(); hidden |= !body.enabled; }
-        Assert.True(hidden && ps.activeSelf && !wait.activeSelf && !pop.activeSelf && bird.transform.position.x < -1 && Mathf.Abs(img.color.a) < 1e-4f);
+        Assert.True(hidden && ps.activeSelf && wait.activeSelf && !pop.activeSelf && bird.transform.position.x < -1 && Mathf.Abs(img.color.a) < 1e-4f);
         var red = UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.color == Color.red).ToList();
         Assert.True(red.Count == 3 && red.All(r => (r.transform.position - blood.position).magnitude < 0.57f));
         EngineLoop.Run(5);
-        Assert.True(!ps.activeSelf && !flash.activeSelf && body.enabled && bird == null);
+        Assert.True(!ps.activeSelf && !wait.activeSelf && !flash.activeSelf && body.enabled && bird == null);
     }
 
     [Fact]

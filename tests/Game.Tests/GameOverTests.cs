@@ -114,5 +114,11 @@ public class GameOverTests : EngineTest
         EngineLoop.Frame();
         Assert.Equal("Basement", SceneManager.GetActiveScene().name);
         Assert.Empty(game.players);
+
+        // Closed before time is back to full speed, it leaves time, sound and post effects running.
+        game.deadCamera.ShowUp(0, 0, 0, game.players);
+        game.deadCamera.Close();
+        EngineLoop.Run(4.2f);
+        Assert.True(Time.timeScale == 1 && !SFXManager.SharedInstance.IsMute && game.deadCamera.postFX.enabled);
     }
 }

@@ -169,6 +169,19 @@ public class InteractableTests : EngineTest
         Assert.Equal(("今天地下室又漏水了。", true), (text.text, panel.gameObject.activeSelf));
         Press();
         Assert.False(panel.gameObject.activeSelf);
+
+        // A stick held as it opens leaves it open; tilted anew, it closes it.
+        var stick = ReInput.players.GetPlayer(0);
+        stick.SetAxis("UIVertical", 1);
+        EngineLoop.Frame();
+        Press();
+        EngineLoop.Run(0.2f);
+        Assert.True(panel.gameObject.activeSelf);
+        stick.SetAxis("UIVertical", 0);
+        EngineLoop.Frame();
+        stick.SetAxis("UIVertical", 1);
+        EngineLoop.Run(0.05f);
+        Assert.False(panel.gameObject.activeSelf);
     }
 
     [Fact]

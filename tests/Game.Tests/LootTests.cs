@@ -99,6 +99,8 @@ public class LootTests : EngineTest
         Assert.Equal(new[] { "BadgeBetterLoot", "BadgeHPUp" }, picks(6, false));
         Assert.Equal(new[] { "MachineGun", "Shotgun", "SteamGun", "Sword" }, picks(3, true));
         Assert.Equal(("Prefab/Weapon/Pistol", "Prefab/Item/HealPotion", null), (data.GetItemPath(1001), data.GetItemPath(3001), data.GetItemPath(9999)));
+        // Rows may also end in a bare LF; a quoted cell loses its quotes and keeps one of each doubled quote.
+        Assert.Equal(new[] { new[] { "id", "key" }, new[] { "1", "Big \"Bomb\", red" } }, CSVReader.LoadCSV("id,key\n1,\"Big \"\"Bomb\"\", red\"\n"));
     }
 
     // A random chest: animator, container, the enemies it may let out.
@@ -163,9 +165,13 @@ public class LootTests : EngineTest
         first.SetActive(false);
         second.SetActive(false);
         Assert.Same(first, Pool.GetEntity("Spark")); // the last free one in the pool
+        Object.Destroy(second); // by game code; the others are still hidden on the next load
+        LootController.SharedInstance.isFirstLoot = true;
+        EngineLoop.Frame();
         SceneManager.LoadScene("Forest_01");
         EngineLoop.Frame();
-        Assert.False(first.activeSelf || second.activeSelf || third.activeSelf);
+        Assert.False(first.activeSelf || third.activeSelf);
+        Assert.True(LootController.SharedInstance.isFirstLoot);
 
         Pool.CreateQueuePool();
         var frags = Enumerable.Range(0, 201).Select(i => new GameObject()).ToList();

@@ -47,6 +47,8 @@ public class PauseSettingsTests : EngineTest
         Assert.True(game.settingMenu.activeSelf && !menu.buttons[0].interactable);
         Press(game.settingMenu, "Back");
         Assert.True(!game.settingMenu.activeSelf && menu.buttons[0].interactable && Cursor.visible);
+        // Nothing was saved before, so the resolution shown, the current one, is saved.
+        Assert.True(PlayerPrefs.GetInt(SCSaveData.SCREEN_WIDTH) == 1920 && PlayerPrefs.GetInt(SCSaveData.SCREEN_HEIGHT) == 1080);
 
         menu.buttons[0].Press();
         Assert.False(game.pauseCamera.activeSelf || menu.gameObject.activeSelf || game.IsPausingGame);

@@ -79,7 +79,7 @@ public class RoomTests : EngineTest, IDisposable
         Game.StartGame();
         LevelRoom room = null;
         GameObject enemy = null;
-        SceneManager.sceneLoaded += (s, m) => (room, enemy) = Room(s.name == "Forest_Boss", Type.Top, Type.Bottom);
+        SceneManager.sceneLoaded += (s, m) => (room, enemy) = Room(s.name == "Forest_Boss", Type.Top, Type.Left, Type.Bottom);
         Exit<AssignExit>(new GameObject("Basement"), Type.Top).assignLevel = LevelType.Forest;
         EngineLoop.Frame();
         fallen.GetComponentInChildren<PlayerController>().Dead();
@@ -95,7 +95,7 @@ public class RoomTests : EngineTest, IDisposable
             seen.Add(SceneName);
             Assert.False(fallen.activeSelf);
 
-            // In through the bottom exit, opposite the one left by, in a 0.7 s cutscene; then every exit is closed.
+            // In through the bottom exit, opposite the one left by (not the first other one), in a 0.7 s cutscene; then every exit is closed.
             EngineLoop.Run(0.65f);
             Assert.True(Game.IsInCutscene);
             EngineLoop.Run(0.1f);

@@ -8,7 +8,8 @@ namespace UnityEngine
         internal GameObject owner;
         internal bool awoken, started, live;
 
-        public Component() { owner = Lifecycle.constructingFor; }
+        // A component made with new, not AddComponent, has no engine object behind it and equals null.
+        public Component() { owner = Lifecycle.constructingFor; destroyed = owner == null; }
 
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner?.tr; } }

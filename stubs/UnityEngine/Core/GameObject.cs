@@ -39,7 +39,11 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        public void SetActive(bool value) { Lifecycle.SetActive(this, value); }
+        public void SetActive(bool value)
+        {
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            Lifecycle.SetActive(this, value);
+        }
 
         public T AddComponent<T>() where T : Component { return (T)Lifecycle.AddComponent(this, typeof(T)); }
         public Component AddComponent(Type componentType) { return Lifecycle.AddComponent(this, componentType); }

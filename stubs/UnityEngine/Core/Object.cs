@@ -70,4 +70,10 @@ namespace UnityEngine
             return list.ToArray();
         }
     }
+
+    // Thrown when a destroyed object is used through a reference still held to it.
+    public class MissingReferenceException : SystemException
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
 }

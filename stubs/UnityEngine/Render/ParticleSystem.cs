@@ -73,6 +73,7 @@ namespace UnityEngine
             public float duration { get { return m_System.duration; } set { m_System.duration = value; } }
             public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
             public float startDelayMultiplier { get { return m_System.startDelay; } set { m_System.startDelay = value; } }
+            public float startLifetimeMultiplier { get { return m_System.startLifetime; } set { m_System.startLifetime = value; } }
             public MinMaxGradient startColor { get { return new MinMaxGradient(m_System.startColor); } set { m_System.startColor = value.color; } }
         }
 
