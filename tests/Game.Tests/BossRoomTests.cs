@@ -134,7 +134,7 @@ public class BossRoomTests : EngineTest
         EngineLoop.Frame();
         Assert.Equal(("towser_weak", "stuporing_eye_plus"), (sk.skeleton.Skin.Name, sk.state.GetCurrent(0).Animation.Name));
         EngineLoop.Run(7.5f);
-        Assert.True(boss.isWeak && sk.skeleton.Skin.Name == "towser_heathy");
+        Assert.True(boss.isWeak && sk.skeleton.Skin.Name == "towser_heathy" && sk.state.GetCurrent(0).Animation.Name == "stand_up");
         Assert.True(EngineLoop.RunUntil(() => !boss.isWeak, 0.5f));
         EngineLoop.Frame();
         Shoot("");

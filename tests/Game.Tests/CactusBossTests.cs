@@ -157,4 +157,15 @@ public class CactusBossTests : EngineTest
         Assert.Equal(20f, boss.BossHP);
         Assert.True(boss.Dead() && dragon.isDead);
     }
+
+    [Fact]
+    public void ItsTreeStoppedWhileItLiesItStaysIdle()
+    {
+        boss.EnterWeakStatus();
+        boss.Active();
+        Assert.True(EngineLoop.RunUntil(() => Anim(boss) == "lying", 2f));
+        boss.GetComponent<BehaviorTree>().enabled = false;
+        EngineLoop.Run(8f);
+        Assert.Equal("idle", Anim(boss));
+    }
 }

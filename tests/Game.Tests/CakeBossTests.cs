@@ -1,4 +1,6 @@
 using System.Linq;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 using Rewired;
 using Spine.Unity;
 using UnityEngine;
@@ -119,6 +121,40 @@ public class CakeBossTests : EngineTest
         Assert.Equal("2F_break", Anim);
         EngineLoop.Run(2.1f);
         Assert.Equal((3, true, "UFO_shoot"), (cake.Level, cake.isWeak, Anim)); // and its tree wakes up as a UFO
+    }
+
+    [Fact]
+    public void ItsSawStartsOnlyAfterTheTransformAndItsSawsStopWhenWeaknessOrAStoppedTreeEndsThem()
+    {
+        // Touched while it turns into a saw, it stays put until its first dash.
+        cake.Level = 2;
+        cake.Active();
+        Assert.True(EngineLoop.RunUntil(() => Anim == "2F_into_saw_mode", 0.1f));
+        var at = cake.transform.position;
+        var stone = new GameObject("Stone", typeof(Rigidbody2D), typeof(CircleCollider2D));
+        stone.transform.position = at + new Vector3(1.95f, 0.8f);
+        Assert.True(EngineLoop.RunUntil(() => Anim == "2F_saw_attack", 1f));
+        Assert.True(Vector3.Distance(at, cake.transform.position) < 0.1f);
+
+        // Weak mid-dash, it stops where it is; its tree stopped while it is dazed, it stays idle.
+        EngineLoop.Run(0.3f);
+        cake.EnterWeakStatus();
+        EngineLoop.Run(0.1f);
+        at = cake.transform.position;
+        Assert.True(EngineLoop.RunUntil(() => Anim == "2F_tizzy_loop", 2f));
+        Assert.Equal(at, cake.transform.position);
+        var tree = cake.GetComponent<BehaviorTree>();
+        tree.enabled = false;
+        EngineLoop.Run(7f);
+        Assert.Equal("2F_idle", Anim);
+
+        // Weak as it turns into a super saw (its saw left out), it does not turn its vacuum on.
+        ((ParentTask)((ParentTask)((ParentTask)tree.RootTask).Children[2]).Children[3]).Children.RemoveAt(1);
+        tree.enabled = true;
+        Assert.True(EngineLoop.RunUntil(() => Anim == "2F_into_super_saw_mode", 0.1f));
+        cake.EnterWeakStatus();
+        EngineLoop.Run(1.5f);
+        Assert.False(cake.vaccumCleaner.activeSelf);
     }
 
     [Fact]

@@ -165,15 +165,18 @@ public class EnemyAITests : EngineTest
         var evade = mover(0, -3, N("Evade"), new Vector3(-1, -3));
         var besiege = mover(-6, -6, N("Besiege"), new Vector3(0, -6));
         var wander = mover(6, 6, N("Wander", "wanderTime=3"), Vector3.zero);
-        // A target set from outside through the tree's variable; the CDEvaluator branch runs once.
+        // A target set from outside through the tree's variable; the CDEvaluator branch runs again only after its 1 s cooldown.
         var actor = Shark(6, -6, N("Selector",
-            N("CDEvaluator", N("Sequence", N("ChangeTarget", "target=@target"), N("Attack"), N("DoAction", "animationName=attack"), N("FreeAction"))),
-            N("Sequence", N("Slack", "animationName=call", "isLoop=false"), N("Stand", "duration=100"))));
+            N("CDEvaluator", "cdDuration=1", N("Sequence", N("ChangeTarget", "target=@target"), N("Attack"), N("DoAction", "animationName=attack"), N("FreeAction"))),
+            N("Sequence", N("Slack", "animationName=call", "isLoop=false"), N("Stand", "duration=1"))));
         actor.GetComponent<BehaviorTree>().SetVariableValue("target", chase.transform);
+        // A sleeper shows its sleep on the tree's shared flag while it lasts.
+        var sleeping = Shark(8, 0, N("Sequence", N("Sleep", "isSleeping=@sleeping", "duration=1"), N("Stand", "duration=100"))).GetComponent<BehaviorTree>();
         var clips = new List<string>();
         System.Func<bool> log = () => { if (clips.LastOrDefault() != Anim(actor)) clips.Add(Anim(actor)); return false; };
 
         EngineLoop.RunUntil(log, 0.5f);
+        Assert.Equal(true, sleeping.GetVariable("sleeping").GetValue());
         Assert.Equal("run_hide_in_sand", Anim(chase));
         Assert.True(rush.MoveSpeed == 6f && rush.transform.position.x - chase.transform.position.x > 1f);
         EngineLoop.RunUntil(log, 3f);
@@ -183,7 +186,8 @@ public class EnemyAITests : EngineTest
         Assert.Equal(2f, Vector3.Distance(wander.transform.position, new Vector3(6, 6)), 3);
         Assert.All(movers.Append(wander), m => Assert.Equal("idle", Anim(m)));
         Assert.Same(chase.transform, actor.target);
-        Assert.Equal(new[] { "idle", "attack", "free_action", "idle", "call", "idle" }, clips);
+        Assert.Equal(false, sleeping.GetVariable("sleeping").GetValue());
+        Assert.Equal(new[] { "idle", "attack", "free_action", "idle", "call", "idle", "attack" }, clips);
     }
 
     [Fact]

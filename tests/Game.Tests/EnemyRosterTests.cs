@@ -75,6 +75,15 @@ public class EnemyRosterTests : EngineTest
         Assert.InRange(player.position.x - guava.transform.position.x, 0.3f, 1f);
         Assert.False(guava.DamageCollider.enabled);
         Object.DestroyImmediate(guava.CreatureObject);
+        // Frozen as it sets off, a guava stops where it is.
+        guava = Spawn<Guava>(EnemyType.Guava, -3.9f);
+        Assert.True(EngineLoop.RunUntil(() => Anim(guava) == "rush", 2f));
+        guava.AddBuff(BuffCreater.GetBuff("BuffFrozen(1)"));
+        EngineLoop.Frame();
+        var at = guava.transform.position;
+        EngineLoop.Run(0.5f);
+        Assert.Equal(at, guava.transform.position);
+        Object.DestroyImmediate(guava.CreatureObject);
 
         // Dragon fruit breathes fire from 1.35 s of its 2 s clip, every 0.5 s, then puts it out.
         var dragon = Spawn<DragonFruit>(EnemyType.DragonFruit, -2);

@@ -99,6 +99,26 @@ public class SpiderBossTests : EngineTest
     }
 
     [Fact]
+    public void ItsTreeStoppedMidJumpOrMidWeakPhaseItStaysIdle()
+    {
+        var boss = Boss();
+        var sk = boss.GetComponent<SkeletonAnimation>();
+        var tree = boss.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        boss.Active();
+        Assert.True(EngineLoop.RunUntil(() => sk.AnimationName == "jump", 2f));
+        tree.enabled = false;
+        EngineLoop.Run(3f);
+        Assert.Equal("idle", sk.AnimationName);
+
+        boss.EnterWeakStatus();
+        tree.enabled = true;
+        Assert.True(EngineLoop.RunUntil(() => sk.AnimationName == "coma", 2f));
+        tree.enabled = false;
+        EngineLoop.Run(8f);
+        Assert.Equal("idle", sk.AnimationName);
+    }
+
+    [Fact]
     public void ABrokenEggHatchesNothingAndABulletLeavesANetThatSlowsThePlayerButLetsBulletsThrough()
     {
         var boss = Boss();

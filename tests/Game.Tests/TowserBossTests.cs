@@ -129,4 +129,29 @@ public class TowserBossTests : EngineTest
         Assert.True(EngineLoop.RunUntil(() => Anim == "dash_on_wall", 2f));
         Assert.True(hero.HP == 90 && boss.transform.position.y > hero.transform.position.y);
     }
+
+    [Fact]
+    public void ItsTreeStoppedMidSneezeItSneezesNoMore()
+    {
+        Fight(-2);
+        Assert.True(EngineLoop.RunUntil(() => Anim == "sneeze", 1f));
+        boss.GetComponent<BehaviorTree>().enabled = false;
+        int clips = 0;
+        sk.state.Start += e => clips++;
+        EngineLoop.Run(2f);
+        Assert.Equal(0, clips);
+    }
+
+    [Fact]
+    public void ItsTreeStoppedMidRushItStopsWhereItIs()
+    {
+        Fight(-40, 2);
+        Assert.True(EngineLoop.RunUntil(() => Anim == "dash", 1f));
+        EngineLoop.Run(0.2f);
+        boss.GetComponent<BehaviorTree>().enabled = false;
+        EngineLoop.Frame();
+        var at = boss.transform.position;
+        EngineLoop.Run(1f);
+        Near(at, boss.transform.position);
+    }
 }

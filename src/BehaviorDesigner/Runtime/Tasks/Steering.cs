@@ -916,7 +916,7 @@ namespace BehaviorDesigner.Runtime.Tasks
             creature.Action("sleep", true);
             timer = 0;
             // Sleep state is flagged here and cleared in OnEnd, so aborts reset it too.
-            isSleeping = true;
+            isSleeping.Value = true;
         }
 
         public override TaskStatus OnUpdate()
@@ -937,7 +937,7 @@ namespace BehaviorDesigner.Runtime.Tasks
             {
                 creature.Idle("idle");
             }
-            isSleeping = false;
+            isSleeping.Value = false;
         }
     }
 

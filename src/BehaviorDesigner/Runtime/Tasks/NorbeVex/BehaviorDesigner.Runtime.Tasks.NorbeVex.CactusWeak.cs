@@ -23,7 +23,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			}
 			this.boss.EnterWeakStatus();
 			// The coroutine runs on the boss, and only it sets isFinished.
-			this.boss.StartCoroutine(this.WeakStatus());
+			this.weakRoutine = this.boss.StartCoroutine(this.WeakStatus());
 		}
 
 		public override TaskStatus OnUpdate()
@@ -37,6 +37,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		public override void OnEnd()
 		{
+			if (this.weakRoutine != null)
+			{
+				this.boss.StopCoroutine(this.weakRoutine);
+				this.weakRoutine = null;
+			}
 			// A dead boss is left out of ExitWeakStatus and idle.
 			if (!this.boss.isDead)
 			{
@@ -72,5 +77,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 		private SkeletonAnimation spine;
 
 		private BossController boss;
+
+		private Coroutine weakRoutine;
 	}
 }

@@ -44,6 +44,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		public override void OnEnd()
 		{
+			if (this.rush != null)
+			{
+				this.rush.Kill(false);
+				this.rush = null;
+			}
 			if (!this.boss.isDead)
 			{
 				this.boss.Idle("idle");
@@ -52,6 +57,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		public override void OnCollisionEnter2D(Collision2D collision)
 		{
+			// No dash runs yet while the transform animation plays, so a hit then changes nothing.
+			if (this.rush == null)
+			{
+				return;
+			}
 			if (!this.isFinished && this.rush != null)
 			{
 				// A hit stops the current dash so a new one can start from here.

@@ -22,7 +22,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 				this.spine = base.Owner.GetComponent<SkeletonAnimation>();
 			}
 			// Only this coroutine sets isFinished.
-			base.StartCoroutine(this.SuperSaw());
+			this.sawRoutine = base.StartCoroutine(this.SuperSaw());
 		}
 
 		public override TaskStatus OnUpdate()
@@ -36,6 +36,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		public override void OnEnd()
 		{
+			if (this.sawRoutine != null)
+			{
+				base.Owner.StopCoroutine(this.sawRoutine);
+				this.sawRoutine = null;
+			}
 			if (!this.boss.isDead)
 			{
 				this.boss.Idle("idle");
@@ -63,5 +68,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 		private SkeletonAnimation spine;
 
 		private float duration = 8f;
+
+		private Coroutine sawRoutine;
 	}
 }

@@ -91,8 +91,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         public override void OnEnd()
         {
             base.OnEnd();
-            // Idle is set without looping here, unlike WhatmelonAttack.
-            spine.state.SetAnimation(0, "idle", false);
+            spine.state.SetAnimation(0, "idle", true);
         }
     }
 

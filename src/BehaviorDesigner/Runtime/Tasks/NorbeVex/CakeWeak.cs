@@ -18,6 +18,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     {
         private SkeletonAnimation spine;
         private BossController boss;
+        private Coroutine weakRoutine;
 
         public override void OnStart()
         {
@@ -34,7 +35,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             // boss is still alive.
             boss.EnterWeakStatus();
             // The coroutine runs on the boss so it is not tied to this task's update calls.
-            boss.StartCoroutine(WeakStatus());
+            weakRoutine = boss.StartCoroutine(WeakStatus());
         }
 
         public override TaskStatus OnUpdate()
@@ -44,6 +45,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         public override void OnEnd()
         {
+            if (weakRoutine != null)
+            {
+                boss.StopCoroutine(weakRoutine);
+                weakRoutine = null;
+            }
             if (!boss.isDead)
             {
                 boss.ExitWeakStatus();

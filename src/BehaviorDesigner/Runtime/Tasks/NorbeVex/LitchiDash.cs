@@ -41,6 +41,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         /// </summary>
         public override void OnCollisionEnter2D(Collision2D collision)
         {
+            // Before the rush (during "roll_start") or after it, a hit changes nothing.
+            if (rush == null)
+            {
+                return;
+            }
             if (!isFinished && rush != null)
             {
                 rush.Kill();

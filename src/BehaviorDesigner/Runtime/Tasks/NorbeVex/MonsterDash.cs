@@ -31,6 +31,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         public override void OnEnd()
         {
             base.OnEnd();
+            if (rush != null)
+            {
+                rush.Kill();
+                rush = null;
+            }
             if (!creature.isDead)
             {
                 creature.Idle("idle");

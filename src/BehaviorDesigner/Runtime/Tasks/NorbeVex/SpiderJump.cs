@@ -17,6 +17,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     {
         public SharedFloat skillCD;
         private SkeletonAnimation spine;
+        private Coroutine jumpRoutine;
         public override void OnStart()
         {
             base.OnStart();
@@ -26,7 +27,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             }
             // The sequence runs as a coroutine on the creature, and isFinished marks the task
             // done.
-            creature.StartCoroutine(JumpAndBite());
+            jumpRoutine = creature.StartCoroutine(JumpAndBite());
         }
 
         public override TaskStatus OnUpdate()
@@ -39,6 +40,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         /// </summary>
         public override void OnEnd()
         {
+            if (jumpRoutine != null)
+            {
+                creature.StopCoroutine(jumpRoutine);
+                jumpRoutine = null;
+            }
             if (!creature.isDead)
             {
                 creature.Idle("idle");

@@ -17,6 +17,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     {
         private SkeletonAnimation spine;
         private BossController boss;
+        private Coroutine weakRoutine;
 
         public override void OnStart()
         {
@@ -32,7 +33,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             // Weak status is entered first. OnEnd leaves it only if the boss is still alive.
             boss.EnterWeakStatus();
             // The coroutine runs on the boss, and completion is signalled through isFinished.
-            boss.StartCoroutine(WeakStatus());
+            weakRoutine = boss.StartCoroutine(WeakStatus());
         }
 
         public override TaskStatus OnUpdate()
@@ -42,6 +43,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         public override void OnEnd()
         {
+            if (weakRoutine != null)
+            {
+                boss.StopCoroutine(weakRoutine);
+                weakRoutine = null;
+            }
             if (!boss.isDead)
             {
                 boss.ExitWeakStatus();

@@ -16,6 +16,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     {
         private SkeletonAnimation spine;
         private Towser towser;
+        private Coroutine sneezeRoutine;
 
         /// <summary>
         /// With 0 or less, the loop never runs and the task finishes right after the wind-up.
@@ -38,7 +39,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             // Towser.
             track.Complete += (TrackEntry a) =>
             {
-                towser.StartCoroutine(Sneeze());
+                sneezeRoutine = towser.StartCoroutine(Sneeze());
             };
         }
 
@@ -46,6 +47,14 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         {
             if (isFinished) return TaskStatus.Success;
             else return TaskStatus.Running;
+        }
+        public override void OnEnd()
+        {
+            if (sneezeRoutine != null)
+            {
+                towser.StopCoroutine(sneezeRoutine);
+                sneezeRoutine = null;
+            }
         }
         private IEnumerator Sneeze()
         {

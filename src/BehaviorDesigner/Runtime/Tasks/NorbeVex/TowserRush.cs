@@ -48,6 +48,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         public override void OnEnd()
         {
+            if (rush != null)
+            {
+                rush.Kill();
+                rush = null;
+            }
             if (!creature.isDead)
             {
                 creature.Idle("idle");

@@ -18,6 +18,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     {
         private SkeletonAnimation spine;
         private BossController boss;
+        private Coroutine weakRoutine;
 
         public override void OnStart()
         {
@@ -32,7 +33,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             }
             // Weak status is entered first. OnEnd exits it only if the boss is still alive.
             boss.EnterWeakStatus();
-            boss.StartCoroutine(WeakStatus());
+            weakRoutine = boss.StartCoroutine(WeakStatus());
         }
 
         public override TaskStatus OnUpdate()
@@ -42,6 +43,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         public override void OnEnd()
         {
+            if (weakRoutine != null)
+            {
+                boss.StopCoroutine(weakRoutine);
+                weakRoutine = null;
+            }
             if (!boss.isDead)
             {
                 boss.ExitWeakStatus();
@@ -59,9 +65,8 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
             spine.skeleton.SetSkin("towser_heathy");
             spine.skeleton.SetToSetupPose();
-            // Queued after the looping stupor clip with zero delay, so it plays next.
-            TrackEntry track2 = spine.state.AddAnimation(0, "stand_up", false, 0);
-            // The wait counts from here, so the stand-up duration is measured against the queue.
+            // Replaces the looping stupor clip at once, so the wait below covers the whole stand-up.
+            TrackEntry track2 = spine.state.SetAnimation(0, "stand_up", false);
             yield return new WaitForSeconds(track2.Animation.Duration);
 
             isFinished = true;
