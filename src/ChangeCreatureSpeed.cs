@@ -67,12 +67,7 @@ public class ChangeCreatureSpeed : MonoBehaviour
         {
             return;
         }
-        // If no value was stored, the configured percent is reversed instead.
-        float changeValue = changePercent;
-        if (slowValue.ContainsKey(creature))
-        {
-            changeValue = slowValue[creature];
-        }
+        float changeValue = slowValue[creature];
         slowList.Remove(creature);
         slowValue.Remove(creature);
         creature.ChangeMoveSpeed(-changeValue);

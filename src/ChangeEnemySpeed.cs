@@ -34,10 +34,7 @@ public class ChangeEnemySpeed : ChangeCreatureSpeed {
             return;
         }
 
-        float changeValue = changePercent;
-        if (slowValue.ContainsKey(creature)) {
-            changeValue = slowValue[creature];
-        }
+        float changeValue = slowValue[creature];
         slowList.Remove(creature);
         slowValue.Remove(creature);
         creature.ChangeMoveSpeed(-changeValue);

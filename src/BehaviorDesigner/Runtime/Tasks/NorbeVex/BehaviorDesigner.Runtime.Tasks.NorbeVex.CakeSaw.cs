@@ -62,7 +62,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			{
 				return;
 			}
-			if (!this.isFinished && this.rush != null)
+			if (!this.isFinished)
 			{
 				// A hit stops the current dash so a new one can start from here.
 				this.rush.Kill(false);

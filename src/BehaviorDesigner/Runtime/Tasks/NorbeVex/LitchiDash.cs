@@ -46,7 +46,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             {
                 return;
             }
-            if (!isFinished && rush != null)
+            if (!isFinished)
             {
                 rush.Kill();
                 rush = null;
