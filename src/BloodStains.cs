@@ -24,7 +24,7 @@ public class BloodStains : MonoBehaviour
     /// </summary>
     void Start()
     {
-        bloodColor=(Color32)GetComponent<ParticleSystem>().main.startColor.color;
+        bloodColor=GetComponent<ParticleSystem>().main.startColor.color;
         PoolManager.SharedInstance.CreateEntity(targetObject, 20);
     }
 

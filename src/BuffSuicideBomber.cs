@@ -13,7 +13,7 @@ public class BuffSuicideBomber : Buff {
     /// </summary>
     public override void AfterKilled() {
         base.AfterKilled();
-        GameObject bomb = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Damage/SuicideBomb")) as GameObject;
+        GameObject bomb = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Damage/SuicideBomb"));
         bomb.transform.position = target.transform.position;
     }
 }
