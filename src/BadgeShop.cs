@@ -18,12 +18,12 @@ public class BadgeShop : MonoBehaviour {
         itemPool.AddRange(gadgetList);
         for (int i = 0; i < saleSlot.Length; i++)
         {
-            int itemIdx = Random.Range(0, itemPool.Count);;
+            int itemIdx = Random.Range(0, itemPool.Count);
             GameObject newItem = GameObject.Instantiate(itemPool[itemIdx]);
             itemPool.RemoveAt(itemIdx);
 
             saleSlot[i].GetComponent<CenterShow>().SetupShow(newItem.transform);
-            SaleItem sale = newItem.AddComponent<SaleItem>();
+            newItem.AddComponent<SaleItem>();
         }
     }
 }
