@@ -44,7 +44,7 @@ public class AutoParticle : MonoBehaviour
 	float ParticleSystemLength(Transform transform)
 	{
 		ParticleSystem[] particles = transform.GetComponentsInChildren<ParticleSystem>();
-		float leight = 0;
+		float maxLength = 0;
 
 		foreach(ParticleSystem element in particles)
 		{
@@ -57,11 +57,11 @@ public class AutoParticle : MonoBehaviour
 				// The last particle is emitted at the end of the duration and lives its lifetime, e.g.
 				// start delay 0.5, duration 2 and lifetime 1 give 0.5 + 2 + 1 = 3.5 s.
 				var length = element.main.startDelayMultiplier + element.main.duration + element.main.startLifetimeMultiplier;
-				leight = Mathf.Max(length, leight);
+				maxLength = Mathf.Max(length, maxLength);
 			}
 		}
 		
-		return leight;
+		return maxLength;
 	}
 	
 	protected virtual void OnFinish()

@@ -77,8 +77,8 @@ public class BBSpider : BossController
         for (int i = 0; i < 8; i++)
         {
             Vector3 pos = target.position + new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
-            GameObject candle = PoolManager.SharedInstance.GetEntity(poison);
-            candle.GetComponent<SpiderPoison>().Fall(UniqueID, pos);
+            GameObject poisonDrop = PoolManager.SharedInstance.GetEntity(poison);
+            poisonDrop.GetComponent<SpiderPoison>().Fall(UniqueID, pos);
             yield return new WaitForSeconds(1);
         }
     }

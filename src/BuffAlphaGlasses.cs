@@ -33,8 +33,8 @@ public class BuffAlphaGlasses : Buff
         target.Heal(10f);
 
         //眼镜脱落
-        GameObject healeEntity = PoolManager.SharedInstance.GetEntity(healFXKey);
-        healeEntity.GetComponent<FollowTarget>().SetTarget(target.transform);
+        GameObject healFX = PoolManager.SharedInstance.GetEntity(healFXKey);
+        healFX.GetComponent<FollowTarget>().SetTarget(target.transform);
         GameObject fragment = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Fragment/AlphaGlasses"));
         fragment.transform.position = tagTransform.transform.position;
         DropObject drop = fragment.GetComponent<DropObject>();

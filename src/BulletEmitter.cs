@@ -30,8 +30,8 @@ public class BulletEmitter : DamageEmitter
     /// </summary>
     protected GameObject InitSetBullet()
     {
-        GameObject ght = PoolManager.SharedInstance.GetEntity(damageEntity);
-        Bullet bullet = ght.GetComponent<Bullet>();
+        GameObject bulletObj = PoolManager.SharedInstance.GetEntity(damageEntity);
+        Bullet bullet = bulletObj.GetComponent<Bullet>();
         bullet.Init(ownerID, damage, force, buffs, false);
         bullet.Setup(speed, range);
 
@@ -39,11 +39,11 @@ public class BulletEmitter : DamageEmitter
         // keeps a split chain from starting over.
         if (isDivisionMode && bullet is BulletDivision)
         {
-            BulletDivision bd = bullet as BulletDivision;
-            bd.SetRemainTime(remainTimes);
+            BulletDivision division = bullet as BulletDivision;
+            division.SetRemainTime(remainTimes);
         }
 
-        return ght;
+        return bulletObj;
     }
     public override void Emit(Vector2? direction = null)
     {
@@ -51,8 +51,8 @@ public class BulletEmitter : DamageEmitter
 
         if (emitParticle != null)
         {
-            var ght = PoolManager.SharedInstance.GetEntity(emitParticle);
-            ght.transform.position = transform.position;
+            var particle = PoolManager.SharedInstance.GetEntity(emitParticle);
+            particle.transform.position = transform.position;
         }
 
         GameObject entity = InitSetBullet();
