@@ -10,8 +10,8 @@ public class AreaHealItem : ActiveItem {
 	public override void Active(HostController caster, Hashtable data = null) {
 		base.Active(caster, data);
 		// Spawned at the item's position; the prefab needs an AreaHeal component.
-		GameObject item = GameObject.Instantiate(fxPrefab);
-		item.transform.position = transform.position;
-		item.GetComponent<AreaHeal>().Setup(healValue, duration);
+		GameObject healArea = GameObject.Instantiate(fxPrefab);
+		healArea.transform.position = transform.position;
+		healArea.GetComponent<AreaHeal>().Setup(healValue, duration);
 	}
 }

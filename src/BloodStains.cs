@@ -51,8 +51,8 @@ public class BloodStains : MonoBehaviour
     {
         // The int overload of Random.Range excludes the max, so the defaults give 2 or 3 stains,
         // never 4.
-        int dropInt = Random.Range(minDrop, maxDrop);
-        for (int i = 0; i < dropInt; i++)
+        int dropCount = Random.Range(minDrop, maxDrop);
+        for (int i = 0; i < dropCount; i++)
         {
             GameObject blood=PoolManager.SharedInstance.GetEntity(targetObject);
             blood.transform.position = transform.position;
@@ -61,8 +61,8 @@ public class BloodStains : MonoBehaviour
             blood.transform.localRotation = Quaternion.Euler(0, 0, Random.Range(minRotation, maxRotation));
             // Each stain lands within `radius` of the center on both axes; this replaces the
             // position set above.
-            Vector3 ranVector3 = new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0);
-            blood.transform.position = ranVector3 + transform.position;
+            Vector3 randomOffset = new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0);
+            blood.transform.position = randomOffset + transform.position;
         }
     }
 

@@ -12,14 +12,14 @@ public class BossLootList : MonoBehaviour
     {
         if (isRandom)
         {
-            var num = Random.Range(0.0f, 1.0f);
-            if (num >= spDropRate)
+            var roll = Random.Range(0.0f, 1.0f);
+            if (roll >= spDropRate)
             {
                 return;
             }
         }
 
-        var obj = Instantiate(spLoot);
-        obj.transform.position = transform.position;
+        var loot = Instantiate(spLoot);
+        loot.transform.position = transform.position;
     }
 }

@@ -32,14 +32,14 @@ public class BuffCreater
             string[] strParams = constructorParams.Split(',');
 
             //参数需要类对象，提前用list先整理
-            List<object> pListTemp = new List<object>();
+            List<object> paramValues = new List<object>();
             for (int i = 0; i < strParams.Length; i++)
             {
                 // Every argument is parsed as a float, so the chosen constructor must take only
                 // floats, written with a decimal point whatever the culture.
-                pListTemp.Add(float.Parse(strParams[i], System.Globalization.CultureInfo.InvariantCulture));
+                paramValues.Add(float.Parse(strParams[i], System.Globalization.CultureInfo.InvariantCulture));
             }
-            createBuff = System.Activator.CreateInstance(classType, pListTemp.ToArray()) as Buff;
+            createBuff = System.Activator.CreateInstance(classType, paramValues.ToArray()) as Buff;
         }
         //不需要构造传参
         else

@@ -72,11 +72,11 @@ public class Bullet : DamageObject
     /// </summary>
     public virtual void OutRange()
     {
-        DamageInfo d = new DamageInfo();
-        DamageParticle p = this.GetComponent<DamageParticle>();
-        if (p != null)
+        DamageInfo emptyInfo = new DamageInfo();
+        DamageParticle particle = this.GetComponent<DamageParticle>();
+        if (particle != null)
         {
-            p.Damage(d);
+            particle.Damage(emptyInfo);
         }
 
         DamageOver();
