@@ -55,12 +55,11 @@ public class BlueBerry : CreatureController
         snapTarget = null;
         creature.SetupRenderTarget(null, 0);
 
-        // Local offset shadows the field so the snap offset is unaffected.
-        Vector3 offset;
+        Vector3 dropOffset;
         Vector3 randomDir = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0);
         // Always lands exactly 3 units away in a random direction.
-        offset = randomDir.normalized * 3;
-        Vector3 dropTarget = transform.position + offset;
+        dropOffset = randomDir.normalized * 3;
+        Vector3 dropTarget = transform.position + dropOffset;
 
         // Landing off the tilemap kills the berry instead of leaving it outside the floor.
         if (tilemap.HasTile(tilemap.WorldToCell(dropTarget)))
