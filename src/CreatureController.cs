@@ -193,7 +193,7 @@ public class CreatureController : MonoBehaviour, IDamageable
 
         // The animation on track 0 plays at the same percentage as movement, e.g. 50 percent speed
         // plays it at half speed. There must be an entry on track 0.
-        runTimeScale = (float)moveSpeedPercent / 100f;
+        runTimeScale = moveSpeedPercent / 100f;
         Spine.TrackEntry trackEntry = creature.spine.state.GetCurrent(0);
         trackEntry.timeScale = runTimeScale;
         

@@ -76,11 +76,11 @@ public class DamageObject : MonoBehaviour
 
         // Knockback follows the object's facing unless it is an explosion, which pushes away from
         // its centre.
-        Vector2 force = (Vector2)(transform.right * this.force);
+        Vector2 force = transform.right * this.force;
         if (isExplosionForce)
         {
             Vector3 dir = other.transform.position - transform.position;
-            force = (Vector2)(dir.normalized * this.force);
+            force = dir.normalized * this.force;
         }
         CreatureObject co = other.GetComponentInParent<CreatureObject>();
         if (co != null)

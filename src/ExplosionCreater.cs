@@ -33,7 +33,7 @@ public class ExplosionCreater : MonoBehaviour, IEntityCreater
     {
         // Cloning this object keeps its colliders for the explosion area; the clone then gets the
         // damage settings because AddComponent cannot take arguments.
-        GameObject exp = (GameObject)GameObject.Instantiate(this.gameObject);
+        GameObject exp = GameObject.Instantiate(this.gameObject);
         var pos = transform.position;
         // z is zeroed so the 2D explosion sits on the gameplay plane.
         pos.z = 0;

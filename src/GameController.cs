@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour
         itemData = new ItemDataManager();
         creatureDictionary = new Dictionary<int, CreatureObject>();
         GameObject inputManager = Instantiate(Resources.Load<GameObject>("Prefab/InputManager"));
-        GameObject eventSystem = Instantiate(Resources.Load<GameObject>("Prefab/UI/EventSystem")) as GameObject;
+        GameObject eventSystem = Instantiate(Resources.Load<GameObject>("Prefab/UI/EventSystem"));
         DontDestroyOnLoad(eventSystem);
         settingMenu = Instantiate(Resources.Load<GameObject>("Prefab/UI/UISettings"));
         DontDestroyOnLoad(settingMenu);

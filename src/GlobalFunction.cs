@@ -12,7 +12,7 @@ public class GlobalFunction
         float total = 0;
         foreach (float elem in probs)
         {
-            total += (float)elem;
+            total += elem;
         }
 
         float randomPoint = Random.value * total;

@@ -328,7 +328,7 @@ public class HostController : CreatureController
             float dis = Vector3.Distance(host.aimPivot.transform.position, targetPos);
             if (dis > maxDistance)
             {
-                direction = (Vector2)(targetPos - weapon.FirePosition()).normalized;
+                direction = (targetPos - weapon.FirePosition()).normalized;
             }
             else
             {
