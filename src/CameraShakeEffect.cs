@@ -44,7 +44,7 @@ public class CameraShakeEffect : MonoBehaviour {
         // SHAKE_TIME and SHAKE_VIBRATO are required; a missing key or wrong boxed type throws on
         // the cast.
         float shakeTime = (float)notification.data["SHAKE_TIME"];
-        int shakeVibrto = (int)notification.data["SHAKE_VIBRATO"];
+        int shakeVibrato = (int)notification.data["SHAKE_VIBRATO"];
 
         // When SHAKE_STRENGTH is present, a uniform shake is used and SHAKE_RANDOMNESS must be set
         // too; otherwise SHAKE_DIRECTION gives a per-axis shake with zero randomness.
@@ -54,7 +54,7 @@ public class CameraShakeEffect : MonoBehaviour {
             float shakeRandomness = (float)notification.data["SHAKE_RANDOMNESS"];
             transform.DOShakePosition(shakeTime,
                     shakeStrength,
-                    shakeVibrto,
+                    shakeVibrato,
                     shakeRandomness).OnComplete(()=>{
                         transform.localPosition = originLocalPos;
                     });
@@ -64,7 +64,7 @@ public class CameraShakeEffect : MonoBehaviour {
             Vector3 shakeDirection =((Vector3)notification.data["SHAKE_DIRECTION"])*volume*ShakeVolume;
             transform.DOShakePosition(shakeTime,
                     shakeDirection,
-                    shakeVibrto,
+                    shakeVibrato,
                     0).OnComplete(()=>{
                         transform.localPosition = originLocalPos;
                     });

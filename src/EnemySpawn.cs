@@ -51,9 +51,9 @@ public class EnemySpawn : MonoBehaviour
             if (amount > 1)
                 pos = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0) + transform.position;
             int layer = (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Terrain")) | (1 << LayerMask.NameToLayer("Obstacle"));
-            bool overloap = Physics2D.OverlapCircle(pos,0.64f, layer);
+            bool isBlocked = Physics2D.OverlapCircle(pos,0.64f, layer);
             // Blocked positions are skipped, not retried, so fewer enemies than amount may appear.
-            if (overloap) continue;
+            if (isBlocked) continue;
 
             GameObject go = CreateEnemy(type);
             go.transform.position = pos;
