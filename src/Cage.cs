@@ -29,8 +29,8 @@ public class Cage : BreakableObject {
 
     private void BreakCallback() {
         BreakCallback[] callbacks = GetComponents<BreakCallback>();
-        foreach (BreakCallback back in callbacks) {
-            back.OnBreak();
+        foreach (BreakCallback callback in callbacks) {
+            callback.OnBreak();
         }
     }
 }

@@ -69,7 +69,7 @@ public class CreatureConfigs : MonoBehaviour
         {
             index = itemLevel.Length - 1;
         }
-        GameObject weaponObj = Instantiate(itemLevel[index]);
-        return weaponObj.GetComponent<ActiveItem>();
+        GameObject itemObj = Instantiate(itemLevel[index]);
+        return itemObj.GetComponent<ActiveItem>();
     }
 }

@@ -283,9 +283,9 @@ public class CreatureObject : MonoBehaviour
             
             gameObject.SetActive(false);
 
-            string key = "manual_" + this.key;
+            string saveKey = "manual_" + this.key;
             // Saves that this creature key has been killed.
-            SCSaveData.SharedInstance.SetInt(key, 1);
+            SCSaveData.SharedInstance.SetInt(saveKey, 1);
         }
     }
 }

@@ -120,12 +120,12 @@ public class DamageObject : MonoBehaviour
 
         // Every IDamageable below the collider gets the same record, so a target with two takes
         // the hit twice.
-        IDamageable[] co_damageable = other.GetComponentsInChildren<IDamageable>();
-        if (co_damageable != null)
+        IDamageable[] damageables = other.GetComponentsInChildren<IDamageable>();
+        if (damageables != null)
         {
-            for (int i = 0; i < co_damageable.Length; i++)
+            for (int i = 0; i < damageables.Length; i++)
             {
-                co_damageable[i].Damage(info);
+                damageables[i].Damage(info);
             }
         }
 

@@ -34,10 +34,10 @@ public class EnemyDropGenerator : DropGenerator
         // The behaviour tree stays off during the jump so AI movement does not fight the tween.
         tree.DisableBehavior();
 
-        Vector2 normalPos = force.normalized;
+        Vector2 direction = force.normalized;
         // Lands 2 units from the prop along the force direction; a zero force gives a zero
         // direction, so the enemy lands on the prop.
-        Vector2 endPos = new Vector2(transform.position.x, transform.position.y) + normalPos * 2;
+        Vector2 endPos = new Vector2(transform.position.x, transform.position.y) + direction * 2;
         enemy.GetComponent<Rigidbody2D>().DOJump(endPos, 0.2f, 2, 0.5f).
             OnComplete(() => {
                 tree.EnableBehavior();

@@ -50,8 +50,8 @@ public class EnemySpawn : MonoBehaviour
             // way.
             if (amount > 1)
                 pos = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0) + transform.position;
-            int layer = (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Terrain")) | (1 << LayerMask.NameToLayer("Obstacle"));
-            bool isBlocked = Physics2D.OverlapCircle(pos,0.64f, layer);
+            int layerMask = (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Terrain")) | (1 << LayerMask.NameToLayer("Obstacle"));
+            bool isBlocked = Physics2D.OverlapCircle(pos,0.64f, layerMask);
             // Blocked positions are skipped, not retried, so fewer enemies than amount may appear.
             if (isBlocked) continue;
 
@@ -79,18 +79,18 @@ public class EnemySpawn : MonoBehaviour
         GameObject prefab = Resources.Load<GameObject>("Prefab/Enemy/"+ enemyType.ToString());
         GameObject go = Instantiate<GameObject>(prefab);
         go.AddComponent<EnemyOutMapCheck>();
-        CreatureObject cptr = go.GetComponent<CreatureObject>();
+        CreatureObject creature = go.GetComponent<CreatureObject>();
         
         int difficulty =GameController.SharedInstance.DifficultyLevel;
         // Difficulty -1 gives 60% health, 1 gives 150%, and any other value keeps the prefab
         // value.
         if (difficulty == -1)
-            cptr.HPMax *= 0.6f;
+            creature.HPMax *= 0.6f;
         else if (difficulty == 1)
-            cptr.HPMax *= 1.5f;
+            creature.HPMax *= 1.5f;
 
         // Current health is reset to the scaled maximum so enemies start full.
-        cptr.HP = cptr.HPMax;
+        creature.HP = creature.HPMax;
 
         return go;
     }

@@ -65,9 +65,9 @@ public class ExitObject : MonoBehaviour
         {
             blocks = new List<GameObject>();
             int side = length / 2;
-            // isEvent is 1 for an odd length; the offsets below use it to centre the row of
+            // isOdd is 1 for an odd length; the offsets below use it to centre the row of
             // blocks.
-            int isEvent = length % 2;
+            int isOdd = length % 2;
             for (int i = 0; i < length; i++)
             {
                 int offset =  i-side;
@@ -80,7 +80,7 @@ public class ExitObject : MonoBehaviour
                     case ExitType.Top:
                         // Horizontal exits shift right half a block for an even length and move
                         // one tile down, e.g. length 2 places blocks at x -0.64 and +0.64.
-                        offset_x = (blockSize * offset + tileSize * (1 - isEvent));
+                        offset_x = (blockSize * offset + tileSize * (1 - isOdd));
                         position.x += offset_x;
                         position.y -= tileSize;
                         break;
@@ -88,7 +88,7 @@ public class ExitObject : MonoBehaviour
                     case ExitType.Left:
                         // Vertical exits shift down half a block only for an odd length, e.g.
                         // length 3 places blocks at y -1.92, -0.64, +0.64.
-                        offset_y = (blockSize * offset - tileSize * isEvent);
+                        offset_y = (blockSize * offset - tileSize * isOdd);
                         position.y += offset_y;
                         break;
                 }

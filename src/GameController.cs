@@ -474,15 +474,15 @@ public class GameController : MonoBehaviour
     /// </summary>
     public PlayerController GetNearestPlayer(Vector3 pos)
     {
-        float minF = 999999f;
+        float minDistance = 999999f;
         PlayerController playerController = null;
 
         for (int i = 0; i < players.Count; i++)
         {
             float d = Vector3.Distance(players[i].Position, pos);
-            if (d < minF)
+            if (d < minDistance)
             {
-                minF = d;
+                minDistance = d;
                 playerController = players[i];
             }
         }
@@ -528,7 +528,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public Vector3 GetNearestEnemyDirection()
     {
-        float minF = Mathf.Infinity;
+        float minDistance = Mathf.Infinity;
         CreatureObject creatureObject = null;
         foreach (KeyValuePair<int, CreatureObject> item in creatureDictionary)
         {
@@ -536,9 +536,9 @@ public class GameController : MonoBehaviour
                 continue;
 
             float d = Vector3.Distance(item.Value.transform.position, transform.position);
-            if (d < minF)
+            if (d < minDistance)
             {
-                minF = d;
+                minDistance = d;
                 creatureObject = item.Value;
             }
         }
@@ -711,11 +711,11 @@ public class GameController : MonoBehaviour
     /// </summary>
     public GameObject GenerateLevelLoot(int lootLevel)
     {
-        float wRate = 100.0f - lootWeaponRate;
+        float itemRate = 100.0f - lootWeaponRate;
         float[] weights = new float[]
         {
             lootWeaponRate,
-            wRate
+            itemRate
         };
 
         //get weapon or item
