@@ -9,8 +9,7 @@ public class CSVReader : MonoBehaviour
 {
     public static string[][] LoadCSV(string content)
     {
-        string[][] grid = SplitCsvGrid(content);
-        return grid;
+        return SplitCsvGrid(content);
     }
 
     public static string[][] LoadCSVFromFile(string filePath)

@@ -14,7 +14,7 @@ public class GunShop : MonoBehaviour {
             GameObject newItem = GameController.SharedInstance.GenerateLevelItem(0,true);
             saleSlot[i].GetComponent<CenterShow>().SetupShow(newItem.transform);
 
-            SaleItem sale = newItem.AddComponent<SaleItem>();
+            newItem.AddComponent<SaleItem>();
         }
     }
 }

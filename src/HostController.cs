@@ -196,8 +196,7 @@ public class HostController : CreatureController
             weaponList.Remove(CurrentWeapon);
         }
 
-        Weapon.HoldMode holdMode = weapon.holdMode;
-        switch (holdMode)
+        switch (weapon.holdMode)
         {
             case Weapon.HoldMode.onehand:
                 weapon.transform.SetParent(host.oneHand);
