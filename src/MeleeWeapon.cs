@@ -70,12 +70,12 @@ public class MeleeWeapon : Weapon
         Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
         effect.transform.rotation = rotation;
-        HostObject obj = GetComponentInParent<HostObject>();
+        HostObject host = GetComponentInParent<HostObject>();
         // The hit effect is placed range units out from the host's center along the attack
         // direction.
         Vector3 offset = rotation * (Vector3.right * range);
 
-        effect.transform.position = obj.center.position + offset;
+        effect.transform.position = host.center.position + offset;
 
         DamageObject dmg = effect.GetComponent<DamageObject>();
         dmg.Init(ownerID, attackDamage, force, attackBuff,isCrit);

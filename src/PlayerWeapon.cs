@@ -39,10 +39,10 @@ public class PlayerWeapon : Weapon
         Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
         effect.transform.rotation = rotation;
-        HostObject obj= GetComponentInParent<HostObject>();
+        HostObject host = GetComponentInParent<HostObject>();
         Vector3 offset = rotation * (Vector3.right * range);
 
-        effect.transform.position = obj.center.position + offset;
+        effect.transform.position = host.center.position + offset;
 
         DamageObject dmg = effect.GetComponent<DamageObject>();
         dmg.Init(ownerID, attackDamage, force, attackBuff, isCrit);
@@ -50,8 +50,7 @@ public class PlayerWeapon : Weapon
         // Only Bullet objects get speed and range; other damage objects are used as initialised.
         if (dmg is Bullet)
         {
-            Bullet tmpBullet = (dmg as Bullet);
-            tmpBullet.Setup(bulletSpeed, bulletRange, false);
+            (dmg as Bullet).Setup(bulletSpeed, bulletRange, false);
         }
     }
 }

@@ -55,11 +55,11 @@ public class RangedWeapon : Weapon
 
         if(soundParticlePrefab != null)
         {
-            GameObject obj = Instantiate<GameObject>(soundParticlePrefab);
-            obj.transform.SetParent(transform);
-            obj.transform.localRotation = Quaternion.identity;
-            obj.transform.localPosition = soundPosition;
-            soundParticle = obj.GetComponent<ParticleSystem>();
+            GameObject soundObject = Instantiate<GameObject>(soundParticlePrefab);
+            soundObject.transform.SetParent(transform);
+            soundObject.transform.localRotation = Quaternion.identity;
+            soundObject.transform.localPosition = soundPosition;
+            soundParticle = soundObject.GetComponent<ParticleSystem>();
         }
     }  
 
@@ -128,9 +128,9 @@ public class RangedWeapon : Weapon
 
         if (fireParticlePrefab != null)
         {
-            GameObject obj = PoolManager.SharedInstance.GetEntity(fireParticlePrefab);
-            obj.transform.rotation = transform.rotation;
-            obj.transform.position = FirePosition();
+            GameObject fireParticle = PoolManager.SharedInstance.GetEntity(fireParticlePrefab);
+            fireParticle.transform.rotation = transform.rotation;
+            fireParticle.transform.position = FirePosition();
         }
 
         if (dropCasingTime == DropCasingTime.OnFire)
@@ -148,13 +148,11 @@ public class RangedWeapon : Weapon
 
         if (dmg is Bullet)
         {
-            Bullet tmpBullet = (dmg as Bullet);
-            tmpBullet.Setup(shot_speed, range, false);
+            (dmg as Bullet).Setup(shot_speed, range, false);
         }
         else if(dmg is LaserBeam)
         {
-            LaserBeam tmpLaser = (dmg as LaserBeam);
-            tmpLaser.StartLaser();
+            (dmg as LaserBeam).StartLaser();
         }
         OnDamageCreated(this, dmg);
 
@@ -214,8 +212,7 @@ public class RangedWeapon : Weapon
         yield return new WaitForSeconds(reload_time);
         // Moves the smaller of the missing rounds and the reserve, e.g. 4 missing and 3 in reserve
         // moves 3.
-        int difference = magazine_capacity - bullet_remains;
-        int value = difference;
+        int value = magazine_capacity - bullet_remains;
         if (ammo_remains > 0 && ammo_remains < value)
             value = ammo_remains;
         ammo_remains -= value;
@@ -235,16 +232,16 @@ public class RangedWeapon : Weapon
 
         // One casing prefab is picked per call and every casing in the count uses it.
         for(int i=0;i<count;i++){
-            GameObject obj = Instantiate<GameObject>(casing);
-            obj.transform.position = transform.TransformPoint(casingPosition);
+            GameObject newCasing = Instantiate<GameObject>(casing);
+            newCasing.transform.position = transform.TransformPoint(casingPosition);
             
-            PoolManager.SharedInstance.EnqueueFragment(obj);
+            PoolManager.SharedInstance.EnqueueFragment(newCasing);
             // Casings fly backwards, opposite the weapon's facing.
             Vector3 direction = transform.rotation * new Vector3(1, 0, 0) * -1;
 
             int order = GetComponent<Renderer>().sortingOrder;
             // Casings sort one above the weapon; magazines sort at the weapon's own order.
-            obj.GetComponent<DropObject>().SetDirection(direction, order + 1);
+            newCasing.GetComponent<DropObject>().SetDirection(direction, order + 1);
         }
     }
 
@@ -257,13 +254,13 @@ public class RangedWeapon : Weapon
         if (magazine == null)
             return;
 
-        GameObject obj = Instantiate<GameObject>(magazine);
-        obj.transform.position = transform.TransformPoint(magazinePosition);
-        PoolManager.SharedInstance.EnqueueFragment(obj);
+        GameObject newMagazine = Instantiate<GameObject>(magazine);
+        newMagazine.transform.position = transform.TransformPoint(magazinePosition);
+        PoolManager.SharedInstance.EnqueueFragment(newMagazine);
         Vector3 direction = transform.rotation* Quaternion.Euler(0, 0, magazineDropAngle) * new Vector3(1, 0, 0);
 
         int order = GetComponent<Renderer>().sortingOrder;
-        obj.GetComponent<DropObject>().SetDirection(direction, order);
+        newMagazine.GetComponent<DropObject>().SetDirection(direction, order);
     }
 
     public Vector3 FirePosition()
