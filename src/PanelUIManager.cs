@@ -74,30 +74,30 @@ public class PanelUIManager : MonoBehaviour
         for (int i = 0; i < playerCount; i++)
         {
             //Chat Icon
-            GameObject go = Instantiate(chatIcon);
-            go.transform.SetParent(transform);
-            go.SetActive(false);
-            chatIconList[i] = go;
+            GameObject newIcon = Instantiate(chatIcon);
+            newIcon.transform.SetParent(transform);
+            newIcon.SetActive(false);
+            chatIconList[i] = newIcon;
             //UI cost
-            GameObject temp = Instantiate(costUI);
-            temp.transform.SetParent(transform);
-            temp.SetActive(false);
-            costPanelList[i] = temp.GetComponent<PanelCost>();
+            GameObject newCost = Instantiate(costUI);
+            newCost.transform.SetParent(transform);
+            newCost.SetActive(false);
+            costPanelList[i] = newCost.GetComponent<PanelCost>();
             //ranged weapon
-            GameObject temp2 = Instantiate(rangedWeaponUI);
-            rangedPanelList[i] = temp2.GetComponent<PanelWeaponInfo>();
-            temp2.transform.SetParent(transform);
-            temp2.SetActive(false);
+            GameObject newRanged = Instantiate(rangedWeaponUI);
+            rangedPanelList[i] = newRanged.GetComponent<PanelWeaponInfo>();
+            newRanged.transform.SetParent(transform);
+            newRanged.SetActive(false);
             //melee weapon
-            GameObject temp3 = Instantiate(meleeWeaponUI);
-            meleePanelList[i] = temp3.GetComponent<PanelWeaponInfo>();
-            temp3.transform.SetParent(transform);
-            temp3.SetActive(false);
+            GameObject newMelee = Instantiate(meleeWeaponUI);
+            meleePanelList[i] = newMelee.GetComponent<PanelWeaponInfo>();
+            newMelee.transform.SetParent(transform);
+            newMelee.SetActive(false);
             //info
-            GameObject temp4 = Instantiate(infoUI);
-            infoPanelList[i] = temp4.GetComponent<PanelMessage>();
-            temp4.transform.SetParent(transform);
-            temp4.SetActive(false);
+            GameObject newInfo = Instantiate(infoUI);
+            infoPanelList[i] = newInfo.GetComponent<PanelMessage>();
+            newInfo.transform.SetParent(transform);
+            newInfo.SetActive(false);
         }
 
         GameObject newMsg = Instantiate(messageUI);

@@ -40,9 +40,9 @@ public class PanelWeaponInfo : MonoBehaviour
             damageBar[i].gameObject.SetActive(false);
         }
         // A negative result makes the loop below run zero times, so no bars are shown.
-        int showCount = Mathf.CeilToInt(damage / 5);
-        showCount = showCount <= damageBar.Length ? showCount : damageBar.Length;
-        for (int i = 0; i < showCount; i++)
+        int damageCount = Mathf.CeilToInt(damage / 5);
+        damageCount = damageCount <= damageBar.Length ? damageCount : damageBar.Length;
+        for (int i = 0; i < damageCount; i++)
         {
             damageBar[i].gameObject.SetActive(true);
         }
@@ -50,9 +50,9 @@ public class PanelWeaponInfo : MonoBehaviour
         {
             cirtBar[i].gameObject.SetActive(false);
         }
-        int showCount2 = Mathf.FloorToInt(crit / 0.1f);
-        showCount2 = showCount2 <= cirtBar.Length ? showCount2 : cirtBar.Length;
-        for (int i = 0; i < showCount2; i++)
+        int critCount = Mathf.FloorToInt(crit / 0.1f);
+        critCount = critCount <= cirtBar.Length ? critCount : cirtBar.Length;
+        for (int i = 0; i < critCount; i++)
         {
             cirtBar[i].gameObject.SetActive(true);
         }
