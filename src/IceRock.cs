@@ -16,13 +16,13 @@ public class IceRock : MonoBehaviour, IDamageable
     protected bool isBreak;
     public SoundMod breakSound;
     private float HPMAX;
-    Collider2D[] area;
+    Collider2D[] colliders;
 
     private void Start()
     {
         // Inspector HP is saved as the value restored after recovery.
         HPMAX = HP;
-        area = GetComponents<Collider2D>();
+        colliders = GetComponents<Collider2D>();
         PoolManager.SharedInstance.CreateEntity(breakParticle, 1);
     }
 
@@ -67,7 +67,7 @@ public class IceRock : MonoBehaviour, IDamageable
             rock.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
         }
         // Colliders stay off through the regrow scale-up, plus one more second.
-        for (int i = 0; i < area.Length; i++) area[i].enabled = false;
+        for (int i = 0; i < colliders.Length; i++) colliders[i].enabled = false;
         
         yield return new WaitForSeconds(recoveryTime);
         
@@ -78,7 +78,7 @@ public class IceRock : MonoBehaviour, IDamageable
         
         yield return new WaitForSeconds(1f);
 
-        for (int i = 0; i < area.Length; i++) area[i].enabled = true;
+        for (int i = 0; i < colliders.Length; i++) colliders[i].enabled = true;
         HP = HPMAX;
         isBreak = false;
     }

@@ -44,7 +44,7 @@ public class LaserBeam : DamageObject
 
         RaycastHit2D hit2D = Physics2D.Raycast(transform.position, transform.right, distance, mask);
 
-        Vector2 endPoint = (Vector2)(transform.position + transform.right * distance);
+        Vector2 endPoint = transform.position + transform.right * distance;
         if (hit2D)
         {
             distance = hit2D.distance;
@@ -66,8 +66,8 @@ public class LaserBeam : DamageObject
 
     public virtual void UpdateHitParticle(Vector3 pos)
     {
-        GameObject p = PoolManager.SharedInstance.GetEntity(endParticle);
-        p.transform.position = pos;
+        GameObject particle = PoolManager.SharedInstance.GetEntity(endParticle);
+        particle.transform.position = pos;
     }
 
     protected IEnumerator HideLaser()

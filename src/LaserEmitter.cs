@@ -28,13 +28,13 @@ public class LaserEmitter : DamageEmitter
             particle.transform.position = transform.position;
         }
 
-        GameObject ght = PoolManager.SharedInstance.GetEntity(damageEntity);
-        ght.transform.position = transform.position;
-        ght.transform.rotation = transform.rotation;
-        DamageObject laser = ght.GetComponent<DamageObject>();
+        GameObject beam = PoolManager.SharedInstance.GetEntity(damageEntity);
+        beam.transform.position = transform.position;
+        beam.transform.rotation = transform.rotation;
+        DamageObject laser = beam.GetComponent<DamageObject>();
         // The beam is initialised before StartLaser so its owner and damage are set when the
         // collider is resized.
         laser.Init(ownerID, damage, buffs);
-        ght.GetComponent<LaserBeam>().StartLaser();
+        beam.GetComponent<LaserBeam>().StartLaser();
     }
 }

@@ -24,8 +24,8 @@ public class Litchi : CreatureController
     {
         if(e.Data.Name == "shield_break")
         {
-            var obj = PoolManager.SharedInstance.GetEntity(breakParticle);
-            obj.transform.position = creature.center.position;
+            var particle = PoolManager.SharedInstance.GetEntity(breakParticle);
+            particle.transform.position = creature.center.position;
         }
     }
 

@@ -35,8 +35,8 @@ public class PeachMinister : CreatureController, ISummonControl
 
             // Each summon reports its death back through SummonDeadCallback, which frees a slot
             // under the cap.
-            var summonOb = enemy.AddComponent<SummonDeadCallback>();
-            summonOb.SetTarget(this);
+            var callback = enemy.AddComponent<SummonDeadCallback>();
+            callback.SetTarget(this);
             summonCount++;
 
 

@@ -37,20 +37,20 @@ public class PeriodDamage : DamageObject
         {
             dmgTimer = 0;
 
-            ContactFilter2D f;
-            f = new ContactFilter2D();
-            f.useTriggers = true;
+            ContactFilter2D filter;
+            filter = new ContactFilter2D();
+            filter.useTriggers = true;
             // The query is limited to the layers this object's layer collides with, which matches
             // the trigger rules.
-            f.SetLayerMask(Physics2D.GetLayerCollisionMask(gameObject.layer));
-            f.useLayerMask = true;
+            filter.SetLayerMask(Physics2D.GetLayerCollisionMask(gameObject.layer));
+            filter.useLayerMask = true;
 
             // Only the first 20 overlaps per tick get damage.
-            Collider2D[] res = new Collider2D[20];
-            int cnt = Physics2D.OverlapCollider(area, f, res);
-            for (int i = 0; i < cnt; i++)
+            Collider2D[] results = new Collider2D[20];
+            int count = Physics2D.OverlapCollider(area, filter, results);
+            for (int i = 0; i < count; i++)
             {
-                this.DetectDamage(res[i]);
+                this.DetectDamage(results[i]);
             }
         }
     }

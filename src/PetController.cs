@@ -46,8 +46,8 @@ public class PetController : CreatureController
         // dead mechine
         if(creature.deadParticle != null)
         {
-            var ob = PoolManager.SharedInstance.GetEntity(creature.deadParticle);
-            ob.transform.position = transform.position;
+            var particle = PoolManager.SharedInstance.GetEntity(creature.deadParticle);
+            particle.transform.position = transform.position;
         }
 
         // The pet is deactivated rather than destroyed.

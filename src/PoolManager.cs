@@ -205,10 +205,10 @@ public class PoolManager: MonoBehaviour
         fragmentQueue = new Queue<GameObject>(fragmentMax);
         residueQueue = new Queue<GameObject>(residueMax);
 
-        var obj = new GameObject("QueuePool");
-        queueTransfrom = obj.transform;
-        var obj2 = new GameObject("LootPool");
-        lootPool = obj2.transform;
+        var queuePoolObject = new GameObject("QueuePool");
+        queueTransfrom = queuePoolObject.transform;
+        var lootPoolObject = new GameObject("LootPool");
+        lootPool = lootPoolObject.transform;
     }
 
     public void EnqueueFragment(GameObject fragment)

@@ -14,9 +14,9 @@ public class ReduiceAnimator : MonoBehaviour {
     {
         _animator = GetComponent<Animator>();
 
-        AnimatorClipInfo[] c = _animator.GetCurrentAnimatorClipInfo(0);
+        AnimatorClipInfo[] clipInfo = _animator.GetCurrentAnimatorClipInfo(0);
         // Reads the first clip on layer 0 at Start; the layer must have a clip playing.
-        time = c[0].clip.length;
+        time = clipInfo[0].clip.length;
 
         StartCoroutine(DelayDestroy());
     }

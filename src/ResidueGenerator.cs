@@ -11,11 +11,11 @@ public class ResidueGenerator : RemainGenerator
 
     override public void Generate(Quaternion rotation, Vector3 scale)
     {
-        GameObject _bloodPrint = GameObject.Instantiate(residue);
-        PoolManager.SharedInstance.EnqueueResidue(_bloodPrint);
-        _bloodPrint.transform.position = transform.position;
-        _bloodPrint.transform.localScale = scale;
-        _bloodPrint.transform.rotation = rotation;
+        GameObject newResidue = GameObject.Instantiate(residue);
+        PoolManager.SharedInstance.EnqueueResidue(newResidue);
+        newResidue.transform.position = transform.position;
+        newResidue.transform.localScale = scale;
+        newResidue.transform.rotation = rotation;
     }
 
 }
