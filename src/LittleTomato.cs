@@ -74,12 +74,12 @@ public class LittleTomato : CreatureController
         }
         else if (e.Data.Name == "drop_hat")
         {
-            var go = GameObject.Instantiate(hat);
-            go.transform.position = transform.position;
-            PoolManager.SharedInstance.EnqueueFragment(go);
+            var droppedHat = GameObject.Instantiate(hat);
+            droppedHat.transform.position = transform.position;
+            PoolManager.SharedInstance.EnqueueFragment(droppedHat);
 
-            Vector3 worldPos = transform.rotation * new Vector3(1f, 0, 0);
-            go.GetComponent<DropObject>().SetDirection(worldPos, GetComponent<Renderer>().sortingOrder);
+            Vector3 direction = transform.rotation * new Vector3(1f, 0, 0);
+            droppedHat.GetComponent<DropObject>().SetDirection(direction, GetComponent<Renderer>().sortingOrder);
 
             trail.SetActive(false);
             shadow.SetActive(true);

@@ -16,15 +16,15 @@ public class OrangeGanster : CreatureController
         base.DeadCallback();
 
         // Spawns 3 to 5 minions; the integer upper bound of Random.Range is exclusive.
-        var num = Random.Range(3, 6);
-        for(int i = 0; i < num; i++)
+        var minionCount = Random.Range(3, 6);
+        for(int i = 0; i < minionCount; i++)
         {
             // Minions scatter ±0.7 horizontally and from 0 to 0.8 above.
-            var deltaPos = new Vector3(Random.Range(-0.7f, 0.7f), Random.Range(-0.0f, 0.8f), 0) + transform.position;
-            var go = EnemySpawn.CreateEnemy(minion, deltaPos);
+            var spawnPos = new Vector3(Random.Range(-0.7f, 0.7f), Random.Range(0f, 0.8f), 0) + transform.position;
+            var go = EnemySpawn.CreateEnemy(minion, spawnPos);
             if (go != null)
             {
-                go.transform.position = deltaPos;
+                go.transform.position = spawnPos;
             }
         }
     }

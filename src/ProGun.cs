@@ -14,10 +14,10 @@ public class ProGun : MonoBehaviour {
             GameObject newItem = GameController.SharedInstance.GenerateLevelItem(0,true);
             saleSlot[i].GetComponent<CenterShow>().SetupShow(newItem.transform);
 
-            StaticY s = newItem.AddComponent<StaticY>();
-            s.isBaseParent = true;
-            s.yOffset = 1;
-            LootObject sale = newItem.AddComponent<LootObject>();
+            StaticY staticY = newItem.AddComponent<StaticY>();
+            staticY.isBaseParent = true;
+            staticY.yOffset = 1;
+            newItem.AddComponent<LootObject>();
         }
     }
 }

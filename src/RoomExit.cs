@@ -27,25 +27,25 @@ public class RoomExit : ExitObject
 	{
 		// Points inward, opposite the exit side. A Top exit gives (0,-1). An unknown type gives
 		// zero, so TowardPos falls back to the exit position.
-		var p	=	(Vector2)Vector3.zero;
+		var direction	=	Vector2.zero;
 
 		switch(type)
 		{
 		case ExitObject.ExitType.Top:
-			p.y	=	-1f;
+			direction.y	=	-1f;
 			break;
 		case ExitObject.ExitType.Right:
-			p.x	=	-1f;
+			direction.x	=	-1f;
 			break;
 		case ExitObject.ExitType.Bottom:
-			p.y =	1f;
+			direction.y =	1f;
 			break;
 		case ExitObject.ExitType.Left:
-			p.x	=	1f;
+			direction.x	=	1f;
 			break;
 		}
 
-		return (Vector3)p;
+		return direction;
 	}
 
     void OnDrawGizmos()
