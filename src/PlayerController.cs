@@ -132,7 +132,7 @@ public class PlayerController : HostController
 		// The last weapon is an extra weapon held in one hand; it fires only from the
 		// "last_attack" animation event.
 		if (player != null && player.lastWeapon != null) {
-			GameObject weapon = (GameObject)GameObject.Instantiate (player.lastWeapon);
+			GameObject weapon = GameObject.Instantiate (player.lastWeapon);
 			lastWeapon = weapon.GetComponent<PlayerWeapon> ();
 			// The owner ID lets its hits be attributed to this player.
 			lastWeapon.ownerID = UniqueID;
@@ -183,34 +183,32 @@ public class PlayerController : HostController
         GameController gameController = GameController.SharedInstance;
         // An interactive object in range is highlighted; when none is near, any panel this player
         // opened is closed.
-        InteractiveObject obj = gameController.NearbyInteractiveObject (transform.position);
-        if (obj != null) {
-            obj.OnHighlighted (playerIndex);
+        InteractiveObject interactive = gameController.NearbyInteractiveObject (transform.position);
+        if (interactive != null) {
+            interactive.OnHighlighted (playerIndex);
         } else {
             PanelUIManager.SharedInstance.ClosePlayerOpenedPanel (playerIndex);
         }
 
-        if (obj != null) {
+        if (interactive != null) {
             if (input.GetButtonDown("Interaction")) {
-                obj.Interaction (this);
+                interactive.Interaction (this);
             } else {
                 Vector2 direction = input.GetAxis2D ("Horizontal", "Vertical");
                 // Moving, firing or releasing the button cancels the interaction; otherwise the
                 // hold time keeps accumulating.
                 if (input.GetButtonUp ("Interaction") || input.GetButton ("Fire") || direction.magnitude > 0.1f) {
-                    obj.InteractionEnd (this);
+                    interactive.InteractionEnd (this);
                 } else {
                     float holdTime = input.GetButtonTimePressed ("Interaction");
-                    obj.Holding(holdTime);
+                    interactive.Holding(holdTime);
                 }
             }
         }
         
-        Vector3 direct = input.GetAxis2D("Horizontal", "Vertical");
+        Vector3 moveInput = input.GetAxis2D("Horizontal", "Vertical");
 
-        float speed = MoveSpeed;
-
-        velocity = direct.normalized * speed; 
+        velocity = moveInput.normalized * MoveSpeed; 
 
 
         Controller controller = input.controllers.GetLastActiveController();
@@ -277,16 +275,16 @@ public class PlayerController : HostController
 
     public override bool GetLoot(GameObject obj)
     {
-        Badge gold_badge = obj.GetComponent<Badge>();
-        if (gold_badge != null && CheckBadgeFull())
+        Badge badge = obj.GetComponent<Badge>();
+        if (badge != null && CheckBadgeFull())
             return false;
 
         if (!base.GetLoot(obj)) 
             return false;
 
-        if (gold_badge != null)
+        if (badge != null)
         {
-            AddBadge(gold_badge);
+            AddBadge(badge);
         }
 
         return true;
@@ -472,15 +470,15 @@ public class PlayerController : HostController
         int small = value % 5;
         for (int i = 0; i < large; i++)
         {
-            GameObject obj = PoolManager.SharedInstance.GetEntity("CoinGold");
-            Coin coin = obj.GetComponent<Coin>();
+            GameObject coinObject = PoolManager.SharedInstance.GetEntity("CoinGold");
+            Coin coin = coinObject.GetComponent<Coin>();
             coin.DropByPlayer(pos);
         }
 
         for (int i = 0; i < small; i++)
         {
-            GameObject obj = PoolManager.SharedInstance.GetEntity("CoinSilver");
-            Coin coin = obj.GetComponent<Coin>();
+            GameObject coinObject = PoolManager.SharedInstance.GetEntity("CoinSilver");
+            Coin coin = coinObject.GetComponent<Coin>();
             coin.DropByPlayer(pos);
         }
 
@@ -501,9 +499,9 @@ public class PlayerController : HostController
         base.DeadCallback();
 
         // On death, a ghost is spawned at the body center; PlayerGhost receives this controller.
-        GameObject obj = (GameObject)Instantiate(Resources.Load("Prefab/Player/GhostPlayer"));
-        obj.transform.position = creature.center.position;
-        PlayerGhost playerGhost = obj.GetComponent<PlayerGhost>();
+        GameObject ghostObject = (GameObject)Instantiate(Resources.Load("Prefab/Player/GhostPlayer"));
+        ghostObject.transform.position = creature.center.position;
+        PlayerGhost playerGhost = ghostObject.GetComponent<PlayerGhost>();
         playerGhost.Setup(this);
     }
 
@@ -561,7 +559,7 @@ public class PlayerController : HostController
         if (ghost != null)
             ghost.ghostingEnabled = true;
 
-        body2D.DOMove((Vector2)endPos, 0.3f)
+        body2D.DOMove(endPos, 0.3f)
         			.OnComplete(delegate () {
                         isIgnoreDmg = false;
                         IsDisableControl = false;
