@@ -11,8 +11,7 @@ public class PanelChat : MonoBehaviour
     float timer;
     public void ShowPanel(string term)
     {
-        string input = LocalizationManager.GetTranslation(term);
-        ShowMessage(input);
+        ShowMessage(LocalizationManager.GetTranslation(term));
     }
 
     public void ShowMessage(string newText)
