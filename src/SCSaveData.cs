@@ -62,8 +62,7 @@ public class SCSaveData
     /// </summary>
     public void ResetAllData()
     {
-        var key = DataKey.WeaponShop;
-        PlayerPrefs.DeleteKey(key.ToString());
+        PlayerPrefs.DeleteKey(DataKey.WeaponShop.ToString());
         PlayerPrefs.DeleteKey(DataKey.BadgeShop.ToString());
     }
 

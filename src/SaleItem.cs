@@ -67,8 +67,7 @@ public class SaleItem : InteractiveObject {
 		}
 
 		// Returning here leaves the stand untouched, so the player can try again later.
-		bool canUsed = target.UseCoin(price, true);
-		if(canUsed == false) {
+		if(target.UseCoin(price, true) == false) {
 			return;
 		}
 

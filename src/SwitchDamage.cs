@@ -31,8 +31,7 @@ public class SwitchDamage : DamageObject
         {
             dmgTimer = 0;
 
-            ContactFilter2D f;
-            f = new ContactFilter2D();
+            ContactFilter2D f = new ContactFilter2D();
             f.useTriggers = true;
             f.SetLayerMask(Physics2D.GetLayerCollisionMask(gameObject.layer));
             f.useLayerMask = true;

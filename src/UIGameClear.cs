@@ -42,8 +42,7 @@ public class UIGameClear : UIBase
 		int hour = (int)(playedSecond) / 3600;
 		int minute = (int)(playedSecond % 3600) / 60;
 		int seconds = (int)(playedSecond % 3600) % 60;
-        string time = string.Format("{0:00}:{1:00}<size=-140>:{2:00}</size>", hour, minute, seconds);
-        timeText.text = time;
+        timeText.text = string.Format("{0:00}:{1:00}<size=-140>:{2:00}</size>", hour, minute, seconds);
 		// Coins and kills are padded to three digits, e.g. 7 shows as 007.
 		coinText.text = string.Format("{0:000}", money);
         enemyKillText.text = string.Format("{0:000}", enemyKill);

@@ -103,8 +103,7 @@ public class UIGameOver : UIBase
         int hour = (int)(time) / 3600;
         int minute = (int)(time % 3600) / 60;
         int seconds = (int)(time % 3600) % 60;
-		var timer = string.Format("{0:00}:{1:00}<size=-140>:{2:00}</size>", hour, minute, seconds);
-        timeText.text = timer;
+        timeText.text = string.Format("{0:00}:{1:00}<size=-140>:{2:00}</size>", hour, minute, seconds);
         coinText.text = string.Format("{0:000}", coin);
         enemyKillText.text = string.Format("{0:000}", kill);
 

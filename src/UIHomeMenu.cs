@@ -80,7 +80,7 @@ public class UIHomeMenu : UIBase
 		// The solo player is given mouse and keyboard on top of their own controller.
 		selectedPlayer.controllers.hasMouse = true;
 		selectedPlayer.controllers.hasKeyboard = true;
-		List<Player> selectedPlayerList = new List<Player>{ selectedPlayer }; ;
+		List<Player> selectedPlayerList = new List<Player>{ selectedPlayer };
 
 		selector.SetInputList(selectedPlayerList);
 
