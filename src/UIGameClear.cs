@@ -48,13 +48,13 @@ public class UIGameClear : UIBase
         enemyKillText.text = string.Format("{0:000}", enemyKill);
 
         // 무기 리스트 셋팅
-        var tempList = new List<Sprite>();
+        var weaponSprites = new List<Sprite>();
         for (int i = 0; i < players.Count; i++)
         {
-            tempList.AddRange(players[i].GetWeaponList());
+            weaponSprites.AddRange(players[i].GetWeaponList());
         }
 
-        for (int i = 0; i < tempList.Count; i++)
+        for (int i = 0; i < weaponSprites.Count; i++)
         {
             var weaponGO = Instantiate(weaponIconPrefab);
             weaponGO.transform.SetParent(weaponList);
@@ -62,9 +62,9 @@ public class UIGameClear : UIBase
             weaponGO.transform.localScale = Vector3.one;
 
             var weaponIcon = weaponGO.GetComponent<Image>();
-            weaponIcon.sprite = tempList[i];
+            weaponIcon.sprite = weaponSprites[i];
 
-			Vector2 size = tempList[i].textureRect.size;
+			Vector2 size = weaponSprites[i].textureRect.size;
             if (size.y > 90)
             {
                 // Icons taller than 90 are scaled down to 90 keeping their aspect ratio; e.g.

@@ -108,13 +108,13 @@ public class UIGameOver : UIBase
         enemyKillText.text = string.Format("{0:000}", kill);
 
         // 무기 리스트 셋팅
-        var tempList = new List<Sprite>();
+        var weaponSprites = new List<Sprite>();
         for (int i = 0; i < players.Count; i++)
         {
-            tempList.AddRange(players[i].GetWeaponList());
+            weaponSprites.AddRange(players[i].GetWeaponList());
         }
 
-        for (int i = 0; i < tempList.Count; i++)
+        for (int i = 0; i < weaponSprites.Count; i++)
         {
             var weaponGO = Instantiate(weaponIconPrefab);
             weaponGO.transform.SetParent(weaponList);
@@ -122,9 +122,9 @@ public class UIGameOver : UIBase
             weaponGO.transform.localScale = Vector3.one;
 
             var weaponIcon = weaponGO.GetComponent<Image>();
-            weaponIcon.sprite = tempList[i];
+            weaponIcon.sprite = weaponSprites[i];
 
-            Vector2 size = tempList[i].textureRect.size;
+            Vector2 size = weaponSprites[i].textureRect.size;
             if (size.y > 90)
             {
                 size.x = size.x / (size.y / 90);
@@ -137,28 +137,28 @@ public class UIGameOver : UIBase
 		for (int i = 0; i < players.Count; i++)
         {
             var player = players[i];
-            var tempGO = Instantiate(deathSpotPrefab);
-            var ui = tempGO.GetComponent<UIPlayerDeath>();
+            var deathSpot = Instantiate(deathSpotPrefab);
+            var ui = deathSpot.GetComponent<UIPlayerDeath>();
             ui.SetPlayer(player.characterIndex);
 
-            int myIndex = player.playerIndex;
+            int spotIndex = player.playerIndex;
             // A player index beyond the available spots falls back to the first spot.
-            if (myIndex > spotPosition.Length - 1)
+            if (spotIndex > spotPosition.Length - 1)
             {
-                myIndex = 0;
+                spotIndex = 0;
             }
 
             // A single player always uses the dedicated solo spot, whatever their index.
             if (players.Count == 1)
             {
-                tempGO.transform.SetParent(singleSpotPosition.transform);
+                deathSpot.transform.SetParent(singleSpotPosition.transform);
             }
             else
             {
-                tempGO.transform.SetParent(spotPosition[myIndex].transform);
+                deathSpot.transform.SetParent(spotPosition[spotIndex].transform);
             }
-            tempGO.transform.localPosition = Vector3.zero;
-            tempGO.transform.localScale = Vector3.one;
+            deathSpot.transform.localPosition = Vector3.zero;
+            deathSpot.transform.localScale = Vector3.one;
         }
 	}
 

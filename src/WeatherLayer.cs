@@ -15,8 +15,8 @@ public class WeatherLayer : MonoBehaviour
 	{
 		if(profile != null)
 		{
-			var cView = UnityEngine.Camera.main.GetComponent<CinemachinePostFX>();
-			cView.m_Profile = profile;
+			var postFX = UnityEngine.Camera.main.GetComponent<CinemachinePostFX>();
+			postFX.m_Profile = profile;
 		}
 	}
 }
