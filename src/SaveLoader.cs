@@ -12,8 +12,8 @@ public class SaveLoader : MonoBehaviour
     {
         bool isCompleted = false;
         // Any positive stored value counts as completed; a missing key reads as 0.
-        int isFinish = SCSaveData.SharedInstance.GetInt(saveKey.ToString(), 0);
-        if (isFinish > 0)
+        int storedValue = SCSaveData.SharedInstance.GetInt(saveKey.ToString(), 0);
+        if (storedValue > 0)
         {
             isCompleted = true;
         }

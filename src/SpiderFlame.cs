@@ -13,7 +13,7 @@ public class SpiderFlame : MonoBehaviour, IDamageable
     /// Static, so every flame trap shares one rotation and each firing turns all later flames a
     /// further 90 degrees.
     /// </summary>
-    private static Vector3 ro = Vector3.zero;
+    private static Vector3 flameRotation = Vector3.zero;
 
     private void Awake()
     {
@@ -31,8 +31,8 @@ public class SpiderFlame : MonoBehaviour, IDamageable
         // While firing or cooling down, further hits are ignored.
         if (!isFiring)
         {
-            ro.z = ro.z + 90;
-            flame.transform.rotation = Quaternion.Euler(ro);
+            flameRotation.z = flameRotation.z + 90;
+            flame.transform.rotation = Quaternion.Euler(flameRotation);
             StartCoroutine(Firing());
         }
     }

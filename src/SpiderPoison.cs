@@ -18,9 +18,9 @@ public class SpiderPoison : MonoBehaviour
         fallingPoison.localPosition = new Vector3(0, 30f);
         fallingPoison.DOLocalMove(Vector3.zero, fallDuration).OnComplete(() =>
         {
-            GameObject poson = PoolManager.SharedInstance.GetEntity(poison);
-            poson.transform.position = transform.position;
-            poson.GetComponentInChildren<DamageObject>().Init(ownerID);
+            GameObject puddle = PoolManager.SharedInstance.GetEntity(poison);
+            puddle.transform.position = transform.position;
+            puddle.GetComponentInChildren<DamageObject>().Init(ownerID);
             // The falling marker hides itself once the puddle is placed.
             gameObject.SetActive(false);
         }).SetEase(Ease.InQuad);

@@ -31,14 +31,14 @@ public class SwitchDamage : DamageObject
         {
             dmgTimer = 0;
 
-            ContactFilter2D f = new ContactFilter2D();
-            f.useTriggers = true;
-            f.SetLayerMask(Physics2D.GetLayerCollisionMask(gameObject.layer));
-            f.useLayerMask = true;
+            ContactFilter2D filter = new ContactFilter2D();
+            filter.useTriggers = true;
+            filter.SetLayerMask(Physics2D.GetLayerCollisionMask(gameObject.layer));
+            filter.useLayerMask = true;
 
             Collider2D[] res = new Collider2D[20];
             // When the area is disabled the overlap finds nothing, so no damage happens while off.
-            int cnt = Physics2D.OverlapCollider(area, f, res);
+            int cnt = Physics2D.OverlapCollider(area, filter, res);
             for (int i = 0; i < cnt; i++)
             {
                 this.DetectDamage(res[i]);

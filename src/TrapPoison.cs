@@ -31,11 +31,11 @@ public class TrapPoison : TrapDamage
             return;
         }
 
-        CreatureController c = collision.GetComponentInChildren<CreatureController>();
-        if (c != null)
+        CreatureController target = collision.GetComponentInChildren<CreatureController>();
+        if (target != null)
         {
             // Each pulse of the trap adds a new poison buff; stacking depends on AddBuff.
-            c.AddBuff(new BuffDOTPoison(damage, tick, duration));
+            target.AddBuff(new BuffDOTPoison(damage, tick, duration));
         }
     }
 }

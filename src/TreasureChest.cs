@@ -71,11 +71,11 @@ public class TreasureChest : InteractiveObject, IDamageable {
 
     public void Damage(DamageInfo damageInfo)
     {
-        var trigger = GetComponent<Animator>();
+        var animator = GetComponent<Animator>();
         // Hit reactions play only from idle, so hits don't interrupt opening or stack.
-        if (trigger.GetCurrentAnimatorStateInfo(0).shortNameHash == hashIdle)
+        if (animator.GetCurrentAnimatorStateInfo(0).shortNameHash == hashIdle)
         {
-            trigger.SetTrigger("hited");
+            animator.SetTrigger("hited");
         }
     }
 }

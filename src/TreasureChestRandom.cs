@@ -19,8 +19,8 @@ public class TreasureChestRandom : TreasureChest, IDamageable {
 					break;
 				}
 				// Spawns 1 to 3 enemies, since the maximum is exclusive.
-				int index = Random.Range(1, 4);
-				for(int i = 0; i < index; ++i) {	
+				int count = Random.Range(1, 4);
+				for(int i = 0; i < count; ++i) {	
 					GameObject prefab = enemyList[Random.Range(0, enemyList.Length)];			
 					GameObject enemyObj = Instantiate(prefab);
 					enemyObj.transform.position = transform.position;
