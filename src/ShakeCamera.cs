@@ -11,11 +11,11 @@ public class ShakeCamera
     /// The direction version carries no strength or randomness; both share the OnShakeScreen name
     /// and differ only in keys.
     /// </summary>
-    public static void ShakeDirection(Component sender, float time, Vector3 direcion, int vibrato)
+    public static void ShakeDirection(Component sender, float time, Vector3 direction, int vibrato)
     {
         Hashtable info = new Hashtable();
         info.Add("SHAKE_TIME", time);
-        info.Add("SHAKE_DIRECTION", direcion);
+        info.Add("SHAKE_DIRECTION", direction);
         info.Add("SHAKE_VIBRATO", vibrato);
         NotificationCenter.SharedInstance.PostNotification(sender, "OnShakeScreen", info);
     }

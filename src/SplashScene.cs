@@ -36,11 +36,11 @@ public class SplashScene : MonoBehaviour
         LocalizationManager.CurrentLanguage = language;
 
         //Screen settings
-        int w = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_WIDTH);
-        int h = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_HEIGHT);
-        bool f = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_FULL, 1) == 1;
+        int width = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_WIDTH);
+        int height = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_HEIGHT);
+        bool isFullScreen = SCSaveData.SharedInstance.GetInt(SCSaveData.SCREEN_FULL, 1) == 1;
         // Width and height are read with no default, unlike fullscreen, which defaults to on.
-        Screen.SetResolution(w, h, f);
+        Screen.SetResolution(width, height, isFullScreen);
     }
 
     IEnumerator LoadBasement()
