@@ -67,7 +67,8 @@ public class SaleItem : InteractiveObject {
 		}
 
 		// Returning here leaves the stand untouched, so the player can try again later.
-		if(target.UseCoin(price, true) == false) {
+		bool canUsed = target.UseCoin(price, true);
+		if(canUsed == false) {
 			return;
 		}
 
