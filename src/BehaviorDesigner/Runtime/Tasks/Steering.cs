@@ -57,10 +57,10 @@ namespace BehaviorDesigner.Runtime.Tasks
             // The flee direction points away from the target and is turned by up to 90 degrees
             // either way, so the creature never moves toward the target.
             Vector3 direction = Quaternion.Euler(new Vector3(0, 0, Random.Range(-90f, 90f))) * (Owner.transform.position - creature.target.position);
-            Vector3 test = Owner.transform.position + direction.normalized * evadeDistance;
+            Vector3 goal = Owner.transform.position + direction.normalized * evadeDistance;
 
             // The task ends when the run reaches the point, or earlier when duration is positive.
-            creature.Run(test, () =>
+            creature.Run(goal, () =>
             {
                 isFinished = true;
             }, "run");
@@ -215,10 +215,10 @@ namespace BehaviorDesigner.Runtime.Tasks
                 {
                     continue;
                 }
-                float tempDistance = Vector3.Distance(transform.position, alliance.transform.position);
-                if (tempDistance < min)
+                float distance = Vector3.Distance(transform.position, alliance.transform.position);
+                if (distance < min)
                 {
-                    min = tempDistance;
+                    min = distance;
                     result.Value = alliance.gameObject;
                 }
             }
@@ -461,13 +461,13 @@ namespace BehaviorDesigner.Runtime.Tasks
 
             // The search includes inactive children, so a controller on a disabled child still
             // counts.
-            var tempCreature = creature.target.GetComponentInChildren<CreatureController>(true);
-            if (tempCreature == null)
+            var targetCreature = creature.target.GetComponentInChildren<CreatureController>(true);
+            if (targetCreature == null)
             {
                 return TaskStatus.Failure;
             }
 
-            if (tempCreature.isDead)
+            if (targetCreature.isDead)
             {
                 return TaskStatus.Failure;
             }
@@ -504,7 +504,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         protected Transform WithinSight2D(float viewAngle, float viewDistance, int mask)
         {
-            Transform trans = null;
+            Transform closest = null;
             Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, viewDistance, mask);
             if (cols.Length > 0)
             {
@@ -517,26 +517,26 @@ namespace BehaviorDesigner.Runtime.Tasks
                     {
                         continue;
                     }
-                    var t = WithinSight(viewAngle, viewDistance, cols[i].transform);
-                    if (t == null)
+                    var seen = WithinSight(viewAngle, viewDistance, cols[i].transform);
+                    if (seen == null)
                     {
                         continue;
                     }
                     // Of all visible candidates the closest wins.
-                    var distance = Vector3.Distance(t.position, transform.position);
+                    var distance = Vector3.Distance(seen.position, transform.position);
                     if (distance < min)
                     {
                         min = distance;
-                        trans = t;
+                        closest = seen;
                     }
                 }
             }
-            return trans;
+            return closest;
         }
 
         Transform WithinSight(float viewAngle, float viewDistance, Transform targetObject)
         {
-            Transform trans = null;
+            Transform found = null;
             Vector3 direction = (targetObject.position - transform.position);
             // Facing is taken from transform.right, so the cone follows the transform's rotation
             // and scale, not a sprite flip.
@@ -549,10 +549,10 @@ namespace BehaviorDesigner.Runtime.Tasks
             {
                 if (IsSightClear(targetObject))
                 {
-                    trans = targetObject;
+                    found = targetObject;
                 }
             }
-            return trans;
+            return found;
         }
 
         bool IsSightClear(Transform targetObject)
@@ -622,8 +622,8 @@ namespace BehaviorDesigner.Runtime.Tasks
                 // The goal is offset from the master toward the pet's side, so the pet stops at a
                 // distance of offset and does not stand on the master.
                 var direction = (Owner.transform.position - pet.master.transform.position).normalized;
-                var rand = direction * offset;
-                var target = pet.master.transform.position + rand;
+                var away = direction * offset;
+                var target = pet.master.transform.position + away;
                 // Run is issued again every tick, so the goal follows the master as it moves.
                 creature.Run(target, MoveFinished, "run");
             }
@@ -669,7 +669,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         protected Transform WithinSight2D(float viewAngle, float viewDistance, int mask)
         {
-            Transform trans = null;
+            Transform closest = null;
             Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, viewDistance, mask);
             if (cols.Length > 0)
             {
@@ -681,25 +681,25 @@ namespace BehaviorDesigner.Runtime.Tasks
                     {
                         continue;
                     }
-                    var t = WithinSight(viewAngle, viewDistance, cols[i].transform);
-                    if (t == null)
+                    var seen = WithinSight(viewAngle, viewDistance, cols[i].transform);
+                    if (seen == null)
                     {
                         continue;
                     }
-                    var distance = Vector3.Distance(t.position, transform.position);
+                    var distance = Vector3.Distance(seen.position, transform.position);
                     if (distance < min)
                     {
                         min = distance;
-                        trans = t;
+                        closest = seen;
                     }
                 }
             }
-            return trans;
+            return closest;
         }
 
         Transform WithinSight(float viewAngle, float viewDistance, Transform targetObject)
         {
-            Transform trans = null;
+            Transform found = null;
             Vector3 direction = (targetObject.position - transform.position);
             float angle = Vector3.Angle(direction, transform.right);//与正前方向的夹角
 
@@ -708,10 +708,10 @@ namespace BehaviorDesigner.Runtime.Tasks
             {
                 if (IsSightClear(targetObject))
                 {
-                    trans = targetObject;
+                    found = targetObject;
                 }
             }
-            return trans;
+            return found;
         }
 
         bool IsSightClear(Transform targetObject)
@@ -1019,12 +1019,12 @@ namespace BehaviorDesigner.Runtime.Tasks
         //随机点
         private Vector3 RandomDestination()
         {
-            Vector3 rot;
-            Vector3 rdm = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0);
+            Vector3 direction;
+            Vector3 random = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0);
             // Normalising puts every point exactly wanderDistance from the start, not from the
             // current spot; a zero random vector gives the origin itself.
-            rot = rdm.normalized;
-            return this.origin + rot * this.wanderDistance;
+            direction = random.normalized;
+            return this.origin + direction * this.wanderDistance;
         }
     }
 }

@@ -34,9 +34,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 bool isFood = false;
                 // A 0.15 radius checks for the target right at the landing spot.
                 var all = Physics2D.OverlapCircleAll(transform.position, 0.15f);
-                foreach (var i in all)
+                foreach (var hit in all)
                 {
-                    CreatureObject co = i.GetComponentInParent<CreatureObject>();
+                    CreatureObject co = hit.GetComponentInParent<CreatureObject>();
                     // Only the current target counts. Other creatures under the berry are ignored.
                     if (co != null && co.transform == creature.target)
                     {

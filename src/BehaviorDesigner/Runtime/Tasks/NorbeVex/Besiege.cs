@@ -18,10 +18,10 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			this.timer = 0f;
 			// Integer Random.Range excludes the max, so the angle is -70 to 69 degrees.
 			float z = (float)UnityEngine.Random.Range(-70, 70);
-			Vector3 vector = (base.Owner.transform.position - this.creature.target.position).normalized;
+			Vector3 away = (base.Owner.transform.position - this.creature.target.position).normalized;
 			// The goal sits BesiegeRange away from the target on the owner's side, turned by that
 			// angle about the z axis.
-			this.offest = Quaternion.Euler(0f, 0f, z) * vector * this.creature.BesiegeRange;
+			this.offset = Quaternion.Euler(0f, 0f, z) * away * this.creature.BesiegeRange;
 		}
 
 		public override TaskStatus OnUpdate()
@@ -40,7 +40,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			{
 				// The goal is recomputed every frame so it follows a moving target. Reaching it
 				// finishes the task.
-				this.creature.Run(this.creature.target.position + this.offest, delegate()
+				this.creature.Run(this.creature.target.position + this.offset, delegate()
 				{
 					this.isFinished = true;
 				}, "run");
@@ -66,6 +66,6 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		private float timer;
 
-		private Vector3 offest;
+		private Vector3 offset;
 	}
 }

@@ -26,8 +26,8 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			this.spine.state.SetAnimation(0, "2F_into_saw_mode", false).Complete += delegate(TrackEntry a)
 			{
 				this.spine.state.SetAnimation(0, "2F_saw_attack", true);
-				Vector3 vector = (this.creature.target.position - this.transform.position).normalized;
-				this.Dash(vector);
+				Vector3 direction = (this.creature.target.position - this.transform.position).normalized;
+				this.Dash(direction);
 			};
 			// Collisions redirect three more dashes. The fourth collision ends the task.
 			this.attackTimes = 3;
@@ -71,9 +71,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			if (this.attackTimes-- > 0)
 			{
 				// Integer Random.Range gives offsets from -3 to 2 on each axis.
-				Vector3 vector = this.creature.target.position + new Vector3((float)UnityEngine.Random.Range(-3, 3), (float)UnityEngine.Random.Range(-3, 3));
-				Vector3 vector2 = (vector - this.transform.position).normalized;
-				this.Dash(vector2);
+				Vector3 aim = this.creature.target.position + new Vector3((float)UnityEngine.Random.Range(-3, 3), (float)UnityEngine.Random.Range(-3, 3));
+				Vector3 direction = (aim - this.transform.position).normalized;
+				this.Dash(direction);
 				return;
 			}
 			this.isFinished = true;
@@ -84,8 +84,8 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			this.creature.FlipX(direction);
 			// The goal lies 80 units along the direction and is reached in 4 s with InQuad easing.
 			// A tween that completes without a hit ends the task.
-			Vector2 vector = new Vector2(base.transform.position.x, this.transform.position.y) + direction * 80f;
-			this.rush = this.creature.body2D.DOMove(vector, 4f, false).SetEase(Ease.InQuad).OnComplete(delegate()
+			Vector2 goal = new Vector2(base.transform.position.x, this.transform.position.y) + direction * 80f;
+			this.rush = this.creature.body2D.DOMove(goal, 4f, false).SetEase(Ease.InQuad).OnComplete(delegate()
 			{
 				this.isFinished = true;
 				this.rush = null;

@@ -51,13 +51,13 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			// with no animation.
 			if (level == 1)
 			{
-				TrackEntry break2 = this.spine.state.SetAnimation(0, "2F_get_1F", false);
-				yield return new WaitForSeconds(break2.Animation.Duration);
+				TrackEntry track = this.spine.state.SetAnimation(0, "2F_get_1F", false);
+				yield return new WaitForSeconds(track.Animation.Duration);
 			}
 			else if (level == 2)
 			{
-				TrackEntry break3 = this.spine.state.SetAnimation(0, "1F_break", false);
-				yield return new WaitForSeconds(break3.Animation.Duration);
+				TrackEntry track = this.spine.state.SetAnimation(0, "1F_break", false);
+				yield return new WaitForSeconds(track.Animation.Duration);
 			}
 			this.isFinished = true;
 			yield break;

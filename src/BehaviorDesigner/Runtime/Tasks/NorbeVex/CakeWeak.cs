@@ -58,16 +58,16 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         private IEnumerator WeakStatus()
         {
-            var track = spine.state.SetAnimation(0, "2F_hit_the_ice_and_down", false);
+            var down = spine.state.SetAnimation(0, "2F_hit_the_ice_and_down", false);
             // Waiting one clip length lets the non-looping clip play to its end before the loop
             // replaces it.
-            yield return new WaitForSeconds(track.Animation.Duration);
+            yield return new WaitForSeconds(down.Animation.Duration);
 
             spine.state.SetAnimation(0, "2F_tizzy_loop", true);
             yield return new WaitForSeconds(5f);
 
-            var track2 = spine.state.SetAnimation(0, "2F_get_up", false);
-            yield return new WaitForSeconds(track2.Animation.Duration);
+            var getUp = spine.state.SetAnimation(0, "2F_get_up", false);
+            yield return new WaitForSeconds(getUp.Animation.Duration);
 
             isFinished = true;
         }

@@ -24,11 +24,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             // Colliders that share one tree each send the event, so a single tree can be alerted
             // more than once.
             var all = Physics2D.OverlapCircleAll(transform.position, creature.AlertDistance, allianceLayer);
-            foreach (var i in all)
+            foreach (var collider in all)
             {
-                BehaviorTree bt = i.GetComponentInParent<BehaviorTree>();
-                if (bt == null) continue;
-                bt.SendEvent("Alert");
+                BehaviorTree tree = collider.GetComponentInParent<BehaviorTree>();
+                if (tree == null) continue;
+                tree.SendEvent("Alert");
             }
             // Action returns the clip duration, and the task succeeds once timer passes it.
             duration = creature.Action(animation, false);

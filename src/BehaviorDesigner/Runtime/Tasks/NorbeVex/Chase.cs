@@ -14,7 +14,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     public class Chase : CreatureAction
     {
 
-        private Vector3 offest;
+        private Vector3 offset;
         public override void OnStart()
         {
             base.OnStart();
@@ -37,15 +37,15 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 // If the target is to the left, the offset points right, and the reverse.
                 if (targetPos.x < transform.position.x)
                 {
-                    offest = Vector3.right * creature.BesiegeRange;
+                    offset = Vector3.right * creature.BesiegeRange;
                 }
                 else
                 {
-                    offest = Vector3.left * creature.BesiegeRange;
+                    offset = Vector3.left * creature.BesiegeRange;
                 }
                 // The run is reissued every tick, so the destination follows the target until the
                 // run callback fires.
-                creature.Run(creature.target.position + offest, () =>
+                creature.Run(creature.target.position + offset, () =>
                {
                    isFinished = true;
                }, "run");

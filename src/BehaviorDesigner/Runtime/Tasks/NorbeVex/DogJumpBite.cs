@@ -32,19 +32,19 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             TrackEntry track = spine.state.SetAnimation(0, "bite_jump", false);
             duration = track.Animation.Duration;
             timer = 0;
-            Vector3 offest = Vector3.zero;
+            Vector3 offset = Vector3.zero;
             Vector3 targetPos = creature.target.position;
             // A target to the left puts the end point to its right, and the reverse.
             if(targetPos.x < Owner.transform.position.x)
             {
-                offest = Vector3.right * biteEndOffset;
+                offset = Vector3.right * biteEndOffset;
             }
             else
             {
-                offest = Vector3.left * biteEndOffset;
+                offset = Vector3.left * biteEndOffset;
             }
             // The tween is not kept, so it keeps moving even if the task ends first.
-            creature.body2D.DOMove(creature.target.position + offest, 0.4f).SetEase(Ease.InSine);
+            creature.body2D.DOMove(creature.target.position + offset, 0.4f).SetEase(Ease.InSine);
         }
 
         public override TaskStatus OnUpdate()

@@ -15,7 +15,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     public class SharkBite : CreatureAction
     {
         private SkeletonAnimation spine;
-        private Coroutine task;
+        private Coroutine biteRoutine;
 
         public override void OnStart()
         {
@@ -28,7 +28,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             creature.FlipX(creature.target.position - Owner.transform.position);
             // Each dash step is 1.5 units, so three dashes cover 4.5 units in total.
             Vector3 direction = (creature.target.position - transform.position).normalized * 1.5f;
-            task = creature.StartCoroutine(BiteAndDash(direction));
+            biteRoutine = creature.StartCoroutine(BiteAndDash(direction));
         }
 
         public override TaskStatus OnUpdate()
@@ -47,10 +47,10 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             {
                 creature.Idle("idle");
 
-                if (task != null)
+                if (biteRoutine != null)
                 {
                     // The coroutine is stopped only if the creature is alive.
-                    creature.StopCoroutine(task);
+                    creature.StopCoroutine(biteRoutine);
                 }
             }
         }
@@ -76,7 +76,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             yield return new WaitForSeconds(2.5f);
 
             isFinished = true;
-            task = null;
+            biteRoutine = null;
         }
     }
 }

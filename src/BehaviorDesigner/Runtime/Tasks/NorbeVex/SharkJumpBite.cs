@@ -15,7 +15,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     public class SharkJumpBite : CreatureAction
     {
         private SkeletonAnimation spine;
-        private Coroutine task;
+        private Coroutine jumpRoutine;
         private float biteEndOffset = 0.8f;
         
         public override void OnStart()
@@ -29,8 +29,8 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             creature.FlipX(creature.target.position - Owner.transform.position);
 
             Vector3 offset = Vector3.zero;
-            Vector3 targetTransform = creature.target.position;
-            if (targetTransform.x < Owner.transform.position.x)
+            Vector3 targetPos = creature.target.position;
+            if (targetPos.x < Owner.transform.position.x)
             {
                 // The landing point is 0.8 units short of the target on the creature's side. For
                 // example, with the target at x=5 and the creature at x=8, it lands at x=5.8.
@@ -41,7 +41,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 offset = Vector3.left * biteEndOffset;
             }
             Vector3 target = creature.target.position + offset;
-            task = creature.StartCoroutine(JumpBite(target));
+            jumpRoutine = creature.StartCoroutine(JumpBite(target));
         }
 
         public override TaskStatus OnUpdate()
@@ -60,9 +60,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             {
                 creature.Idle("idle");
 
-                if (task != null)
+                if (jumpRoutine != null)
                 {
-                    creature.StopCoroutine(task);
+                    creature.StopCoroutine(jumpRoutine);
                 }
             }
         }
@@ -78,7 +78,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             // Success waits for the clip, not for the move tween.
             yield return new WaitForSeconds(jump.Animation.Duration);
             
-            task = null;
+            jumpRoutine = null;
             isFinished = true;
         }
     }

@@ -53,14 +53,14 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         private IEnumerator JumpAndBite()
         {
-            TrackEntry jp = spine.state.SetAnimation(0, "jump", false);
-            float jpDuration = jp.Animation.Duration;
+            TrackEntry jump = spine.state.SetAnimation(0, "jump", false);
+            float jumpDuration = jump.Animation.Duration;
             // The wait is based on clip duration, not the Complete event, so timing comes from the
             // clip data.
-            yield return new WaitForSeconds(jpDuration);
+            yield return new WaitForSeconds(jumpDuration);
 
-            TrackEntry at = spine.state.SetAnimation(0, "attack_handcut", false);
-            yield return new WaitForSeconds(at.Animation.Duration);
+            TrackEntry attack = spine.state.SetAnimation(0, "attack_handcut", false);
+            yield return new WaitForSeconds(attack.Animation.Duration);
             isFinished = true;
         }
     }

@@ -56,18 +56,18 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         }
         private IEnumerator WeakStatus()
         {
-            var track = spine.state.SetAnimation(0, "posion_spurt", false);
-            yield return new WaitForSeconds(track.Animation.Duration);
+            var spurt = spine.state.SetAnimation(0, "posion_spurt", false);
+            yield return new WaitForSeconds(spurt.Animation.Duration);
 
             spine.state.SetAnimation(0, "coma", true);
             // This fixed five-second coma is the boss's vulnerable window.
             yield return new WaitForSeconds(5f);
 
-            var track2 = spine.state.SetAnimation(0, "wake_up", false);
-            yield return new WaitForSeconds(track2.Animation.Duration);
+            var wakeUp = spine.state.SetAnimation(0, "wake_up", false);
+            yield return new WaitForSeconds(wakeUp.Animation.Duration);
 
-            var track3 = spine.state.SetAnimation(0, "get_core_back", false);
-            yield return new WaitForSeconds(track3.Animation.Duration);
+            var coreBack = spine.state.SetAnimation(0, "get_core_back", false);
+            yield return new WaitForSeconds(coreBack.Animation.Duration);
 
             isFinished = true;
         }

@@ -15,7 +15,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     public class StarSummon : CreatureAction
     {
         private SkeletonAnimation spine;
-        private Coroutine task;
+        private Coroutine rollRoutine;
 
         public override void OnStart()
         {
@@ -28,7 +28,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             creature.FlipX(creature.target.position - Owner.transform.position);
             // Normalized, so the roll always covers 8 units.
             Vector3 direction = (creature.target.position - transform.position).normalized;
-            task = creature.StartCoroutine(RollAndSummon(direction));
+            rollRoutine = creature.StartCoroutine(RollAndSummon(direction));
         }
 
         public override TaskStatus OnUpdate()
@@ -47,9 +47,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             {
                 creature.Idle("idle");
 
-                if (task != null)
+                if (rollRoutine != null)
                 {
-                    creature.StopCoroutine(task);
+                    creature.StopCoroutine(rollRoutine);
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             yield return new WaitForSeconds(end.Animation.Duration);
 
             isFinished = true;
-            task = null;
+            rollRoutine = null;
         }
     }
 }

@@ -29,26 +29,26 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             {
                 towser = Owner.GetComponent<Towser>();
             }
-            TrackEntry track = spine.state.SetAnimation(0, "jump", false);
+            TrackEntry jump = spine.state.SetAnimation(0, "jump", false);
             // Captured before the jump, so the landing point is where the target stood when the
             // jump began.
             Vector3 targetPos = creature.target.position;
-            track.Complete += (TrackEntry a) =>
+            jump.Complete += (TrackEntry a) =>
             {
                 // The player collider is off from the teleport until OnEnd turns it back on.
                 towser.EnableAgainstPlayerCollider(false);
                 transform.position = targetPos;
             };
             // Queued with zero delay, so it plays straight after the jump clip.
-            TrackEntry track2 = spine.state.AddAnimation(0, "fall_down", false, 0);
-            track2.Complete += (TrackEntry a) =>
+            TrackEntry fallDown = spine.state.AddAnimation(0, "fall_down", false, 0);
+            fallDown.Complete += (TrackEntry a) =>
             {
                 // The AOE and minions spawn when the fall clip ends, before the landing clip.
                 towser.CreateAroundAOE();
                 towser.CreateMelonMinions();
             };
-            TrackEntry track3 = spine.state.AddAnimation(0, "fall_on_the_ground", false, 0);
-            track3.Complete += (TrackEntry a) =>
+            TrackEntry land = spine.state.AddAnimation(0, "fall_on_the_ground", false, 0);
+            land.Complete += (TrackEntry a) =>
             {
                 isFinished = true;
             };

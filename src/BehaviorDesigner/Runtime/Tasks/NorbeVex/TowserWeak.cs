@@ -66,8 +66,8 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             spine.skeleton.SetSkin("towser_heathy");
             spine.skeleton.SetToSetupPose();
             // Replaces the looping stupor clip at once, so the wait below covers the whole stand-up.
-            TrackEntry track2 = spine.state.SetAnimation(0, "stand_up", false);
-            yield return new WaitForSeconds(track2.Animation.Duration);
+            TrackEntry standUp = spine.state.SetAnimation(0, "stand_up", false);
+            yield return new WaitForSeconds(standUp.Animation.Duration);
 
             isFinished = true;
         }
