@@ -17,7 +17,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			}
 			this.timer = 0f;
 			// Integer Random.Range excludes the max, so the angle is -70 to 69 degrees.
-			float z = (float)UnityEngine.Random.Range(-70, 70);
+			float z = UnityEngine.Random.Range(-70, 70);
 			Vector3 away = (base.Owner.transform.position - this.creature.target.position).normalized;
 			// The goal sits BesiegeRange away from the target on the owner's side, turned by that
 			// angle about the z axis.

@@ -128,7 +128,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 }
                 // The dash always moves one world unit in the facing direction, ending as the clip
                 // ends.
-                creature.body2D.DOMove((Vector2)(creature.body2D.transform.position + movement), duration)
+                creature.body2D.DOMove(creature.body2D.transform.position + movement, duration)
                 .SetEase(Ease.InSine);
             }
         }

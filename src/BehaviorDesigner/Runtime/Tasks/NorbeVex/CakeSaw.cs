@@ -71,7 +71,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			if (this.attackTimes-- > 0)
 			{
 				// Integer Random.Range gives offsets from -3 to 2 on each axis.
-				Vector3 aim = this.creature.target.position + new Vector3((float)UnityEngine.Random.Range(-3, 3), (float)UnityEngine.Random.Range(-3, 3));
+				Vector3 aim = this.creature.target.position + new Vector3(UnityEngine.Random.Range(-3, 3), UnityEngine.Random.Range(-3, 3));
 				Vector3 direction = (aim - this.transform.position).normalized;
 				this.Dash(direction);
 				return;
