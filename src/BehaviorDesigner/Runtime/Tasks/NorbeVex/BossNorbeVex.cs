@@ -48,10 +48,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             // so the skeleton never stops on the attack's last frame.
             TrackEntry track = spine.state.SetAnimation(0, "attack", false);
             spine.state.AddAnimation(0, "idle", true, 0);
-            float duration = track.Animation.Duration;
             // Success waits for the full attack clip length; with delay 0.1 and a 0.8 s clip the
             // task finishes about 0.9 s after start.
-            yield return new WaitForSeconds(duration);
+            yield return new WaitForSeconds(track.Animation.Duration);
             isFinished = true;
         }
     }

@@ -54,10 +54,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         private IEnumerator JumpAndBite()
         {
             TrackEntry jump = spine.state.SetAnimation(0, "jump", false);
-            float jumpDuration = jump.Animation.Duration;
             // The wait is based on clip duration, not the Complete event, so timing comes from the
             // clip data.
-            yield return new WaitForSeconds(jumpDuration);
+            yield return new WaitForSeconds(jump.Animation.Duration);
 
             TrackEntry attack = spine.state.SetAnimation(0, "attack_handcut", false);
             yield return new WaitForSeconds(attack.Animation.Duration);
