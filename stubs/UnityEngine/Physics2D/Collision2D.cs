@@ -6,10 +6,7 @@ namespace UnityEngine
         internal ContactPoint2D[] m_Contacts;
 
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
-        public Rigidbody2D otherRigidbody { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
         // As in Unity: the other body's object when it has one, else the other collider's object.
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null;
         public int GetContacts(ContactPoint2D[] contacts)
@@ -23,13 +20,6 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public float separation { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
-        public Rigidbody2D otherRigidbody { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public struct ContactFilter2D
@@ -45,11 +35,9 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
-        public Vector2 centroid { get; internal set; }
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Collider2D collider { get; internal set; }
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;

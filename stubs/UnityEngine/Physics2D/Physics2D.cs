@@ -173,8 +173,7 @@ namespace UnityEngine
                 Vector2 p = origin + d * best;
                 hits.Add(new RaycastHit2D
                 {
-                    collider = e.col, point = p, centroid = p, normal = bestN, distance = best,
-                    fraction = float.IsInfinity(distance) ? 0f : (distance > 0f ? best / distance : 0f),
+                    collider = e.col, point = p, normal = bestN, distance = best,
                 });
             }
             return hits.OrderBy(h => h.distance).ToArray();
@@ -187,7 +186,7 @@ namespace UnityEngine
             if (len < 1e-6f)
             {
                 var c = OverlapPoint(start, layerMask);
-                return c != null ? new RaycastHit2D { collider = c, point = start, centroid = start, normal = Vector2.zero } : new RaycastHit2D();
+                return c != null ? new RaycastHit2D { collider = c, point = start, normal = Vector2.zero } : new RaycastHit2D();
             }
             return Raycast(start, d, len, layerMask);
         }
@@ -265,8 +264,7 @@ namespace UnityEngine
         {
             public Collider2D a, b;
             public Rigidbody2D ra, rb;
-            public Vector2 normal, point;
-            public float separation;
+            public Vector2 point;
         }
 
         static void SendMessages(List<Entry> entries)
@@ -285,13 +283,13 @@ namespace UnityEngine
                     if (a.col.isTrigger || b.col.isTrigger)
                     {
                         if (!a.HasBody && !b.HasBody) continue;
-                        if (Contact(a, b, 0f, out Vector2 n, out float sep, out Vector2 p) && sep <= 0f)
-                            triggers[new Pair(a.col, b.col)] = new PairInfo { a = a.col, b = b.col, ra = a.body, rb = b.body, normal = n, point = p, separation = sep };
+                        if (Contact(a, b, 0f, out _, out float sep, out Vector2 p) && sep <= 0f)
+                            triggers[new Pair(a.col, b.col)] = new PairInfo { a = a.col, b = b.col, ra = a.body, rb = b.body, point = p };
                     }
                     else if (CollisionAllowed(a, b))
                     {
-                        if (Contact(a, b, offset, out Vector2 n, out float sep, out Vector2 p))
-                            collisions[new Pair(a.col, b.col)] = new PairInfo { a = a.col, b = b.col, ra = a.body, rb = b.body, normal = n, point = p, separation = sep };
+                        if (Contact(a, b, offset, out _, out _, out Vector2 p))
+                            collisions[new Pair(a.col, b.col)] = new PairInfo { a = a.col, b = b.col, ra = a.body, rb = b.body, point = p };
                     }
                 }
 
@@ -314,8 +312,8 @@ namespace UnityEngine
                 var info = kv.Value;
                 events.Add(() =>
                 {
-                    Send(info.a, info.ra, "OnCollisionEnter2D", MakeCollision(info.a, info.ra, info.b, info.rb, -info.normal, info));
-                    Send(info.b, info.rb, "OnCollisionEnter2D", MakeCollision(info.b, info.rb, info.a, info.ra, info.normal, info));
+                    Send(info.a, info.ra, "OnCollisionEnter2D", MakeCollision(info.b, info.rb, info));
+                    Send(info.b, info.rb, "OnCollisionEnter2D", MakeCollision(info.a, info.ra, info));
                 });
             }
             s_Triggers = triggers;
@@ -327,20 +325,11 @@ namespace UnityEngine
             }
         }
 
-        // normal points from the other collider towards the receiver.
-        static Collision2D MakeCollision(Collider2D self, Rigidbody2D selfBody, Collider2D other, Rigidbody2D otherBody, Vector2 normal, PairInfo info)
+        static Collision2D MakeCollision(Collider2D other, Rigidbody2D otherBody, PairInfo info)
         {
-            Vector2 vSelf = selfBody != null ? selfBody.velocity : Vector2.zero;
-            Vector2 vOther = otherBody != null ? otherBody.velocity : Vector2.zero;
-            var contact = new ContactPoint2D
-            {
-                point = info.point, normal = normal, separation = info.separation, collider = other, otherCollider = self,
-                rigidbody = otherBody, otherRigidbody = selfBody, relativeVelocity = vOther - vSelf,
-            };
             return new Collision2D
             {
-                collider = other, otherCollider = self, rigidbody = otherBody, otherRigidbody = selfBody,
-                relativeVelocity = vOther - vSelf, m_Contacts = new[] { contact },
+                collider = other, rigidbody = otherBody, m_Contacts = new[] { new ContactPoint2D { point = info.point } },
             };
         }
 
